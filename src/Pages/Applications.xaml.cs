@@ -1,0 +1,26 @@
+using SchoolUI.PageModels;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace SchoolUI.Pages
+{
+    public partial class Applications : UserControl
+    {
+        private readonly ApplicationPageModel _pageModel;
+        public Applications()
+        {
+            InitializeComponent();
+            _pageModel = new ApplicationPageModel();
+            DataContext = _pageModel;
+            // Loaded fires each time the page enters the visual tree, so InitializeAsync can run
+            // again when the page is shown again.
+            Loaded += Ac_Loaded;
+        }
+        private async void Ac_Loaded(object sender, RoutedEventArgs e)
+        {
+            // An exception thrown here goes to the dispatcher, since async void leaves no caller
+            // to catch it.
+            await _pageModel.InitializeAsync();
+        }
+    }
+}
