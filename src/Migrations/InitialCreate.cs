@@ -15,6 +15,1666 @@ namespace SchoolUI.Migrations
     public partial class InitialCreate : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.CreateTable(
+                name: "ActivityLogs",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    Action = table.Column<string>(type: "TEXT", nullable: false),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Description = table.Column<string>(type: "TEXT", nullable: true),
+                    ExtraData = table.Column<string>(type: "TEXT", nullable: true),
+                    IpAddress = table.Column<string>(type: "TEXT", nullable: true),
+                    ModelName = table.Column<string>(type: "TEXT", nullable: true),
+                    ObjectId = table.Column<string>(type: "TEXT", nullable: true),
+                    ObjectRepr = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    UserId = table.Column<int>(type: "INTEGER", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_ActivityLogs", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Athletes",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    Age = table.Column<string>(type: "TEXT", nullable: true),
+                    AthleteGrade = table.Column<string>(type: "TEXT", nullable: true),
+                    AthleteNames = table.Column<string>(type: "TEXT", nullable: true),
+                    AthleteSports = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Height = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Photo = table.Column<string>(type: "TEXT", nullable: true),
+                    StudentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Weight = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Athletes", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "AthleteSports",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AthleteDetails = table.Column<string>(type: "TEXT", nullable: true),
+                    AthleteGrade = table.Column<string>(type: "TEXT", nullable: true),
+                    AthleteId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AthleteNames = table.Column<string>(type: "TEXT", nullable: true),
+                    AthletePhoto = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsActive = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Position = table.Column<string>(type: "TEXT", nullable: true),
+                    SportId = table.Column<int>(type: "INTEGER", nullable: true),
+                    SportName = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_AthleteSports", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Attendances",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AbsenceReason = table.Column<string>(type: "TEXT", nullable: true),
+                    AcademicTermId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AttendanceDate = table.Column<string>(type: "TEXT", nullable: true),
+                    AttendanceStatus = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    GradeId = table.Column<int>(type: "INTEGER", nullable: true),
+                    GradeName = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    StudentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentNames = table.Column<string>(type: "TEXT", nullable: true),
+                    TermNumber = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Attendances", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Books",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    Author = table.Column<string>(type: "TEXT", nullable: true),
+                    AvailableCopies = table.Column<int>(type: "INTEGER", nullable: true),
+                    BorrowedCopies = table.Column<int>(type: "INTEGER", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    ISBN = table.Column<string>(type: "TEXT", nullable: true),
+                    Image = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Title = table.Column<string>(type: "TEXT", nullable: true),
+                    TotalCopies = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Year = table.Column<int>(type: "INTEGER", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Books", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "BorrowedBooks",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicTermId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    BookId = table.Column<int>(type: "INTEGER", nullable: true),
+                    BookTitle = table.Column<string>(type: "TEXT", nullable: true),
+                    BorrowedDate = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    CurrentLateFee = table.Column<int>(type: "INTEGER", nullable: true),
+                    DateReturned = table.Column<string>(type: "TEXT", nullable: true),
+                    DueDate = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    IsReturned = table.Column<string>(type: "TEXT", nullable: true),
+                    LateFee = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentNames = table.Column<string>(type: "TEXT", nullable: true),
+                    TermNumber = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_BorrowedBooks", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Classes",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    ClassName = table.Column<string>(type: "TEXT", nullable: true),
+                    ClassTeacherId = table.Column<int>(type: "INTEGER", nullable: true),
+                    ClassroomId = table.Column<int>(type: "INTEGER", nullable: true),
+                    CourseUnitsCount = table.Column<int>(type: "INTEGER", nullable: true),
+                    CourseUnitsIds = table.Column<string>(type: "TEXT", nullable: true),
+                    CourseUnitsNames = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    GradeId = table.Column<int>(type: "INTEGER", nullable: true),
+                    GradeName = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    RoomName = table.Column<string>(type: "TEXT", nullable: true),
+                    SubjectId = table.Column<int>(type: "INTEGER", nullable: true),
+                    SubjectName = table.Column<string>(type: "TEXT", nullable: true),
+                    TeacherNames = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Classes", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Classrooms",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CapacityStatus = table.Column<int>(type: "INTEGER", nullable: true),
+                    ClassRoomTypeName = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    OccupiedSeats = table.Column<int>(type: "INTEGER", nullable: true),
+                    RemainingSeats = table.Column<int>(type: "INTEGER", nullable: true),
+                    RoomCapacity = table.Column<int>(type: "INTEGER", nullable: true),
+                    RoomName = table.Column<string>(type: "TEXT", nullable: true),
+                    RoomTypeId = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Classrooms", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "ClassroomTypes",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Name = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_ClassroomTypes", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "ClassSchedules",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    ClassId = table.Column<int>(type: "INTEGER", nullable: true),
+                    ClassName = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Day = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    PeriodId = table.Column<int>(type: "INTEGER", nullable: true),
+                    PeriodName = table.Column<string>(type: "TEXT", nullable: true),
+                    PeriodTime = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_ClassSchedules", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "ClubMemberships",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    ClubId = table.Column<int>(type: "INTEGER", nullable: true),
+                    ClubName = table.Column<string>(type: "TEXT", nullable: true),
+                    ClubType = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsActive = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    JoinedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Role = table.Column<string>(type: "TEXT", nullable: true),
+                    StudentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentNames = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_ClubMemberships", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Clubs",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    Active = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    MaxMembers = table.Column<int>(type: "INTEGER", nullable: true),
+                    MeetingDay = table.Column<string>(type: "TEXT", nullable: true),
+                    MeetingLocation = table.Column<string>(type: "TEXT", nullable: true),
+                    MeetingTime = table.Column<string>(type: "TEXT", nullable: true),
+                    Name = table.Column<string>(type: "TEXT", nullable: true),
+                    PatronId = table.Column<int>(type: "INTEGER", nullable: true),
+                    PatronNames = table.Column<string>(type: "TEXT", nullable: true),
+                    Slogan = table.Column<string>(type: "TEXT", nullable: true),
+                    StudentsCount = table.Column<int>(type: "INTEGER", nullable: true),
+                    Type = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Clubs", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Complaints",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicTermId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    ComplaintDetails = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    DateFiled = table.Column<string>(type: "TEXT", nullable: true),
+                    DateResolved = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    IsResolved = table.Column<string>(type: "TEXT", nullable: true),
+                    PersonNames = table.Column<string>(type: "TEXT", nullable: true),
+                    PersonType = table.Column<string>(type: "TEXT", nullable: true),
+                    ResolutionDetails = table.Column<string>(type: "TEXT", nullable: true),
+                    Subject = table.Column<string>(type: "TEXT", nullable: true),
+                    TermNumber = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Complaints", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "CourseUnits",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    Active = table.Column<string>(type: "TEXT", nullable: true),
+                    Code = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    CreditUnits = table.Column<int>(type: "INTEGER", nullable: true),
+                    Description = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Name = table.Column<string>(type: "TEXT", nullable: true),
+                    SubjectId = table.Column<int>(type: "INTEGER", nullable: true),
+                    SubjectName = table.Column<string>(type: "TEXT", nullable: true),
+                    Units = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_CourseUnits", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Curriculums",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Title = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Curriculums", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Departments",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Name = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Departments", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "EmployeePasswords",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    IsAssigned = table.Column<string>(type: "TEXT", nullable: true),
+                    Names = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    UserId = table.Column<int>(type: "INTEGER", nullable: true),
+                    Username = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_EmployeePasswords", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "EmployeePositions",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Name = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_EmployeePositions", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Employees",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    Age = table.Column<int>(type: "INTEGER", nullable: true),
+                    BirthDate = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Email = table.Column<string>(type: "TEXT", nullable: true),
+                    FirstName = table.Column<string>(type: "TEXT", nullable: true),
+                    Gender = table.Column<string>(type: "TEXT", nullable: true),
+                    Home = table.Column<string>(type: "TEXT", nullable: true),
+                    IdNumber = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    LastName = table.Column<string>(type: "TEXT", nullable: true),
+                    MiddleName = table.Column<string>(type: "TEXT", nullable: true),
+                    Names = table.Column<string>(type: "TEXT", nullable: true),
+                    OtherName = table.Column<string>(type: "TEXT", nullable: true),
+                    PhoneOne = table.Column<string>(type: "TEXT", nullable: true),
+                    PhoneTwo = table.Column<string>(type: "TEXT", nullable: true),
+                    Photo = table.Column<string>(type: "TEXT", nullable: true),
+                    Status = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Employees", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "EmployeeStations",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    DepartmentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    DepartmentName = table.Column<string>(type: "TEXT", nullable: true),
+                    EmployeeId = table.Column<int>(type: "INTEGER", nullable: true),
+                    EmployeeNames = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    PositionId = table.Column<int>(type: "INTEGER", nullable: true),
+                    PositionName = table.Column<string>(type: "TEXT", nullable: true),
+                    Salary = table.Column<string>(type: "TEXT", nullable: true),
+                    SummaryDetails = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_EmployeeStations", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Events",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicTermId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    EvDate = table.Column<string>(type: "TEXT", nullable: true),
+                    EventDetails = table.Column<string>(type: "TEXT", nullable: true),
+                    EventEndTime = table.Column<string>(type: "TEXT", nullable: true),
+                    EventLocation = table.Column<string>(type: "TEXT", nullable: true),
+                    EventNotification = table.Column<int>(type: "INTEGER", nullable: true),
+                    EventStartTime = table.Column<string>(type: "TEXT", nullable: true),
+                    EventStatus = table.Column<string>(type: "TEXT", nullable: true),
+                    EventTitle = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    TermNumber = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Events", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Exams",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicTermId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Description = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    RelatedGrades = table.Column<string>(type: "TEXT", nullable: true),
+                    SummaryDetails = table.Column<string>(type: "TEXT", nullable: true),
+                    TaskEnd = table.Column<string>(type: "TEXT", nullable: true),
+                    TaskStart = table.Column<string>(type: "TEXT", nullable: true),
+                    TaskTypeId = table.Column<int>(type: "INTEGER", nullable: true),
+                    TaskTypeName = table.Column<string>(type: "TEXT", nullable: true),
+                    TermNumber = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearLevelIds = table.Column<string>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Exams", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "ExamTypes",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Name = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_ExamTypes", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Expenses",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicTermId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    BudgetDescription = table.Column<string>(type: "TEXT", nullable: true),
+                    BudgetId = table.Column<int>(type: "INTEGER", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    DateIncurred = table.Column<string>(type: "TEXT", nullable: true),
+                    ExpenseBalance = table.Column<string>(type: "TEXT", nullable: true),
+                    ExpenseDetails = table.Column<string>(type: "TEXT", nullable: true),
+                    ExpensePaid = table.Column<string>(type: "TEXT", nullable: true),
+                    ExpenseTotal = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    RecieptImage = table.Column<string>(type: "TEXT", nullable: true),
+                    TermNumber = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Expenses", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Graduates",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    CertificateNumber = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    GraduationDate = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    GraduationStatus = table.Column<string>(type: "TEXT", nullable: false),
+                    Honors = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    ProgramCompleted = table.Column<string>(type: "TEXT", nullable: true),
+                    Remarks = table.Column<string>(type: "TEXT", nullable: true),
+                    StudentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentNames = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Graduates", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Guardians",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    Address = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Email = table.Column<string>(type: "TEXT", nullable: true),
+                    GStatus = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Names = table.Column<string>(type: "TEXT", nullable: true),
+                    ParentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    Phones = table.Column<string>(type: "TEXT", nullable: true),
+                    Photo = table.Column<string>(type: "TEXT", nullable: true),
+                    Relation = table.Column<string>(type: "TEXT", nullable: true),
+                    RelationShipTypeId = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentNames = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Guardians", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "GuardianTypes",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Name = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_GuardianTypes", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Healthcares",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicTermId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Report = table.Column<string>(type: "TEXT", nullable: true),
+                    ReportByEmployeeId = table.Column<int>(type: "INTEGER", nullable: true),
+                    ReportByEmployeeNames = table.Column<string>(type: "TEXT", nullable: true),
+                    StudentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentNames = table.Column<string>(type: "TEXT", nullable: true),
+                    TermNumber = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Healthcares", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "LocalSessions",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    ApiKey = table.Column<string>(type: "TEXT", nullable: false),
+                    LoggedInAt = table.Column<DateTime>(type: "TEXT", nullable: false),
+                    SchoolId = table.Column<int>(type: "INTEGER", nullable: false),
+                    SchoolName = table.Column<string>(type: "TEXT", nullable: true),
+                    UserId = table.Column<int>(type: "INTEGER", nullable: false),
+                    Username = table.Column<string>(type: "TEXT", nullable: false)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_LocalSessions", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Parents",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    Age = table.Column<int>(type: "INTEGER", nullable: true),
+                    BirthDate = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Email = table.Column<string>(type: "TEXT", nullable: true),
+                    FirstName = table.Column<string>(type: "TEXT", nullable: true),
+                    Gender = table.Column<string>(type: "TEXT", nullable: true),
+                    HasStudentsInGrades = table.Column<string>(type: "TEXT", nullable: true),
+                    Home = table.Column<string>(type: "TEXT", nullable: true),
+                    IdNumber = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    IsBalance = table.Column<string>(type: "TEXT", nullable: true),
+                    LastName = table.Column<string>(type: "TEXT", nullable: true),
+                    MiddleName = table.Column<string>(type: "TEXT", nullable: true),
+                    Names = table.Column<string>(type: "TEXT", nullable: true),
+                    OtherName = table.Column<string>(type: "TEXT", nullable: true),
+                    PhoneOne = table.Column<string>(type: "TEXT", nullable: true),
+                    PhoneTwo = table.Column<string>(type: "TEXT", nullable: true),
+                    Photo = table.Column<string>(type: "TEXT", nullable: true),
+                    Status = table.Column<string>(type: "TEXT", nullable: true),
+                    StudentsCount = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentsInfo = table.Column<string>(type: "TEXT", nullable: true),
+                    StudentsNames = table.Column<string>(type: "TEXT", nullable: true),
+                    TotalBalances = table.Column<decimal>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Parents", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Payrolls",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicTermId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AmountBalance = table.Column<string>(type: "TEXT", nullable: true),
+                    AmountPaid = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    EmployeeId = table.Column<int>(type: "INTEGER", nullable: true),
+                    EmployeeNames = table.Column<string>(type: "TEXT", nullable: true),
+                    EmployeePositionSalary = table.Column<string>(type: "TEXT", nullable: true),
+                    EmployeePostDepartmentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    EmployeePostDetails = table.Column<string>(type: "TEXT", nullable: true),
+                    EmployeePostId = table.Column<int>(type: "INTEGER", nullable: true),
+                    EmployeePostPositionId = table.Column<int>(type: "INTEGER", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Month = table.Column<string>(type: "TEXT", nullable: true),
+                    RelatedBudgetDetails = table.Column<string>(type: "TEXT", nullable: true),
+                    RelatedBudgetId = table.Column<int>(type: "INTEGER", nullable: true),
+                    TermNumber = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Payrolls", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Performances",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AthleteId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AthleteNames = table.Column<string>(type: "TEXT", nullable: true),
+                    AthletePosition = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    GameDetails = table.Column<string>(type: "TEXT", nullable: true),
+                    GameId = table.Column<int>(type: "INTEGER", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Note = table.Column<string>(type: "TEXT", nullable: true),
+                    Score = table.Column<string>(type: "TEXT", nullable: true),
+                    SportId = table.Column<int>(type: "INTEGER", nullable: true),
+                    SportName = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Performances", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Periods",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    EndTime = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Name = table.Column<string>(type: "TEXT", nullable: true),
+                    StartTime = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Periods", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "PracticeSessions",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    EndTime = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Location = table.Column<string>(type: "TEXT", nullable: true),
+                    Rotation = table.Column<string>(type: "TEXT", nullable: true),
+                    SportId = table.Column<int>(type: "INTEGER", nullable: true),
+                    SportNames = table.Column<string>(type: "TEXT", nullable: true),
+                    StartTime = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_PracticeSessions", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "PricingPlans",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    Amount = table.Column<string>(type: "TEXT", nullable: true),
+                    BCycle = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Name = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_PricingPlans", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "ScheduleGames",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Date = table.Column<string>(type: "TEXT", nullable: true),
+                    Details = table.Column<string>(type: "TEXT", nullable: true),
+                    EndTime = table.Column<string>(type: "TEXT", nullable: true),
+                    GameStatus = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Location = table.Column<string>(type: "TEXT", nullable: true),
+                    Opponent = table.Column<string>(type: "TEXT", nullable: true),
+                    OutComeNotes = table.Column<string>(type: "TEXT", nullable: true),
+                    SportId = table.Column<int>(type: "INTEGER", nullable: true),
+                    SportNames = table.Column<string>(type: "TEXT", nullable: true),
+                    StartTime = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_ScheduleGames", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "ScholarshipApplications",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AchievementsUrl = table.Column<string>(type: "TEXT", nullable: true),
+                    AdmissionLetterUrl = table.Column<string>(type: "TEXT", nullable: true),
+                    ApplicantEmail = table.Column<string>(type: "TEXT", nullable: true),
+                    ApplicantGrade = table.Column<string>(type: "TEXT", nullable: true),
+                    ApplicantNames = table.Column<string>(type: "TEXT", nullable: true),
+                    BirthCertificateUrl = table.Column<string>(type: "TEXT", nullable: true),
+                    BirthDate = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    CurrentSchool = table.Column<string>(type: "TEXT", nullable: true),
+                    EssayUrl = table.Column<string>(type: "TEXT", nullable: true),
+                    FinancialProofUrl = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    MedicalReportUrl = table.Column<string>(type: "TEXT", nullable: true),
+                    NationalIdUrl = table.Column<string>(type: "TEXT", nullable: true),
+                    Notes = table.Column<string>(type: "TEXT", nullable: true),
+                    ParentNationalIdUrl = table.Column<string>(type: "TEXT", nullable: true),
+                    PassportPhotoUrl = table.Column<string>(type: "TEXT", nullable: true),
+                    PhoneNumber = table.Column<string>(type: "TEXT", nullable: true),
+                    RecommendationLetterUrl = table.Column<string>(type: "TEXT", nullable: true),
+                    RecordIdNumber = table.Column<string>(type: "TEXT", nullable: true),
+                    ReportCardUrl = table.Column<string>(type: "TEXT", nullable: true),
+                    ScholarshipId = table.Column<int>(type: "INTEGER", nullable: true),
+                    ScholarshipName = table.Column<string>(type: "TEXT", nullable: true),
+                    SchoolIdCardUrl = table.Column<string>(type: "TEXT", nullable: true),
+                    Status = table.Column<string>(type: "TEXT", nullable: true),
+                    TranscriptUrl = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_ScholarshipApplications", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Scholarships",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicTermId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    Active = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    EndDate = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Notes = table.Column<string>(type: "TEXT", nullable: true),
+                    ScholarshipAmount = table.Column<decimal>(type: "TEXT", nullable: true),
+                    ScholarshipId = table.Column<int>(type: "INTEGER", nullable: true),
+                    ScholarshipName = table.Column<string>(type: "TEXT", nullable: true),
+                    StartDate = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    StudentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentNames = table.Column<string>(type: "TEXT", nullable: true),
+                    TermNumber = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Scholarships", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "School",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    ActiveStudents = table.Column<int>(type: "INTEGER", nullable: false),
+                    ActiveStuds = table.Column<int>(type: "INTEGER", nullable: false),
+                    AllStudents = table.Column<int>(type: "INTEGER", nullable: false),
+                    ArchivedStudents = table.Column<int>(type: "INTEGER", nullable: false),
+                    Badge = table.Column<string>(type: "TEXT", nullable: true),
+                    Country = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    CurrentTermNewStudentsCount = table.Column<int>(type: "INTEGER", nullable: false),
+                    DroppedStudents = table.Column<int>(type: "INTEGER", nullable: false),
+                    EjectedStudents = table.Column<int>(type: "INTEGER", nullable: false),
+                    EventsThisMonth = table.Column<int>(type: "INTEGER", nullable: false),
+                    ExpelledStudents = table.Column<int>(type: "INTEGER", nullable: false),
+                    GraduatedThisYear = table.Column<int>(type: "INTEGER", nullable: false),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    LibraryOverdue = table.Column<int>(type: "INTEGER", nullable: false),
+                    PendingApplications = table.Column<int>(type: "INTEGER", nullable: false),
+                    Phone = table.Column<string>(type: "TEXT", nullable: true),
+                    PhoneTwo = table.Column<string>(type: "TEXT", nullable: true),
+                    PoBox = table.Column<string>(type: "TEXT", nullable: true),
+                    SchoolAddress = table.Column<string>(type: "TEXT", nullable: true),
+                    SchoolCurriculumId = table.Column<int>(type: "INTEGER", nullable: true),
+                    SchoolCurriculumName = table.Column<string>(type: "TEXT", nullable: true),
+                    SchoolDomain = table.Column<string>(type: "TEXT", nullable: true),
+                    SchoolEmail = table.Column<string>(type: "TEXT", nullable: true),
+                    SchoolMotto = table.Column<string>(type: "TEXT", nullable: true),
+                    SchoolName = table.Column<string>(type: "TEXT", nullable: true),
+                    StaffCount = table.Column<int>(type: "INTEGER", nullable: false),
+                    StudentsAbsentToday = table.Column<int>(type: "INTEGER", nullable: false),
+                    StudentsOnScholarships = table.Column<int>(type: "INTEGER", nullable: false),
+                    StudentsPresentToday = table.Column<int>(type: "INTEGER", nullable: false),
+                    TermFeeTotalBalance = table.Column<decimal>(type: "TEXT", nullable: false),
+                    TermFeeTotalCollected = table.Column<decimal>(type: "TEXT", nullable: false),
+                    TerminatedStudents = table.Column<int>(type: "INTEGER", nullable: false),
+                    UpcomingExams = table.Column<int>(type: "INTEGER", nullable: false),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_School", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "SchoolApplications",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    Address = table.Column<string>(type: "TEXT", nullable: true),
+                    ApplicantName = table.Column<string>(type: "TEXT", nullable: true),
+                    ApplicationNumber = table.Column<string>(type: "TEXT", nullable: true),
+                    ApplyingForClass = table.Column<string>(type: "TEXT", nullable: true),
+                    BirthCertificateURL = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    DateOfBirth = table.Column<string>(type: "TEXT", nullable: true),
+                    Email = table.Column<string>(type: "TEXT", nullable: true),
+                    Gender = table.Column<string>(type: "TEXT", nullable: true),
+                    GuardianEmail = table.Column<string>(type: "TEXT", nullable: true),
+                    GuardianName = table.Column<string>(type: "TEXT", nullable: true),
+                    GuardianPhone = table.Column<string>(type: "TEXT", nullable: true),
+                    InterviewDate = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    LastReportCardURL = table.Column<string>(type: "TEXT", nullable: true),
+                    PassportPhotoURL = table.Column<string>(type: "TEXT", nullable: true),
+                    Phone = table.Column<string>(type: "TEXT", nullable: true),
+                    PreviousSchool = table.Column<string>(type: "TEXT", nullable: true),
+                    ReviewNotes = table.Column<string>(type: "TEXT", nullable: true),
+                    SchoolId = table.Column<int>(type: "INTEGER", nullable: true),
+                    Status = table.Column<string>(type: "TEXT", nullable: true),
+                    SubmittedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Uds = table.Column<Guid>(type: "TEXT", nullable: false),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_SchoolApplications", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "SchoolBudgets",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicTermId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    BudgetDescription = table.Column<string>(type: "TEXT", nullable: true),
+                    BudgetDetails = table.Column<string>(type: "TEXT", nullable: true),
+                    BudgetLocked = table.Column<bool>(type: "INTEGER", nullable: true),
+                    BudgetTotal = table.Column<decimal>(type: "TEXT", nullable: true),
+                    BudgetUtilizationPercentage = table.Column<decimal>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    CurrentMonthSpent = table.Column<decimal>(type: "TEXT", nullable: true),
+                    FinancialHealthScore = table.Column<int>(type: "INTEGER", nullable: true),
+                    ForecastDepletionDate = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    IsNearLimit = table.Column<bool>(type: "INTEGER", nullable: true),
+                    IsOverspent = table.Column<bool>(type: "INTEGER", nullable: true),
+                    LockReason = table.Column<string>(type: "TEXT", nullable: true),
+                    LockedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    OverspendAmount = table.Column<decimal>(type: "TEXT", nullable: true),
+                    RemainingBudgetBalance = table.Column<decimal>(type: "TEXT", nullable: true),
+                    TermNumber = table.Column<int>(type: "INTEGER", nullable: true),
+                    TotalExpenditure = table.Column<decimal>(type: "TEXT", nullable: true),
+                    TotalExpensesDisbursed = table.Column<decimal>(type: "TEXT", nullable: true),
+                    TotalExpensesOutstanding = table.Column<decimal>(type: "TEXT", nullable: true),
+                    TotalOutstandingLiabilities = table.Column<decimal>(type: "TEXT", nullable: true),
+                    TotalPayrollDisbursed = table.Column<decimal>(type: "TEXT", nullable: true),
+                    TotalPayrollOutstanding = table.Column<decimal>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    UtilizationLevel = table.Column<string>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_SchoolBudgets", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "SchoolPasses",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicTermId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Expiration = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    IssuingEmployeeId = table.Column<int>(type: "INTEGER", nullable: true),
+                    IssuingEmployeeNames = table.Column<string>(type: "TEXT", nullable: true),
+                    SlipReasons = table.Column<string>(type: "TEXT", nullable: true),
+                    Status = table.Column<string>(type: "TEXT", nullable: true),
+                    StudentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentNames = table.Column<string>(type: "TEXT", nullable: true),
+                    TermNumber = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_SchoolPasses", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "SchoolScholarships",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    Amount = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Deadline = table.Column<string>(type: "TEXT", nullable: true),
+                    EligibilityCreteria = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    OnboardCount = table.Column<string>(type: "TEXT", nullable: true),
+                    ScholarshipDetails = table.Column<string>(type: "TEXT", nullable: true),
+                    Title = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_SchoolScholarships", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "SchoolSubscriptionPlans",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    SubscriptionBillingCycle = table.Column<string>(type: "TEXT", nullable: true),
+                    SubscriptionEndDate = table.Column<string>(type: "TEXT", nullable: true),
+                    SubscriptionPlanAmount = table.Column<decimal>(type: "TEXT", nullable: true),
+                    SubscriptionPlanName = table.Column<string>(type: "TEXT", nullable: true),
+                    SubscriptionStartDate = table.Column<string>(type: "TEXT", nullable: true),
+                    SubscriptionTypeId = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_SchoolSubscriptionPlans", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "SchoolTerms",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    DaysRemaining = table.Column<int>(type: "INTEGER", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    IsCurrent = table.Column<string>(type: "TEXT", nullable: true),
+                    Summary = table.Column<string>(type: "TEXT", nullable: true),
+                    TermEndDate = table.Column<string>(type: "TEXT", nullable: true),
+                    TermNumber = table.Column<int>(type: "INTEGER", nullable: false),
+                    TermStartDate = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_SchoolTerms", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "SchoolYears",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    IsCurrent = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearCountDown = table.Column<int>(type: "INTEGER", nullable: true),
+                    YearEndDate = table.Column<string>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true),
+                    YearStartDate = table.Column<string>(type: "TEXT", nullable: true),
+                    YearTermsCount = table.Column<int>(type: "INTEGER", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_SchoolYears", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Sports",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AssistantId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AssistantNames = table.Column<string>(type: "TEXT", nullable: true),
+                    CoachId = table.Column<int>(type: "INTEGER", nullable: true),
+                    CoachNames = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Name = table.Column<string>(type: "TEXT", nullable: true),
+                    TeamCount = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Sports", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "StudentClasses",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicTermId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    ClassGrade = table.Column<string>(type: "TEXT", nullable: true),
+                    ClassId = table.Column<int>(type: "INTEGER", nullable: true),
+                    ClassName = table.Column<string>(type: "TEXT", nullable: true),
+                    ClassTeacher = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    IsDropped = table.Column<string>(type: "TEXT", nullable: true),
+                    StudentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentNames = table.Column<string>(type: "TEXT", nullable: true),
+                    TermNumber = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_StudentClasses", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "StudentExams",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    Behavior = table.Column<int>(type: "INTEGER", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Effort = table.Column<int>(type: "INTEGER", nullable: true),
+                    Grade = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Performance = table.Column<int>(type: "INTEGER", nullable: true),
+                    Remarks = table.Column<string>(type: "TEXT", nullable: true),
+                    Score = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentClassId = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentNames = table.Column<string>(type: "TEXT", nullable: true),
+                    TaskEndDate = table.Column<string>(type: "TEXT", nullable: true),
+                    TaskId = table.Column<int>(type: "INTEGER", nullable: true),
+                    TaskName = table.Column<string>(type: "TEXT", nullable: true),
+                    TaskStartDate = table.Column<string>(type: "TEXT", nullable: true),
+                    TaskSubject = table.Column<string>(type: "TEXT", nullable: true),
+                    TaskTerm = table.Column<int>(type: "INTEGER", nullable: true),
+                    TaskYear = table.Column<string>(type: "TEXT", nullable: true),
+                    TaskYearLevel = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_StudentExams", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Students",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicTermId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    Age = table.Column<int>(type: "INTEGER", nullable: true),
+                    AttendanceGrowthTerm = table.Column<string>(type: "TEXT", nullable: true),
+                    AttendanceGrowthYear = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    CurrentGrade = table.Column<string>(type: "TEXT", nullable: true),
+                    CurrentTermAtttendance = table.Column<string>(type: "TEXT", nullable: true),
+                    CurrentTermExamAverage = table.Column<string>(type: "TEXT", nullable: true),
+                    CurrentYearAtttendance = table.Column<string>(type: "TEXT", nullable: true),
+                    CurrentYearExamAverage = table.Column<string>(type: "TEXT", nullable: true),
+                    DateOfBirth = table.Column<string>(type: "TEXT", nullable: true),
+                    EmergencyEmailAddress = table.Column<string>(type: "TEXT", nullable: true),
+                    EmergencyPhoneNumberOne = table.Column<string>(type: "TEXT", nullable: true),
+                    EmergencyPhoneNumberTwo = table.Column<string>(type: "TEXT", nullable: true),
+                    FirstName = table.Column<string>(type: "TEXT", nullable: true),
+                    Gender = table.Column<string>(type: "TEXT", nullable: true),
+                    HasBalance = table.Column<string>(type: "TEXT", nullable: true),
+                    HomeAddress = table.Column<string>(type: "TEXT", nullable: true),
+                    House = table.Column<string>(type: "TEXT", nullable: true),
+                    IdNumber = table.Column<string>(type: "TEXT", nullable: true),
+                    IsDeleted = table.Column<string>(type: "TEXT", nullable: true),
+                    LastName = table.Column<string>(type: "TEXT", nullable: true),
+                    MiddleName = table.Column<string>(type: "TEXT", nullable: true),
+                    Names = table.Column<string>(type: "TEXT", nullable: true),
+                    OtherName = table.Column<string>(type: "TEXT", nullable: true),
+                    PerformanceGrowthTerm = table.Column<string>(type: "TEXT", nullable: true),
+                    PerformanceGrowthYear = table.Column<string>(type: "TEXT", nullable: true),
+                    PhotoPath = table.Column<string>(type: "TEXT", nullable: true),
+                    RegistrationTerm = table.Column<int>(type: "INTEGER", nullable: true),
+                    RegistrationYear = table.Column<string>(type: "TEXT", nullable: true),
+                    SchoolId = table.Column<int>(type: "INTEGER", nullable: true),
+                    Status = table.Column<string>(type: "TEXT", nullable: true),
+                    TotalBalanceDue = table.Column<decimal>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Students", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "StudentTransportations",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    Contacts = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Driver = table.Column<string>(type: "TEXT", nullable: true),
+                    DropOff = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    PickUp = table.Column<string>(type: "TEXT", nullable: true),
+                    StudentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentNames = table.Column<string>(type: "TEXT", nullable: true),
+                    TransportationId = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    VehicleNumber = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_StudentTransportations", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "StudentTuitions",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AmountBalance = table.Column<string>(type: "TEXT", nullable: true),
+                    AmountPaid = table.Column<string>(type: "TEXT", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    ExpectedAmount = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    RelatedTerm = table.Column<int>(type: "INTEGER", nullable: true),
+                    RelatedTuitionGrades = table.Column<string>(type: "TEXT", nullable: true),
+                    RelatedYear = table.Column<string>(type: "TEXT", nullable: true),
+                    StudentCurrentGrade = table.Column<string>(type: "TEXT", nullable: true),
+                    StudentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentNames = table.Column<string>(type: "TEXT", nullable: true),
+                    TuitionId = table.Column<int>(type: "INTEGER", nullable: true),
+                    TuitionName = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_StudentTuitions", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "StudentYearLevels",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    GradeName = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    IsCurrentGrade = table.Column<string>(type: "TEXT", nullable: true),
+                    LevelId = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    StudentNames = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_StudentYearLevels", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "SubjectDepartments",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    DepartmentName = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_SubjectDepartments", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Subjects",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    DepartmentId = table.Column<int>(type: "INTEGER", nullable: true),
+                    DepartmentName = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Name = table.Column<string>(type: "TEXT", nullable: true),
+                    NumberOfUnits = table.Column<int>(type: "INTEGER", nullable: true),
+                    UnitsDetails = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Subjects", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "SyncMetadatas",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    EntityName = table.Column<string>(type: "TEXT", nullable: false),
+                    LastSyncedAt = table.Column<DateTime>(type: "TEXT", nullable: false)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_SyncMetadatas", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Transportations",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    Capacity = table.Column<int>(type: "INTEGER", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    DriverEmployeeId = table.Column<int>(type: "INTEGER", nullable: true),
+                    DriverNames = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    RemainingSeats = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    VehicleNumber = table.Column<string>(type: "TEXT", nullable: true),
+                    VehicleStudentsCount = table.Column<int>(type: "INTEGER", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Transportations", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "Tuitions",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicTermId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Name = table.Column<string>(type: "TEXT", nullable: true),
+                    RelatedGrades = table.Column<string>(type: "TEXT", nullable: true),
+                    TermNumber = table.Column<int>(type: "INTEGER", nullable: true),
+                    TotalAmount = table.Column<string>(type: "TEXT", nullable: true),
+                    TuitionDescription = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_Tuitions", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "WorkPresences",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    AcademicTermId = table.Column<int>(type: "INTEGER", nullable: true),
+                    AcademicYearId = table.Column<int>(type: "INTEGER", nullable: true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    Date = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    EmployeeId = table.Column<int>(type: "INTEGER", nullable: true),
+                    EmployeeNames = table.Column<string>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    Notes = table.Column<string>(type: "TEXT", nullable: true),
+                    Status = table.Column<string>(type: "TEXT", nullable: false),
+                    TermNumber = table.Column<int>(type: "INTEGER", nullable: true),
+                    TimeIn = table.Column<string>(type: "TEXT", nullable: true),
+                    TimeOut = table.Column<string>(type: "TEXT", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    YearName = table.Column<string>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_WorkPresences", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "YearLevels",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "INTEGER", nullable: false)
+                        .Annotation("Sqlite:Autoincrement", true),
+                    CreatedAt = table.Column<DateTime>(type: "TEXT", nullable: true),
+                    IsArchived = table.Column<string>(type: "TEXT", nullable: true),
+                    LevelName = table.Column<string>(type: "TEXT", nullable: true),
+                    Number = table.Column<int>(type: "INTEGER", nullable: true),
+                    UpdatedAt = table.Column<DateTime>(type: "TEXT", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_YearLevels", x => x.Id);
+                });
+
+            migrationBuilder.CreateIndex(
+                name: "IX_ClubMemberships_ClubId_StudentId",
+                table: "ClubMemberships",
+                columns: new[] { "ClubId", "StudentId" },
+                unique: true);
+        }
+
+        /// <inheritdoc />
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.DropTable(
+                name: "ActivityLogs");
+
+            migrationBuilder.DropTable(
+                name: "Athletes");
+
+            migrationBuilder.DropTable(
+                name: "AthleteSports");
+
+            migrationBuilder.DropTable(
+                name: "Attendances");
+
+            migrationBuilder.DropTable(
+                name: "Books");
+
+            migrationBuilder.DropTable(
+                name: "BorrowedBooks");
+
+            migrationBuilder.DropTable(
+                name: "Classes");
+
+            migrationBuilder.DropTable(
+                name: "Classrooms");
+
+            migrationBuilder.DropTable(
+                name: "ClassroomTypes");
+
+            migrationBuilder.DropTable(
+                name: "ClassSchedules");
+
+            migrationBuilder.DropTable(
+                name: "ClubMemberships");
+
+            migrationBuilder.DropTable(
+                name: "Clubs");
+
+            migrationBuilder.DropTable(
+                name: "Complaints");
+
+            migrationBuilder.DropTable(
+                name: "CourseUnits");
+
+            migrationBuilder.DropTable(
+                name: "Curriculums");
+
+            migrationBuilder.DropTable(
+                name: "Departments");
+
+            migrationBuilder.DropTable(
+                name: "EmployeePasswords");
+
+            migrationBuilder.DropTable(
+                name: "EmployeePositions");
+
+            migrationBuilder.DropTable(
+                name: "Employees");
+
+            migrationBuilder.DropTable(
+                name: "EmployeeStations");
+
+            migrationBuilder.DropTable(
+                name: "Events");
+
+            migrationBuilder.DropTable(
+                name: "Exams");
+
+            migrationBuilder.DropTable(
+                name: "ExamTypes");
+
+            migrationBuilder.DropTable(
+                name: "Expenses");
+
+            migrationBuilder.DropTable(
+                name: "Graduates");
+
+            migrationBuilder.DropTable(
+                name: "Guardians");
+
+            migrationBuilder.DropTable(
+                name: "GuardianTypes");
+
+            migrationBuilder.DropTable(
+                name: "Healthcares");
+
+            migrationBuilder.DropTable(
+                name: "LocalSessions");
+
+            migrationBuilder.DropTable(
+                name: "Parents");
+
+            migrationBuilder.DropTable(
+                name: "Payrolls");
+
+            migrationBuilder.DropTable(
+                name: "Performances");
+
+            migrationBuilder.DropTable(
+                name: "Periods");
+
+            migrationBuilder.DropTable(
+                name: "PracticeSessions");
+
+            migrationBuilder.DropTable(
+                name: "PricingPlans");
+
+            migrationBuilder.DropTable(
+                name: "ScheduleGames");
+
+            migrationBuilder.DropTable(
+                name: "ScholarshipApplications");
+
+            migrationBuilder.DropTable(
+                name: "Scholarships");
+
+            migrationBuilder.DropTable(
+                name: "School");
+
+            migrationBuilder.DropTable(
+                name: "SchoolApplications");
+
+            migrationBuilder.DropTable(
+                name: "SchoolBudgets");
+
+            migrationBuilder.DropTable(
+                name: "SchoolPasses");
+
+            migrationBuilder.DropTable(
+                name: "SchoolScholarships");
+
+            migrationBuilder.DropTable(
+                name: "SchoolSubscriptionPlans");
+
+            migrationBuilder.DropTable(
+                name: "SchoolTerms");
+
+            migrationBuilder.DropTable(
+                name: "SchoolYears");
+
+            migrationBuilder.DropTable(
+                name: "Sports");
+
+            migrationBuilder.DropTable(
+                name: "StudentClasses");
+
+            migrationBuilder.DropTable(
+                name: "StudentExams");
+
+            migrationBuilder.DropTable(
+                name: "Students");
+
+            migrationBuilder.DropTable(
+                name: "StudentTransportations");
+
+            migrationBuilder.DropTable(
+                name: "StudentTuitions");
+
+            migrationBuilder.DropTable(
+                name: "StudentYearLevels");
+
+            migrationBuilder.DropTable(
+                name: "SubjectDepartments");
+
+            migrationBuilder.DropTable(
+                name: "Subjects");
+
+            migrationBuilder.DropTable(
+                name: "SyncMetadatas");
+
+            migrationBuilder.DropTable(
+                name: "Transportations");
+
+            migrationBuilder.DropTable(
+                name: "Tuitions");
+
+            migrationBuilder.DropTable(
+                name: "WorkPresences");
+
+            migrationBuilder.DropTable(
+                name: "YearLevels");
+        }
+
+        /// <inheritdoc />
         protected override void BuildTargetModel(ModelBuilder modelBuilder)
         {
 #pragma warning disable 612, 618

@@ -12,5 +12,22 @@ namespace SchoolUI.Migrations
     [Migration("20260515094931_InitialCreateSubjectIdOnstudentClass")]
     public partial class InitialCreateSubjectIdOnstudentClass : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.AddColumn<int>(
+                name: "SubjectId",
+                table: "StudentClasses",
+                type: "INTEGER",
+                nullable: true);
+        }
+
+        /// <inheritdoc />
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.DropColumn(
+                name: "SubjectId",
+                table: "StudentClasses");
+        }
     }
 }

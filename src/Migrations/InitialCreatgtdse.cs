@@ -9,5 +9,16 @@ namespace SchoolUI.Migrations
     [Migration("20260602190506_InitialCreatgtdse")]
     public partial class InitialCreatgtdse : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+
+        }
+
+        /// <inheritdoc />
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+
+        }
     }
 }

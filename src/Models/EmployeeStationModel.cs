@@ -5,7 +5,6 @@ using Microsoft.VisualBasic;
 using SchoolUI.Data;
 using SchoolUI.Data.Entities;
 using SchoolUI.Utilities;
-using SchoolUI.ViewModels;
 using System;
 using System.Linq.Expressions;
 using System.Text.Json.Serialization;

@@ -4,7 +4,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.VisualBasic;
 using SchoolUI.Data;
 using SchoolUI.Data.Entities;
-using SchoolUI.ViewModels;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq.Expressions;

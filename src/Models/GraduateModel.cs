@@ -5,7 +5,6 @@ using System.Windows.Media;
 using CommunityToolkit.Mvvm.ComponentModel;
 using SchoolUI.Data;
 using SchoolUI.Data.Entities;
-using SchoolUI.Services;
 
 namespace SchoolUI.Models;
 

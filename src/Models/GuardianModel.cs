@@ -3,7 +3,6 @@ using System.Windows;
 using CommunityToolkit.Mvvm.ComponentModel;
 using SchoolUI.Data;
 using SchoolUI.Data.Entities;
-using SchoolUI.Services;
 
 namespace SchoolUI.Models;
 

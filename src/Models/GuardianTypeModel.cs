@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using SchoolUI.Data;
 using SchoolUI.Data.Entities;
-using SchoolUI.Services;
 
 namespace SchoolUI.Models;
 

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using SchoolUI.Data.Entities;
-using SchoolUI.Services.Interfaces;
 using System;
 using System.Text.Json.Serialization;
 

@@ -56,7 +56,7 @@ namespace SchoolUI.Data.Entities
         /// the JSON it stays null.
         /// </summary>
         [JsonPropertyName("year_levels")]
-        public List<int> YearLevelIds { get; set; }
+        public List<int>? YearLevelIds { get; set; }
 
         [JsonPropertyName("created_at")]
         public DateTime? CreatedAt { get; set; }

@@ -18,7 +18,7 @@ public class Guardian
     public int? StudentId { get; set; }
 
     [JsonPropertyName("student_names")] 
-    public string StudentNames { get; set; }
+    public string? StudentNames { get; set; }
 
     /// <summary>
     /// The wire key "guardian" carries an id, not a name; the name text arrives separately under
@@ -28,35 +28,35 @@ public class Guardian
     public int? ParentId { get; set; }
 
     [JsonPropertyName("guardian_photo")] 
-    public string Photo { get; set; }
+    public string? Photo { get; set; }
 
     [JsonPropertyName("guardian_names")] 
-    public string Names { get; set; }
+    public string? Names { get; set; }
 
     [JsonPropertyName("status")] 
-    public string GStatus { get; set; }
+    public string? GStatus { get; set; }
 
     [JsonPropertyName("guardian_type")] 
     public int? RelationShipTypeId { get; set; }
 
     [JsonPropertyName("relation_type_name")] 
-    public string Relation { get; set; }
+    public string? Relation { get; set; }
 
     [JsonPropertyName("guardian_phones")] 
-    public string Phones { get; set; }
+    public string? Phones { get; set; }
 
     [JsonPropertyName("guardian_email")] 
-    public string Email { get; set; }
+    public string? Email { get; set; }
 
     [JsonPropertyName("guardian_address")] 
-    public string Address { get; set; }
+    public string? Address { get; set; }
 
     /// <summary>
     /// Kept as a string because the server sends this flag as text; typing it as bool would make
     /// deserialization throw on such values.
     /// </summary>
     [JsonPropertyName("is_deleted")] 
-    public string IsArchived { get; set; }
+    public string? IsArchived { get; set; }
 
     [JsonPropertyName("created_at")] 
     public DateTime? CreatedAt { get; set; }

@@ -17,13 +17,13 @@ public class Healthcare
     public int? StudentId { get; set; }
 
     [JsonPropertyName("student_names")] 
-    public string StudentNames { get; set; }
+    public string? StudentNames { get; set; }
 
     [JsonPropertyName("school_year")] 
     public int? AcademicYearId { get; set; }
 
     [JsonPropertyName("year_name")] 
-    public string YearName { get; set; }
+    public string? YearName { get; set; }
 
     [JsonPropertyName("school_term")] 
     public int? AcademicTermId { get; set; }
@@ -39,16 +39,16 @@ public class Healthcare
     public int? ReportByEmployeeId { get; set; }
 
     [JsonPropertyName("report_by")] 
-    public string ReportByEmployeeNames { get; set; }
+    public string? ReportByEmployeeNames { get; set; }
 
     [JsonPropertyName("report")] 
-    public string Report { get; set; }
+    public string? Report { get; set; }
 
     /// <summary>
     /// String, not bool, to match the text the server sends for this flag.
     /// </summary>
     [JsonPropertyName("is_deleted")] 
-    public string IsArchived { get; set; }
+    public string? IsArchived { get; set; }
 
     [JsonPropertyName("created_at")] 
     public DateTime? CreatedAt { get; set; }

@@ -17,13 +17,13 @@ public class Payroll
     public int? EmployeeId { get; set; }
 
     [JsonPropertyName("employee_names")] 
-    public string EmployeeNames { get; set; }
+    public string? EmployeeNames { get; set; }
 
     [JsonPropertyName("school_year")] 
     public int? AcademicYearId { get; set; }
 
     [JsonPropertyName("year_name")] 
-    public string YearName { get; set; }
+    public string? YearName { get; set; }
 
     [JsonPropertyName("school_term")] 
     public int? AcademicTermId { get; set; }
@@ -35,13 +35,13 @@ public class Payroll
     public int? RelatedBudgetId { get; set; }
 
     [JsonPropertyName("budget_details")] 
-    public string RelatedBudgetDetails { get; set; }
+    public string? RelatedBudgetDetails { get; set; }
 
     [JsonPropertyName("position")] 
     public int? EmployeePostId { get; set; }
 
     [JsonPropertyName("position_details")] 
-    public string EmployeePostDetails { get; set; }
+    public string? EmployeePostDetails { get; set; }
 
     /// <summary>
     /// Distinct from EmployeePostId: "position" is the post record, while "position_id" and
@@ -58,22 +58,22 @@ public class Payroll
     /// no relation between them is enforced here.
     /// </summary>
     [JsonPropertyName("salary")] 
-    public string EmployeePositionSalary { get; set; }
+    public string? EmployeePositionSalary { get; set; }
 
     [JsonPropertyName("amount_paid")] 
-    public string AmountPaid { get; set; }
+    public string? AmountPaid { get; set; }
 
     [JsonPropertyName("balance")] 
-    public string AmountBalance { get; set; }
+    public string? AmountBalance { get; set; }
 
     /// <summary>
     /// Month is free text; nothing here constrains its format or range.
     /// </summary>
     [JsonPropertyName("month")] 
-    public string Month { get; set; }
+    public string? Month { get; set; }
 
     [JsonPropertyName("is_deleted")] 
-    public string IsArchived { get; set; }
+    public string? IsArchived { get; set; }
 
     [JsonPropertyName("created_at")] 
     public DateTime? CreatedAt { get; set; }

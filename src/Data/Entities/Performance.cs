@@ -21,34 +21,34 @@ public class Performance
     /// match its own endpoint.
     /// </summary>
     [JsonPropertyName("sport_names")] 
-    public string SportName { get; set; }
+    public string? SportName { get; set; }
 
     [JsonPropertyName("athlete")] 
     public int? AthleteId { get; set; }
 
     [JsonPropertyName("athlete_names")] 
-    public string AthleteNames { get; set; }
+    public string? AthleteNames { get; set; }
 
     [JsonPropertyName("athlete_position")] 
-    public string AthletePosition { get; set; }
+    public string? AthletePosition { get; set; }
 
     [JsonPropertyName("game")] 
     public int? GameId { get; set; }
 
     [JsonPropertyName("game_details")] 
-    public string GameDetails { get; set; }
+    public string? GameDetails { get; set; }
 
     /// <summary>
     /// Score is text, so the server's formatting of it passes through unchanged.
     /// </summary>
     [JsonPropertyName("score")] 
-    public string Score { get; set; }
+    public string? Score { get; set; }
 
     [JsonPropertyName("note")] 
-    public string Note { get; set; }
+    public string? Note { get; set; }
 
     [JsonPropertyName("is_deleted")] 
-    public string IsArchived { get; set; }
+    public string? IsArchived { get; set; }
 
     [JsonPropertyName("created_at")] 
     public DateTime? CreatedAt { get; set; }

@@ -14,19 +14,19 @@ public class Period
     public int Id { get; set; }
 
     [JsonPropertyName("period_name")] 
-    public string Name { get; set; }
+    public string? Name { get; set; }
 
     /// <summary>
     /// Times are plain strings; nothing here checks that start comes before end.
     /// </summary>
     [JsonPropertyName("start_time")] 
-    public string StartTime { get; set; }
+    public string? StartTime { get; set; }
 
     [JsonPropertyName("end_time")] 
-    public string EndTime { get; set; }
+    public string? EndTime { get; set; }
 
     [JsonPropertyName("is_deleted")] 
-    public string IsArchived { get; set; }
+    public string? IsArchived { get; set; }
 
     [JsonPropertyName("created_at")] 
     public DateTime? CreatedAt { get; set; }

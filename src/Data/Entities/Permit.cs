@@ -21,7 +21,7 @@ public class Permit
     public int? ModuleId { get; set; }
 
     [JsonPropertyName("module_name")] 
-    public string ModuleName { get; set; }
+    public string? ModuleName { get; set; }
 
     [JsonPropertyName("can_view")] 
     public bool CanView { get; set; }

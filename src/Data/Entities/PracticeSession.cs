@@ -20,25 +20,25 @@ public class PracticeSession
     /// Singular key "sport_name", unlike "sport_names" in Performance.
     /// </summary>
     [JsonPropertyName("sport_name")] 
-    public string SportNames { get; set; }
+    public string? SportNames { get; set; }
 
     [JsonPropertyName("rotation")] 
-    public string Rotation { get; set; }
+    public string? Rotation { get; set; }
 
     /// <summary>
     /// Kept as text in the server's own format, as in Period.
     /// </summary>
     [JsonPropertyName("start_time")] 
-    public string StartTime { get; set; }
+    public string? StartTime { get; set; }
 
     [JsonPropertyName("end_time")] 
-    public string EndTime { get; set; }
+    public string? EndTime { get; set; }
 
     [JsonPropertyName("location")] 
-    public string Location { get; set; }
+    public string? Location { get; set; }
 
     [JsonPropertyName("is_deleted")] 
-    public string IsArchived { get; set; }
+    public string? IsArchived { get; set; }
 
     [JsonPropertyName("created_at")] 
     public DateTime? CreatedAt { get; set; }

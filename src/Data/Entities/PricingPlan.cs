@@ -14,20 +14,20 @@ public class PricingPlan
     public int Id { get; set; }
 
     [JsonPropertyName("name")] 
-    public string Name { get; set; }
+    public string? Name { get; set; }
 
     /// <summary>
     /// Price arrives as a string, so it must be parsed before any calculation; BCycle is also free
     /// text.
     /// </summary>
     [JsonPropertyName("price")] 
-    public string Amount { get; set; }
+    public string? Amount { get; set; }
 
     [JsonPropertyName("billing_cycle")] 
-    public string BCycle { get; set; }
+    public string? BCycle { get; set; }
 
     [JsonPropertyName("is_deleted")] 
-    public string IsArchived { get; set; }
+    public string? IsArchived { get; set; }
 
     [JsonPropertyName("created_at")] 
     public DateTime? CreatedAt { get; set; }

@@ -17,7 +17,7 @@ public class Scholarship
     public int? AcademicYearId { get; set; }
 
     [JsonPropertyName("year_name")] 
-    public string YearName { get; set; }
+    public string? YearName { get; set; }
 
     [JsonPropertyName("school_term")] 
     public int? AcademicTermId { get; set; }
@@ -29,7 +29,7 @@ public class Scholarship
     public int? StudentId { get; set; }
 
     [JsonPropertyName("student_names")] 
-    public string StudentNames { get; set; }
+    public string? StudentNames { get; set; }
 
     /// <summary>
     /// The key "scholarship_type" holds the scholarship's id, with its name sent separately.
@@ -38,7 +38,7 @@ public class Scholarship
     public int? ScholarshipId { get; set; }
 
     [JsonPropertyName("scholarship_name")] 
-    public string ScholarshipName { get; set; }
+    public string? ScholarshipName { get; set; }
 
     /// <summary>
     /// Amount is a nullable decimal here, while payroll amounts are strings.
@@ -56,13 +56,13 @@ public class Scholarship
     /// Active is text, not bool, so it is compared as sent.
     /// </summary>
     [JsonPropertyName("active")] 
-    public string Active { get; set; }
+    public string? Active { get; set; }
 
     [JsonPropertyName("notes")] 
-    public string Notes { get; set; }
+    public string? Notes { get; set; }
 
     [JsonPropertyName("is_deleted")] 
-    public string IsArchived { get; set; }
+    public string? IsArchived { get; set; }
 
     [JsonPropertyName("created_at")] 
     public DateTime? CreatedAt { get; set; }

@@ -14,47 +14,47 @@ public class School
     public int Id { get; set; }
 
     [JsonPropertyName("school_name")] 
-    public string SchoolName { get; set; }
+    public string? SchoolName { get; set; }
 
     [JsonPropertyName("school_curriculum")] 
     public int? SchoolCurriculumId { get; set; }
 
     [JsonPropertyName("school_curriculum_name")] 
-    public string SchoolCurriculumName { get; set; }
+    public string? SchoolCurriculumName { get; set; }
 
     [JsonPropertyName("country")] 
-    public string Country { get; set; }
+    public string? Country { get; set; }
 
     [JsonPropertyName("school_email")] 
-    public string SchoolEmail { get; set; }
+    public string? SchoolEmail { get; set; }
 
     [JsonPropertyName("school_domain")] 
-    public string SchoolDomain { get; set; }
+    public string? SchoolDomain { get; set; }
 
     [JsonPropertyName("phone")] 
-    public string Phone { get; set; }
+    public string? Phone { get; set; }
 
     [JsonPropertyName("phone_two")] 
-    public string PhoneTwo { get; set; }
+    public string? PhoneTwo { get; set; }
 
     /// <summary>
     /// Key "credentials_page_password" maps to AdminPass, so the value travels in every payload of
     /// this record that contains it.
     /// </summary>
     [JsonPropertyName("credentials_page_password")] 
-    public string AdminPass { get; set; }
+    public string? AdminPass { get; set; }
 
     [JsonPropertyName("po_box")] 
-    public string PoBox { get; set; }
+    public string? PoBox { get; set; }
 
     [JsonPropertyName("school_address")] 
-    public string SchoolAddress { get; set; }
+    public string? SchoolAddress { get; set; }
 
     [JsonPropertyName("school_motto")] 
-    public string SchoolMotto { get; set; }
+    public string? SchoolMotto { get; set; }
 
     [JsonPropertyName("badge")] 
-    public string Badge { get; set; }
+    public string? Badge { get; set; }
 
     /// <summary>
     /// The counters are non-nullable, so a missing key reads as 0 and cannot be told apart from a
@@ -128,7 +128,7 @@ public class School
     public int ArchivedStudents { get; set; }
 
     [JsonPropertyName("is_deleted")] 
-    public string IsArchived { get; set; }
+    public string? IsArchived { get; set; }
 
     [JsonPropertyName("created_at")] 
     public DateTime? CreatedAt { get; set; }

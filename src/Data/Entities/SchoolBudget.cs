@@ -16,7 +16,7 @@ namespace SchoolUI.Data.Entities
         public int? AcademicYearId { get; set; }
 
         [JsonPropertyName("year_name")]
-        public string YearName { get; set; }
+        public string? YearName { get; set; }
 
         [JsonPropertyName("school_term")]
         public int? AcademicTermId { get; set; }
@@ -36,7 +36,7 @@ namespace SchoolUI.Data.Entities
         /// BudgetDescription; the two keys are separate and easy to swap by mistake.
         /// </summary>
         [JsonPropertyName("description")]
-        public string BudgetDetails { get; set; }
+        public string? BudgetDetails { get; set; }
 
         [JsonPropertyName("is_locked")]
         public bool? BudgetLocked { get; set; }
@@ -45,10 +45,10 @@ namespace SchoolUI.Data.Entities
         public DateTime? LockedAt { get; set; }
 
         [JsonPropertyName("lock_reason")]
-        public string LockReason { get; set; }
+        public string? LockReason { get; set; }
 
         [JsonPropertyName("budget_description")]
-        public string BudgetDescription { get; set; }
+        public string? BudgetDescription { get; set; }
 
         [JsonPropertyName("total_expense_paid")]
         public decimal? TotalExpensesDisbursed { get; set; }
@@ -87,7 +87,7 @@ namespace SchoolUI.Data.Entities
         public bool? IsNearLimit { get; set; }
 
         [JsonPropertyName("utilization_level")]
-        public string UtilizationLevel { get; set; }
+        public string? UtilizationLevel { get; set; }
 
         [JsonPropertyName("financial_health_score")]
         public int? FinancialHealthScore { get; set; }
@@ -102,7 +102,7 @@ namespace SchoolUI.Data.Entities
         public DateTime? ForecastDepletionDate { get; set; }
 
         [JsonPropertyName("is_deleted")]
-        public string IsArchived { get; set; }
+        public string? IsArchived { get; set; }
 
         [JsonPropertyName("created_at")]
         public DateTime? CreatedAt { get; set; }

@@ -13,29 +13,29 @@ namespace SchoolUI.Data.Entities
         public int Id { get; set; }
 
         [JsonPropertyName("name")]
-        public string Title { get; set; }
+        public string? Title { get; set; }
 
         [JsonPropertyName("details")]
-        public string ScholarshipDetails { get; set; }
+        public string? ScholarshipDetails { get; set; }
 
         [JsonPropertyName("amount")]
-        public string Amount { get; set; }
+        public string? Amount { get; set; }
 
         /// <summary>
         /// The property name is spelled this way; renaming it changes nothing on the wire but does
         /// break existing bindings.
         /// </summary>
         [JsonPropertyName("eligibility_criteria")]
-        public string EligibilityCreteria { get; set; } 
+        public string? EligibilityCreteria { get; set; } 
 
         [JsonPropertyName("onboard_student_count")]
-        public string OnboardCount { get; set; }
+        public string? OnboardCount { get; set; }
 
         [JsonPropertyName("application_deadline")]
-        public string Deadline { get; set; }
+        public string? Deadline { get; set; }
 
         [JsonPropertyName("is_deleted")]
-        public string IsArchived { get; set; }
+        public string? IsArchived { get; set; }
 
         [JsonPropertyName("created_at")]
         public DateTime? CreatedAt { get; set; }

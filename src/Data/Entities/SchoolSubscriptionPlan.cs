@@ -15,10 +15,10 @@ namespace SchoolUI.Data.Entities
         public int? SubscriptionTypeId { get; set; }
 
         [JsonPropertyName("plan_name")]
-        public string SubscriptionPlanName { get; set; }
+        public string? SubscriptionPlanName { get; set; }
 
         [JsonPropertyName("billing_cycle")]
-        public string SubscriptionBillingCycle { get; set; }
+        public string? SubscriptionBillingCycle { get; set; }
 
         /// <summary>
         /// Stored as decimal so money values do not pick up binary rounding error.
@@ -27,13 +27,13 @@ namespace SchoolUI.Data.Entities
         public decimal? SubscriptionPlanAmount { get; set; }
 
         [JsonPropertyName("start_date")]
-        public string SubscriptionStartDate { get; set; }
+        public string? SubscriptionStartDate { get; set; }
 
         [JsonPropertyName("end_date")]
-        public string SubscriptionEndDate { get; set; }
+        public string? SubscriptionEndDate { get; set; }
 
         [JsonPropertyName("is_deleted")]
-        public string IsArchived { get; set; }
+        public string? IsArchived { get; set; }
 
         [JsonPropertyName("created_at")]
         public DateTime? CreatedAt { get; set; }

@@ -15,7 +15,7 @@ namespace SchoolUI.Data.Entities
         public int? AcademicYearId { get; set; }
 
         [JsonPropertyName("year_name")]
-        public string YearName { get; set; }
+        public string? YearName { get; set; }
 
         [JsonPropertyName("term_number")]
         public int TermNumber { get; set; }
@@ -27,22 +27,22 @@ namespace SchoolUI.Data.Entities
         public int? DaysRemaining { get; set; }
 
         [JsonPropertyName("start_date")]
-        public string TermStartDate { get; set; }
+        public string? TermStartDate { get; set; }
 
         [JsonPropertyName("end_date")]
-        public string TermEndDate { get; set; }
+        public string? TermEndDate { get; set; }
 
         /// <summary>
         /// A string flag rather than a bool, so the caller decides which text counts as current.
         /// </summary>
         [JsonPropertyName("is_current")]
-        public string IsCurrent { get; set; }
+        public string? IsCurrent { get; set; }
 
         [JsonPropertyName("summary")]
-        public string Summary { get; set; }
+        public string? Summary { get; set; }
 
         [JsonPropertyName("is_deleted")]
-        public string IsArchived { get; set; }
+        public string? IsArchived { get; set; }
 
         [JsonPropertyName("created_at")]
         public DateTime? CreatedAt { get; set; }

@@ -21,19 +21,19 @@ namespace SchoolUI.Data.Entities
         public int? YearCountDown { get; set; }
 
         [JsonPropertyName("name")]
-        public string YearName { get; set; }
+        public string? YearName { get; set; }
 
         [JsonPropertyName("start_date")]
-        public string YearStartDate { get; set; }
+        public string? YearStartDate { get; set; }
 
         [JsonPropertyName("end_date")]
-        public string YearEndDate { get; set; }
+        public string? YearEndDate { get; set; }
 
         [JsonPropertyName("is_current")]
-        public string IsCurrent { get; set; }
+        public string? IsCurrent { get; set; }
 
         [JsonPropertyName("is_deleted")]
-        public string IsArchived { get; set; }
+        public string? IsArchived { get; set; }
 
         [JsonPropertyName("created_at")]
         public DateTime? CreatedAt { get; set; }

@@ -12,13 +12,13 @@ namespace SchoolUI.Data.Entities
         public int Id { get; set; }
 
         [JsonPropertyName("name")]
-        public string Name { get; set; }
+        public string? Name { get; set; }
 
         [JsonPropertyName("coach")]
         public int? CoachId { get; set; }
 
         [JsonPropertyName("coach_names")]
-        public string CoachNames { get; set; }
+        public string? CoachNames { get; set; }
 
         [JsonPropertyName("assistant")]
         public int? AssistantId { get; set; }
@@ -27,13 +27,13 @@ namespace SchoolUI.Data.Entities
         /// The JSON key is spelled "assitant_names" and has to stay that way to bind.
         /// </summary>
         [JsonPropertyName("assitant_names")]
-        public string AssistantNames { get; set; }
+        public string? AssistantNames { get; set; }
 
         [JsonPropertyName("team_count")]
         public int? TeamCount { get; set; }
 
         [JsonPropertyName("is_deleted")]
-        public string IsArchived { get; set; }
+        public string? IsArchived { get; set; }
 
         [JsonPropertyName("created_at")]
         public DateTime? CreatedAt { get; set; }

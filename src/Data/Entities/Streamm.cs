@@ -13,7 +13,7 @@ namespace SchoolUI.Data.Entities
         public int Id { get; set; }
 
         [JsonPropertyName("stream_name")]
-        public string StreamName { get; set; }
+        public string? StreamName { get; set; }
 
         [JsonPropertyName("capacity")]
         public int? StreamCapacity { get; set; }
@@ -22,13 +22,13 @@ namespace SchoolUI.Data.Entities
         public int? TeacherId { get; set; }
 
         [JsonPropertyName("teacher_names")]
-        public string TeacherNames { get; set; }
+        public string? TeacherNames { get; set; }
 
         [JsonPropertyName("levelid")]
         public int? LevelId { get; set; }
 
         [JsonPropertyName("level_name")]
-        public string LevelName { get; set; }
+        public string? LevelName { get; set; }
 
         /// <summary>
         /// For example, capacity 40 with 35 occupied would normally go with 5 remaining, but
@@ -48,7 +48,7 @@ namespace SchoolUI.Data.Entities
         public int? CapacityStatus { get; set; }
 
         [JsonPropertyName("is_deleted")]
-        public string IsArchived { get; set; }
+        public string? IsArchived { get; set; }
 
         [JsonPropertyName("created_at")]
         public DateTime? CreatedAt { get; set; }

@@ -16,13 +16,13 @@ namespace SchoolUI.Data.Entities
         public int? StudentId { get; set; }
 
         [JsonPropertyName("student_names")]
-        public string StudentNames { get; set; }
+        public string? StudentNames { get; set; }
 
         [JsonPropertyName("school_year")]
         public int? AcademicYearId { get; set; }
 
         [JsonPropertyName("year_name")]
-        public string YearName { get; set; }
+        public string? YearName { get; set; }
 
         [JsonPropertyName("school_term")]
         public int? AcademicTermId { get; set; }
@@ -41,23 +41,23 @@ namespace SchoolUI.Data.Entities
         public int? SubjectId { get; set; }
 
         [JsonPropertyName("class_name")]
-        public string ClassName { get; set; }
+        public string? ClassName { get; set; }
 
         [JsonPropertyName("class_grade")]
-        public string ClassGrade { get; set; }
+        public string? ClassGrade { get; set; }
 
         [JsonPropertyName("class_teacher")]
-        public string ClassTeacher { get; set; }
+        public string? ClassTeacher { get; set; }
 
         /// <summary>
         /// Dropped and archived are independent string flags, so a row can carry either one without
         /// the other.
         /// </summary>
         [JsonPropertyName("is_dropped")]
-        public string IsDropped { get; set; }
+        public string? IsDropped { get; set; }
 
         [JsonPropertyName("is_deleted")]
-        public string IsArchived { get; set; }
+        public string? IsArchived { get; set; }
 
         [JsonPropertyName("created_at")]
         public DateTime? CreatedAt { get; set; }

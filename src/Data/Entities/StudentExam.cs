@@ -16,20 +16,20 @@ namespace SchoolUI.Data.Entities
         public int? StudentId { get; set; }
 
         [JsonPropertyName("student_names")]
-        public string StudentNames { get; set; }
+        public string? StudentNames { get; set; }
 
         [JsonPropertyName("exam")]
         public int? TaskId { get; set; }
 
         [JsonPropertyName("exam_name")]
-        public string TaskName { get; set; }
+        public string? TaskName { get; set; }
 
         /// <summary>
         /// The year comes as a string name and the term as a number, with their ids in separate
         /// keys; the names are there for display and the ids for lookups.
         /// </summary>
         [JsonPropertyName("exam_year")]
-        public string TaskYear { get; set; }
+        public string? TaskYear { get; set; }
 
         [JsonPropertyName("exam_term")]
         public int? TaskTerm { get; set; }
@@ -44,16 +44,16 @@ namespace SchoolUI.Data.Entities
         public int? StudentClassId { get; set; }
 
         [JsonPropertyName("exam_start")]
-        public string TaskStartDate { get; set; }
+        public string? TaskStartDate { get; set; }
 
         [JsonPropertyName("exam_end")]
-        public string TaskEndDate { get; set; }
+        public string? TaskEndDate { get; set; }
 
         [JsonPropertyName("year_level")]
-        public string TaskYearLevel { get; set; }
+        public string? TaskYearLevel { get; set; }
 
         [JsonPropertyName("exam_subject")]
-        public string TaskSubject { get; set; }
+        public string? TaskSubject { get; set; }
 
         /// <summary>
         /// Scores are whole numbers. A percentage such as 45 out of 60 giving 75 must guard against
@@ -66,7 +66,7 @@ namespace SchoolUI.Data.Entities
         public int? Score { get; set; }
 
         [JsonPropertyName("grade")]
-        public string Grade { get; set; }
+        public string? Grade { get; set; }
 
         /// <summary>
         /// Performance, effort and behavior are nullable ints; the shown code sets no range for
@@ -82,10 +82,10 @@ namespace SchoolUI.Data.Entities
         public int? Behavior { get; set; }
 
         [JsonPropertyName("remarks")]
-        public string Remarks { get; set; }
+        public string? Remarks { get; set; }
 
         [JsonPropertyName("is_deleted")]
-        public string IsArchived { get; set; }
+        public string? IsArchived { get; set; }
 
         [JsonPropertyName("created_at")]
         public DateTime? CreatedAt { get; set; }

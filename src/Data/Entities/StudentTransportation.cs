@@ -16,7 +16,7 @@ namespace SchoolUI.Data.Entities
         public int? StudentId { get; set; }
 
         [JsonPropertyName("student_names")]
-        public string StudentNames { get; set; }
+        public string? StudentNames { get; set; }
 
         [JsonPropertyName("transportation")]
         public int? TransportationId { get; set; }
@@ -26,22 +26,22 @@ namespace SchoolUI.Data.Entities
         /// not the property name.
         /// </summary>
         [JsonPropertyName("car_number")]
-        public string VehicleNumber { get; set; }
+        public string? VehicleNumber { get; set; }
 
         [JsonPropertyName("driver_names")]
-        public string Driver { get; set; }
+        public string? Driver { get; set; }
 
         [JsonPropertyName("driver_contacts")]
-        public string Contacts { get; set; }
+        public string? Contacts { get; set; }
 
         [JsonPropertyName("pickup_location")]
-        public string PickUp { get; set; }
+        public string? PickUp { get; set; }
 
         [JsonPropertyName("dropoff_location")]
-        public string DropOff { get; set; }
+        public string? DropOff { get; set; }
 
         [JsonPropertyName("is_deleted")]
-        public string IsArchived { get; set; }
+        public string? IsArchived { get; set; }
 
         [JsonPropertyName("created_at")]
         public DateTime? CreatedAt { get; set; }

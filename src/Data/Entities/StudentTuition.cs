@@ -16,44 +16,44 @@ namespace SchoolUI.Data.Entities
         public int? StudentId { get; set; }
 
         [JsonPropertyName("student_names")]
-        public string StudentNames { get; set; }
+        public string? StudentNames { get; set; }
 
         [JsonPropertyName("tuition")]
         public int? TuitionId { get; set; }
 
         [JsonPropertyName("tuition_name")]
-        public string TuitionName { get; set; }
+        public string? TuitionName { get; set; }
 
         /// <summary>
         /// Nothing here enforces that balance equals expected minus paid, for example 1000 expected
         /// and 600 paid giving 400.
         /// </summary>
         [JsonPropertyName("amount_paid")]
-        public string AmountPaid { get; set; }
+        public string? AmountPaid { get; set; }
 
         [JsonPropertyName("amount_balance")]
-        public string AmountBalance { get; set; }
+        public string? AmountBalance { get; set; }
 
         [JsonPropertyName("tuition_expected")]
-        public string ExpectedAmount { get; set; }
+        public string? ExpectedAmount { get; set; }
 
         [JsonPropertyName("related_year")]
-        public string RelatedYear { get; set; }
+        public string? RelatedYear { get; set; }
 
         [JsonPropertyName("related_term")]
         public int? RelatedTerm { get; set; }
 
         [JsonPropertyName("student_current_grade")]
-        public string StudentCurrentGrade { get; set; }
+        public string? StudentCurrentGrade { get; set; }
 
         /// <summary>
         /// Stored as a single string; the shown code does not say how several grades are separated.
         /// </summary>
         [JsonPropertyName("related_tuition_grades")]
-        public string RelatedTuitionGrades { get; set; }
+        public string? RelatedTuitionGrades { get; set; }
 
         [JsonPropertyName("is_deleted")]
-        public string IsArchived { get; set; }
+        public string? IsArchived { get; set; }
 
         [JsonPropertyName("created_at")]
         public DateTime? CreatedAt { get; set; }

@@ -12,7 +12,7 @@ using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 
 namespace SchoolUI.Migrations
 {
-    partial class InitialCreatehurd
+    partial class InitialCreatgtdse
     {
         /// <inheritdoc />
         protected override void BuildTargetModel(ModelBuilder modelBuilder)

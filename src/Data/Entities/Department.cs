@@ -1,0 +1,19 @@
+using System;
+using System.Text.Json.Serialization;
+
+namespace SchoolUI.Data.Entities
+{
+    public class Department
+    {
+        [JsonPropertyName("id")]
+        public int Id { get; set; }
+        [JsonPropertyName("created_at")]
+        public DateTime? CreatedAt { get; set; }
+        [JsonPropertyName("is_deleted")]
+        public string? IsArchived { get; set; }
+        [JsonPropertyName("name")]
+        public string? Name { get; set; }
+        [JsonPropertyName("updated_at")]
+        public DateTime? UpdatedAt { get; set; }
+    }
+}
