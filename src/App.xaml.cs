@@ -28,7 +28,7 @@ namespace SchoolUI
 
                 var httpClient = new HttpClient
                 {
-                    BaseAddress = new Uri("https://updates.example/api/"),
+                    BaseAddress = new Uri(SchoolUI.Properties.Settings.Default._updateUrl),
                     Timeout = TimeSpan.FromSeconds(30)
                 };
 

@@ -117,7 +117,7 @@ namespace SchoolUI.Models
         public Uri ImageUri =>
      string.IsNullOrEmpty(AthletePhoto)
          ? null
-         : new Uri("https://www.school-media.example" + AthletePhoto);
+         : new Uri(Properties.Settings.Default._baseUrl + AthletePhoto);
 
 
         public string AthleteGrade

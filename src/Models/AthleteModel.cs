@@ -141,7 +141,7 @@ namespace SchoolUI.Models
         public Uri ImageUri =>
      string.IsNullOrEmpty(Photo)
          ? null
-         : new Uri("https://www.school-media.example" + Photo);
+         : new Uri(Properties.Settings.Default._baseUrl + Photo);
 
 
         /// <summary>

@@ -87,7 +87,7 @@ namespace SchoolUI.Models
                 if (string.IsNullOrEmpty(Image))
                     return null;
 
-                return new Uri("https://www.school-portal.example" + Image);
+                return new Uri(Properties.Settings.Default._baseUrl + Image);
             }
         }
 

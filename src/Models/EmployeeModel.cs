@@ -58,7 +58,7 @@ namespace SchoolUI.Models
                 // directly after the host, so it must start with a path separator, e.g.
                 // "/img/a.jpg". A malformed result makes the Uri constructor throw.
                 if (string.IsNullOrEmpty(Photo)) return null;
-                return new Uri($"https://www.schoolportal.example{Photo}");
+                return new Uri($"{Properties.Settings.Default._baseUrl}{Photo}");
             }
         }
         public string FirstName

@@ -229,7 +229,7 @@ namespace SchoolUI.Models
 
                 // The path is appended as it stands, so it needs a leading slash. A result that is
                 // not a valid absolute URI makes the Uri constructor throw.
-                return new Uri("https://www.receipts-host.example" + RecieptImage);
+                return new Uri(Properties.Settings.Default._baseUrl + RecieptImage);
             }
         }
 

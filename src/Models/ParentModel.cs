@@ -98,7 +98,7 @@ namespace SchoolUI.Models
         /// Null when Photo is null or empty. Otherwise Photo is appended straight after the host
         /// with no separator, so a stored path needs its own leading slash.
         /// </summary>
-        public Uri PhotoUri => string.IsNullOrEmpty(Photo) ? null : new Uri($"https://www.school-portal.example{Photo}");
+        public Uri PhotoUri => string.IsNullOrEmpty(Photo) ? null : new Uri($"{Properties.Settings.Default._baseUrl}{Photo}");
 
         public string FirstName
         {

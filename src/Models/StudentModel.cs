@@ -339,7 +339,7 @@ namespace SchoolUI.Models
                 if (string.IsNullOrEmpty(Photo)) return null;
                 // The stored path is appended directly after the host with no separator added. It
                 // must therefore carry its own leading slash to land in the URL path.
-                return new Uri("https://www.schoolportal.example" + Photo);
+                return new Uri(Properties.Settings.Default._baseUrl + Photo);
             }
         }
 

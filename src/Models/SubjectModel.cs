@@ -90,10 +90,10 @@ namespace SchoolUI.Models
 
         public DateTime? UpdatedAt
         {
-            get => Entity.CreatedAt;
+            get => Entity.UpdatedAt;
             set
             {
-                Entity.CreatedAt = value;
+                Entity.UpdatedAt = value;
                 OnPropertyChanged(nameof(UpdatedAt));
             }
         }

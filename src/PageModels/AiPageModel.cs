@@ -168,7 +168,7 @@ public partial class AiPageModel : ObservableObject
                 """;
 
         string geminiUrl =
-            $"https://generativelanguage.googleapis.com/v1beta/models/gemini-2.5-flash:generateContent?key=YOUR_API_KEY";
+            Properties.Settings.Default._aiUrl;
 
         var payload = new
         {

@@ -195,8 +195,8 @@ public partial class LoginPageModel : ObservableObject
     }
 
     // ── Helpers ────────────────────────────────────────────────────────────
-    private static readonly string apiUrl = "https://www.schoolportal.example/api/login/";
-    private static readonly string baseUrl = "https://www.schoolportal.example/api";
+    private static string apiUrl => $"{Properties.Settings.Default._baseUrl}/api/login/";
+    private static string baseUrl => $"{Properties.Settings.Default._baseUrl}/api";
 
     // ── Login Response Model ───────────────────────────────────────────────
     public class LoginResponse

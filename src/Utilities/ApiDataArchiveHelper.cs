@@ -51,7 +51,7 @@ namespace SchoolUI.Utilities
 
                 // Must end with a slash because endpoints are appended directly, for example
                 // "archiveclass" gives api/archiveclass/3/17/.
-                string baseUrl = $"https://www.telvivan.example/api/";
+                string baseUrl = $"{Properties.Settings.Default._baseUrl}/api/";
                               
                 string url = $"{baseUrl}{archiveEndpoint}/{schoolId}/{objectId}/";
                 // The reload reads entityEndpoint, not archiveEndpoint, because the list lives

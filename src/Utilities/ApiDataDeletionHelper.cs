@@ -43,7 +43,7 @@ namespace SchoolUI.Utilities
 
                 // Must keep its trailing slash because deleteEndpoint is concatenated straight
                 // after it.
-                string baseUrl = $"https://www.telvivan.example/api/";
+                string baseUrl = $"{Properties.Settings.Default._baseUrl}/api/";
                 // e.g. deleteEndpoint = "deleteclass"
                 string url = $"{baseUrl}{deleteEndpoint}/{schoolId}/{objectId}/";
                 // Reload uses entityEndpoint, the list route, because the delete route only

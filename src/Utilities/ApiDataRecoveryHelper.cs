@@ -45,7 +45,7 @@ namespace SchoolUI.Utilities
 
                 // The trailing slash is required; recoveryEndpoint is appended without a
                 // separator.
-                string baseUrl = $"https://www.telvivan.example/api/";
+                string baseUrl = $"{Properties.Settings.Default._baseUrl}/api/";
 
                 // e.g. recoveryEndpoint= "unarchiveclass"
 

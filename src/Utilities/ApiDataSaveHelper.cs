@@ -50,7 +50,7 @@ namespace SchoolUI.Utilities
                     }
                 }
                     // Base URL
-                    string baseUrl = $"https://www.telvivan.example/api/";
+                    string baseUrl = $"{Properties.Settings.Default._baseUrl}/api/";
 
                 // The POST route has no schoolId; the school must be carried inside the serialized
                 // data.

@@ -46,7 +46,7 @@ namespace SchoolUI.Utilities
                    }
                 } 
 
-                string baseUrl = $"https://www.telvivan.example/api/";
+                string baseUrl = $"{Properties.Settings.Default._baseUrl}/api/";
 
                 // The same endpoint serves both the update (with objectId) and the list (without
                 // it).

@@ -38,7 +38,7 @@ namespace SchoolUI.Utilities
             {
                
                     // Base URL
-                    string baseUrl = $"https://www.telvivan.example/api/";
+                    string baseUrl = $"{Properties.Settings.Default._baseUrl}/api/";
 
                 // schoolId is part of the path here, unlike the save helper's POST route.
                 string url = $"{baseUrl}{endpoint}/{schoolId}/";

@@ -16,7 +16,7 @@ namespace SchoolUI.Utilities
         /// <summary>
         /// Has no trailing slash, so each path must begin with "/".
         /// </summary>
-        private static readonly string BaseUrl = $"https://www.telvivan.example/api";
+        private static string BaseUrl => $"{Properties.Settings.Default._baseUrl}/api";
 
         public static async Task<string?> GetOrCreateThreadAsync(int employeeId, string apiKey, int schoolId)
         {

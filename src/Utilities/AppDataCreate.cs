@@ -34,7 +34,7 @@ namespace SchoolUI.Utilities
             {
                 // The trailing slash is kept on purpose; the address has no school segment, unlike
                 // the update calls.
-                string apiUrl = $"https://www.school-sync.example/api/{endpoint}/"; // No /{schoolId}/
+                string apiUrl = $"{Properties.Settings.Default._baseUrl}/api/{endpoint}/"; // No /{schoolId}/
                 string jsonPayload = JsonSerializer.Serialize(data, new JsonSerializerOptions
                 {
                     PropertyNamingPolicy = JsonNamingPolicy.CamelCase,
@@ -103,7 +103,7 @@ namespace SchoolUI.Utilities
             try
             {
                 // This host differs from the one SaveAndSyncAsync posts to.
-                string baseUrl = "https://records-service.example/api/";
+                string baseUrl = $"{Properties.Settings.Default._baseUrl}/api/";
                 string apiUrl = $"{baseUrl}{endpoint}/{schoolId}/";
 
                 string jsonPayload = JsonSerializer.Serialize(data, new JsonSerializerOptions
@@ -160,7 +160,7 @@ namespace SchoolUI.Utilities
         {
             try
             {
-                string baseUrl = "https://records-service.example/api/";
+                string baseUrl = $"{Properties.Settings.Default._baseUrl}/api/";
                 string apiUrl = $"{baseUrl}{endpoint}/{schoolId}/";
 
                 string jsonPayload = JsonSerializer.Serialize(data, new JsonSerializerOptions

@@ -11,7 +11,7 @@ namespace SchoolUI.Utilities
 {
     public static class RefetchData
     {
-        private static readonly string baseUrl = "https://www.schoolapi.example/api";
+        private static string baseUrl => $"{Properties.Settings.Default._baseUrl}/api";
 
         public static async Task ReloadTableAsync<T>(string endpoint)
             where T : class

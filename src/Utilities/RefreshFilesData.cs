@@ -13,7 +13,7 @@ namespace SchoolUI.Utilities
     /// </summary>
     public static class RefreshFilesData
     {
-        private static readonly string BaseUrl = "https://www.schoolsync.example/api";
+        private static string BaseUrl => $"{Properties.Settings.Default._baseUrl}/api";
         /// <summary>
         /// One client is reused for all syncs. Its default headers are shared state.
         /// </summary>
