@@ -713,11 +713,11 @@ namespace SchoolUI.PageModels
                 // "school-parents" is used to sync the result.
                 var result = await ApiDataArchiveHelper.ArchiveAndSyncAsync(
                     new { module = "Parent" },
-                    endpoint: "archive-data",
-                    syncEndpoint: "school-parents",
+                    archiveEndpoint: "archive-data",
+                    entityEndpoint: "school-parents",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    id: parentId,
+                    objectId: parentId,
                     module: _module);
 
                 if (result.Success && result.DataJson != null)
@@ -774,11 +774,11 @@ namespace SchoolUI.PageModels
                 // Restoring mirrors archiving, against "recover-data".
                 var result = await ApiDataRecoveryHelper.UnarchiveAndSyncAsync(
                     new { module = "Parent" },
-                    endpoint: "recover-data",
-                    syncEndpoint: "school-parents",
+                    recoveryEndpoint: "recover-data",
+                    entityEndpoint: "school-parents",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    id: parentId,
+                    objectId: parentId,
                     module: _module);
 
                 if (result.Success && result.DataJson != null)
@@ -842,11 +842,11 @@ namespace SchoolUI.PageModels
                 // chosen by InitializeAsync.
                 var result = await ApiDataDeletionHelper.DeleteAndSyncAsync(
                     new { module = "Parent" },
-                    endpoint: "delete-data",
-                    syncEndpoint: "school-parents",
+                    deleteEndpoint: "delete-data",
+                    entityEndpoint: "school-parents",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    id: parentId,
+                    objectId: parentId,
                     module: _module);
 
                 if (result.Success && result.DataJson != null)

@@ -222,9 +222,9 @@ namespace SchoolUI.PageModels
                         start = AddPeriodStart,
                         end = AddPeriodEnd,
                     },
-                    table: "periods",
+                    "periods",
                     apiKey: apiKey,
-                    schId: schId.Value,
+                    schId.Value,
                     _module
                 );
 
@@ -291,11 +291,11 @@ namespace SchoolUI.PageModels
 
                 var result = await ApiDataArchiveHelper.ArchiveAndSyncAsync(
                     new { name = "Period" },
-                    table: "archive-data",
-                    archiveTable: "periods",
+                    "archive-data",
+                    "periods",
                     apiKey: apiKey,
-                    schId: schId.Value,
-                    id: id,
+                    schId.Value,
+                    id,
                     _module
                 );
 
@@ -344,11 +344,11 @@ namespace SchoolUI.PageModels
 
                 var result = await ApiDataRecoveryHelper.UnarchiveAndSyncAsync(
                     new { name = "Period" },
-                    table: "recover-data",
-                    archiveTable: "periods",
+                    "recover-data",
+                    "periods",
                     apiKey: apiKey,
-                    schId: schId.Value,
-                    id: id,
+                    schId.Value,
+                    id,
                     _module
                 );
 
@@ -408,11 +408,11 @@ namespace SchoolUI.PageModels
 
                 var result = await ApiDataDeletionHelper.DeleteAndSyncAsync(
                     new { name = "Period" },
-                    table: "delete-data",
-                    deleteTable: "periods",
+                    "delete-data",
+                    "periods",
                     apiKey: apiKey,
-                    schId: schId.Value,
-                    id: id,
+                    schId.Value,
+                    id,
                     _module
                 );
 
@@ -536,9 +536,9 @@ namespace SchoolUI.PageModels
                         classroom_id = AddClassroom?.Id,
                         units = selectedUnitIds
                     },
-                    table: "classes",
+                    "classes",
                     apiKey: apiKey,
-                    schId: schId.Value,
+                    schId.Value,
                     _module
                 );
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Linq;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using SchoolUI.Services;
 using SchoolUI.Models;
 using SchoolUI.Utilities;
 using SchoolUI.Data.Entities;
@@ -77,10 +76,10 @@ namespace SchoolUI.PageModels
                 // the edit fields, is what gets written locally.
                 var result = await ApiDataUpdateHelper.UpdateAndSyncAsync(
                     payloadData,
-                    endpoint: "classes",
-                    apiKey: apiKey,
-                    schoolId: schoolId.Value,
-                    recordId: recordId,
+                    "classes",
+                    apiKey,
+                    schoolId.Value,
+                    recordId,
                     _module
                 );
 
@@ -275,11 +274,11 @@ namespace SchoolUI.PageModels
                 }
                 var result = await ApiDataDeletionHelper.DeleteAndSyncAsync(
                     new { entityType = "Class" },
-                    endpoint: "delete-data",
-                    table: "classes",
-                    apiKey: apiKey,
-                    schoolId: schoolId.Value,
-                    recordId: recordId,
+                    "delete-data",
+                    "classes",
+                    apiKey,
+                    schoolId.Value,
+                    recordId,
                     _module
                 );
                 if (result.Success && result.DataJson != null)

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using LiveChartsCore.Kernel;
 using SchoolUI.Models;
-using SchoolUI.Services;
 using SchoolUI.Utilities;
 using System;
 using System.Collections.ObjectModel;
@@ -16,22 +15,6 @@ namespace SchoolUI.PageModels
 {
     public partial class SchoolClassesPageModel : ObservableObject
     {
-        [ObservableProperty] ObservableCollection<StreamModel> streams_;
-        [ObservableProperty] StreamModel addStream;
-        [ObservableProperty] StreamModel selectedStream;
-
-
-        [ObservableProperty] ObservableCollection<SchoolClassModel> schoolClasses;
-        [ObservableProperty] ObservableCollection<CourseUnitModel> courseUnits;
-        [ObservableProperty] ObservableCollection<YearLevelModel> yearLevels;
-        [ObservableProperty] YearLevelModel selectedYearLevel;
-
-        [ObservableProperty] ObservableCollection<SubjectModel> subjects;
-        [ObservableProperty] SubjectModel selectedSubject;
-        [ObservableProperty] ObservableCollection<EmployeeModel> employees;
-        [ObservableProperty] EmployeeModel selectedEmployee;
-
-
         /// <summary>
         /// RelayCommand generates UpdateTimeDataCommand from this method, and the view binds to
         /// that command with the slot as its parameter.

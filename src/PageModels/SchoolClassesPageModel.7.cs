@@ -2,6 +2,7 @@ using System;
 using System.Dynamic;
 using System.Threading.Tasks;
 using System.Windows;
+using CommunityToolkit.Mvvm.Input;
 using Microsoft.Web.WebView2.Core;
 using SchoolUI.Data.Entities;
 using SchoolUI.Models;
@@ -11,6 +12,7 @@ namespace SchoolUI.PageModels
 {
     public partial class SchoolClassesPageModel
     {
+        [RelayCommand]
         private async Task SaveTimesChangesAsync(PeriodModel? period)
         {
             try

@@ -20,6 +20,79 @@ namespace SchoolUI.PageModels
 {
     public partial class SchoolClassesPageModel : ObservableObject
     {
+        public string _module = "Classes Module";
+
+        [ObservableProperty]
+        private bool isVisible = true;
+
+        [ObservableProperty]
+        private bool isScreenBusy = true;
+
+        [ObservableProperty]
+        private bool isRefreshVisible = true;
+
+        [ObservableProperty]
+        private ObservableCollection<TimeTableModel> timeTablesTwo = new ObservableCollection<TimeTableModel>();
+
+        [ObservableProperty]
+        private Brush acolor = Brushes.Transparent;
+
+        [ObservableProperty]
+        private Brush bcolor = Brushes.DarkCyan;
+
+        [ObservableProperty]
+        private Brush tcolorone = Brushes.DarkCyan;
+
+        [ObservableProperty]
+        private Brush tcolortwo = Brushes.White;
+
+        [ObservableProperty]
+        private bool isOneVisible = true;
+
+        partial void OnSelectedStreamChanged(StreamModel value)
+        {
+            // Selection changes that happen while the page is being set up are ignored until
+            // _isInitialized is set, so loading the lookup lists does not start one reload per
+            // property. The reload is fire-and-forget; its result is not awaited here.
+            if (!_isInitialized) return;
+            _ = ReloadSchedulesAsync();
+        }
+
+        partial void OnSelectedYearLevelChanged(YearLevelModel value)
+        {
+            if (!_isInitialized) return;
+            _ = ReloadSchedulesAsync();
+        }
+
+        partial void OnSelectedSubjectChanged(SubjectModel value)
+        {
+            if (!_isInitialized) return;
+            _ = ReloadSchedulesAsync();
+        }
+
+        partial void OnSelectedEmployeeChanged(EmployeeModel value)
+        {
+            if (!_isInitialized) return;
+            _ = ReloadSchedulesAsync();
+        }
+
+        partial void OnSelectedClassroomChanged(ClassroomModel? value)
+        {
+            if (!_isInitialized) return;
+            _ = ReloadSchedulesAsync();
+        }
+
+        partial void OnAddSubjectChanged(SubjectModel? value)
+        {
+            if (!_isInitialized) return;
+            _ = LoadCrsAsync();
+        }
+
+        partial void OnIncludeArchivedChanged(bool value)
+        {
+            if (!_isInitialized) return;
+            _ = ReloadSchedulesAsync();
+        }
 
         #region Classes
 
@@ -79,29 +152,29 @@ namespace SchoolUI.PageModels
         #region Classrooms
 
         [ObservableProperty]
-        private ObservableCollection<ClassroomModel> classrooms;
+        private ObservableCollection<ClassroomModel> classrooms = new();
 
         [ObservableProperty]
-        private ClassroomModel selectedClassroom;
+        private ClassroomModel? selectedClassroom;
 
         #endregion
 
         #region Periods
 
         [ObservableProperty]
-        private ObservableCollection<PeriodModel> periods;
+        private ObservableCollection<PeriodModel> periods = new();
 
         [ObservableProperty]
-        private ObservableCollection<PeriodModel> allPeriods;
+        private ObservableCollection<PeriodModel> allPeriods = new();
 
         [ObservableProperty]
-        private string addPeriodName;
+        private string addPeriodName = string.Empty;
 
         [ObservableProperty]
-        private string addPeriodStart;
+        private string addPeriodStart = string.Empty;
 
         [ObservableProperty]
-        private string addPeriodEnd;
+        private string addPeriodEnd = string.Empty;
 
         [ObservableProperty]
         private bool isFormVisible;
@@ -116,24 +189,24 @@ namespace SchoolUI.PageModels
         private bool isFilterBusy;
 
         [ObservableProperty]
-        private string message;
+        private string message = string.Empty;
 
         #endregion
 
         [ObservableProperty]
-        private string addClassName;
+        private string addClassName = string.Empty;
 
         [ObservableProperty]
-        private SubjectModel addSubject;
+        private SubjectModel? addSubject;
 
         [ObservableProperty]
-        private EmployeeModel addEmployee;
+        private EmployeeModel? addEmployee;
 
         [ObservableProperty]
-        private YearLevelModel addYearLevel;
+        private YearLevelModel? addYearLevel;
 
         [ObservableProperty]
-        private ClassroomModel addClassroom;
+        private ClassroomModel? addClassroom;
 
         #region Others
 
@@ -151,10 +224,10 @@ namespace SchoolUI.PageModels
         #region Details 
 
         [ObservableProperty]
-        private PeriodModel selectedPeriodDetail;
+        private PeriodModel? selectedPeriodDetail;
 
         [ObservableProperty]
-        private SchoolClassModel selectedDetail;
+        private SchoolClassModel? selectedDetail;
 
         [ObservableProperty]
         private bool isPeriodDetailsVisible;
@@ -166,16 +239,16 @@ namespace SchoolUI.PageModels
         private bool isTimeDetailsVisible;
 
         [ObservableProperty]
-        private string day;
+        private string day = string.Empty;
 
         [ObservableProperty]
         private int? choiceClassId;
 
         [ObservableProperty]
-        private PeriodModel choiceTimePeriod;
+        private PeriodModel? choiceTimePeriod;
 
         [ObservableProperty]
-        private TimeTableModel selectedTimeDetail;
+        private TimeTableModel? selectedTimeDetail;
 
         #endregion
 

@@ -6,15 +6,14 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using SchoolUI.Data.Entities;
 using SchoolUI.Models;
-using SchoolUI.Services;
 using SchoolUI.Utilities;
-using SchoolUI.Views;
 
 namespace SchoolUI.PageModels
 {
     public partial class StudentDetailPageModel : ObservableObject
     {
-        public async Task UpdateCommand(StudentViewModel? student)
+        [RelayCommand]
+        public async Task UpdateStudentData(StudentModel? student)
         {
             if (student == null)
                 return;

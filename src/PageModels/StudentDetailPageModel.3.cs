@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.EntityFrameworkCore;
 using SchoolUI.Data.Entities;
 using SchoolUI.Models;
-using SchoolUI.Services;
 using SchoolUI.Utilities;
 using System;
 using System.Collections.Generic;
@@ -650,15 +649,15 @@ namespace SchoolUI.PageModels
             // Start background Task
             var studentClasses = await Task.Run(async () =>
             {
-                // Matching is by student Id alone; a placement whose StudentId reference is null
-                // is skipped rather than throwing.
+                // Matching is by student Id alone; a placement whose StudentId is null is never
+                // matched.
                 var studentId = students.Id;
 
                 var result = AppCache.StudentClasses;
 
                 return new ObservableCollection<StudentClassModel>(
                     result
-                        .Where(g => g.StudentId?.Id == studentId)
+                        .Where(g => g.StudentId == studentId)
                         .Select(item => new StudentClassModel(item))
                 );
             });

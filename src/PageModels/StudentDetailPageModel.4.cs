@@ -260,181 +260,36 @@ namespace SchoolUI.PageModels
         }
 
         /// <summary>
-        /// This builds the student's assessment results from cached tables by joining assessment,
-        /// subject, enrolment, category, subject and assessment name.
+        /// This lists the student's exam results from the cache. Archived results are left out
+        /// unless IncludeArchived is set.
         /// </summary>
         private async Task ResultsAsync(StudentModel student)
         {
-            // The cache loading and joins run on a thread-pool thread. The assignment to
-            // StudentResults happens after the await, back on the calling context, so bound
-            // collections change on the UI thread.
-            ObservableCollection<StudentResultModel> results = await Task.Run(async () =>
-            {
-                var schoolId = await UserDataHelper.GetSchoolIdAsync();
-                // School-scoped tables are keyed by SchoolId and Id. Shared lookup tables further
-                // down use global keys instead.
-                var schoolassessments = await BackgroundDbPopulateHelper.EnsureAsync<SchoolAssessment>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-
-                var studentSubjects = await BackgroundDbPopulateHelper.EnsureAsync<StudentSubject>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-
-                var studentClasses = await BackgroundDbPopulateHelper.EnsureAsync<StudentClass>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-
-                var subjectCategories = await BackgroundDbPopulateHelper.EnsureAsync<SubjectCategory>(
-                    requiredGlobalKeys: new[] { "SubjectCategory","Id" }
-                );
-
-                var subjectMains = await BackgroundDbPopulateHelper.EnsureAsync<SubjectMain>(
-                    requiredGlobalKeys: new[] { "Subject_Main","Id" }
-                );
-
-                var assessments = await BackgroundDbPopulateHelper.EnsureAsync<Assessment>(
-                    requiredGlobalKeys: new[] { "Assessment","Id" }
-                );
-
-                // These are inner joins, so an assessment is left out when any linked row (subject
-                // enrolment, class enrolment, category, subject or assessment type) is absent from
-                // the cache.
-                var query = from assessment in schoolassessments
-                            join studentSubject in studentSubjects on assessment.StudentSubjectId equals studentSubject.Id
-                            join studentClass in studentClasses on studentSubject.StudentClassId equals studentClass.Id
-                            join subjectCategory in subjectCategories on assessment.SubjectCategoryId equals subjectCategory.Id
-                            join subject in subjectMains on subjectCategory.SubjectId equals subject.Id
-                            join assess in assessments on assessment.AssessmentId equals assess.Id
-                            where studentSubject.StudentId == student.Id &&
-                            assessment.IsArchived == false
-
-                            select new StudentResultModel
-                            {
-                                // Archived assessments are filtered out above, so IsArchived is
-                                // always false here and ArchiveIcon and ArchiveColor always take
-                                // their second branch.
-                                Id = assessment.Id,
-                                StudentClassId = studentClass.Id,
-                                SubjectId = studentSubject.SubjectId,
-                                AssessmentId = assessment.AssessmentId,
-                                YearId = studentClass.YearId,
-                                TermId = studentClass.TermId,
-                                TermName = studentClass.Term.Name,
-                                SubjectCategoryId = assessment.SubjectCategoryId,
-                                Class = studentClass.Class.Name,
-                                YearName = studentClass.Year.Year,
-                                Fullname = student.Fullname,
-                                Subject = subject.Name,
-                                SubjectCategory = subjectCategory.Name,
-                                Category = subjectCategory.Category.Name,
-                                Weight = subjectCategory.Category.Weight,
-                                IsArchived = assessment.IsArchived,
-                                Assessment = assess.Name,
-                                ArchiveIcon = assessment.IsArchived ? "\uf06e" : "\uf070",
-                                ArchiveColor = assessment.IsArchived ? "LightSeaGreen" : "IndianRed",
-                                Result = assessment.Result,
-                                TeacherId = subjectCategory.TeacherId,
-                                OutOf = assessment.OutOf,
-                                Stream = studentClass.Stream,
-                                SubjectType =  subject.Type
-                            };
-                // The query is materialised inside the background task, so no deferred enumeration
-                // reaches the UI thread.
-                return new ObservableCollection<StudentResultModel>(query.ToList());
-            });
+            // The filter runs on a thread-pool thread; StudentResults is assigned after the await, back
+            // on the calling context, so bound collections change on the UI thread.
+            ObservableCollection<StudentResultModel> results = await Task.Run(() =>
+                new ObservableCollection<StudentResultModel>(
+                    AppCache.StudentResults
+                        .Where(x => x.StudentId == student.Id && (IncludeArchived || x.IsArchived?.ToLower() != "yes"))
+                        .Select(x => new StudentResultModel(x))));
 
             StudentResults = results;
         }
 
 
         /// <summary>
-        /// This builds the student's lesson attendance. Rows need a matching subject enrolment,
-        /// class enrolment, subject, lesson day, week, lesson type and teacher, or the inner joins
-        /// drop them.
+        /// This lists the student's attendance records from the cache. Archived records are left
+        /// out unless IncludeArchived is set.
         /// </summary>
         private async Task AttendanceAsync(StudentModel student)
         {
-            ObservableCollection<StudentAttendanceModel> results = await Task.Run(async () =>
-            {
-                var schoolId = await UserDataHelper.GetSchoolIdAsync();
-                var schoolLessons = await BackgroundDbPopulateHelper.EnsureAsync<SchoolLesson>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-
-                var studentSubjects = await BackgroundDbPopulateHelper.EnsureAsync<StudentSubject>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-
-                var studentClasses = await BackgroundDbPopulateHelper.EnsureAsync<StudentClass>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-
-                var lessons = await BackgroundDbPopulateHelper.EnsureAsync<Lesson>(
-                    requiredGlobalKeys: new[] { "Lesson","Id" }
-                );
-
-                var lessonTypes = await BackgroundDbPopulateHelper.EnsureAsync<LessonType>(
-                    requiredGlobalKeys: new[] { "LessonType","Id" }
-                );
-
-                var lessonweeks = await BackgroundDbPopulateHelper.EnsureAsync<LessonWeek>(
-                    requiredGlobalKeys: new[] { "LessonWeek","Id" }
-                );
-
-                var teachers = await BackgroundDbPopulateHelper.EnsureAsync<Teacher>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-
-                var subjectMains = await BackgroundDbPopulateHelper.EnsureAsync<SubjectMain>(
-                    requiredGlobalKeys: new[] { "Subject_Main","Id" }
-                );
-
-                var query = from attendance in schoolLessons
-                            join StudentSubject in studentSubjects on attendance.StudentSubjectId equals StudentSubject.Id
-                            join studentClass in studentClasses on StudentSubject.StudentClassId equals studentClass.Id
-                            join subject in subjectMains on StudentSubject.SubjectId equals subject.Id
-                            join lessonDay in lessons on attendance.LessonId equals lessonDay.Id
-                            join lessonWeek in lessonweeks on attendance.LessonWeekId equals lessonWeek.Id
-                            join lessonType in lessonTypes on attendance.LessonTypeId equals lessonType.Id
-                            join teacher in teachers on attendance.TeacherId equals teacher.Id
-
-                            where StudentSubject.StudentId == student.Id && attendance.IsArchived == false
-                            select new StudentAttendanceModel
-                            {
-                                // LessonDate is formatted as two-digit day, two-digit month and
-                                // four-digit year, separated by hyphens. It is text, so sorting it
-                                // does not give date order.
-                                Id = attendance.Id,
-                                LessonWeekId = attendance.LessonWeekId,
-                                LessonTitle = lessonType.Name + ": " + subject.Name + " - " + student.Surname,
-                                DayTitle = lessonWeek.Name + " (" + lessonDay.Day + ") - [" + lessonWeek.Term?.Year?.Year + " " + lessonWeek.Term?.Name + "]",
-                                LessonWeek = lessonWeek.Name + " (" + lessonDay.Day + ") " + attendance.LessonDate.ToString(@"dd-MM-yyyy"),
-                                LessonDay = lessonDay.Day,
-                                LessonType = lessonType.Name,
-                                LessonDate = attendance.LessonDate.ToString(@"dd-MM-yyyy"),
-                                StartAt = attendance.StartAt,
-                                EndAt = attendance.EndAt,
-
-                                RemarkDescription = attendance.Remark?.DescriptionLong ?? "",
-                                RemarkName = attendance.Remark?.Name ?? "",
-                                RemarkIcon = attendance.Remark?.Icon ?? "",
-                                RemarkColor = attendance.Remark?.IconColor ?? "",
-
-                                OutcomeName = attendance.Outcome?.Name ?? "",
-                                OutcomeIcon = attendance.Outcome?.Icon ?? "",
-                                OutcomeColor = attendance.Outcome?.IconColor ?? "",
-
-                                SubjectTitle = subject.Name + " (" + studentClass?.Class?.Name + "-" + studentClass?.Stream + " " + studentClass?.Year?.Year + " " + studentClass?.Term?.Name + ")",
-                                TeacherInfo = teacher.Fullname + " " + teacher.Surname,
-                                HasOutcome = attendance.OutcomeId != null,
-                                StudentClassInfo = " [" + studentClass?.Class?.Name + "-" + studentClass?.Stream + " " + studentClass?.Year?.Year + " " + studentClass?.Term?.Name + "]",
-                                ArchiveIcon = attendance.IsArchived ? "\uf06e" : "\uf070",
-                                ArchiveColor = attendance.IsArchived ? "LightSeaGreen" : "IndianRed"
-                            };
-                // The list is materialised on the background thread before being handed back.
-                return new ObservableCollection<StudentAttendanceModel>(query.ToList());
-            });
+            // The filter runs on a thread-pool thread; StudentAttendances is assigned after the await, back
+            // on the calling context, so bound collections change on the UI thread.
+            ObservableCollection<StudentAttendanceModel> results = await Task.Run(() =>
+                new ObservableCollection<StudentAttendanceModel>(
+                    AppCache.StudentAttendance
+                        .Where(x => x.StudentId == student.Id && (IncludeArchived || x.IsArchived?.ToLower() != "yes"))
+                        .Select(x => new StudentAttendanceModel(x))));
 
             StudentAttendances = results;
         }
@@ -460,64 +315,18 @@ namespace SchoolUI.PageModels
         }
 
         /// <summary>
-        /// This builds one row per exit-slip student entry that has a room movement. The slip
-        /// creator and the person who signed the movement come from separate user joins.
+        /// This lists the student's exit permissions from the cache. Archived ones are left out
+        /// unless IncludeArchived is set.
         /// </summary>
         private async Task ExitSlipsAsync(StudentModel student)
         {
-            ObservableCollection<ExitSlipModel> results = await Task.Run(async () =>
-            {
-                var exitSlips = await BackgroundDbPopulateHelper.EnsureAsync<ExitSlip>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-                var users = await BackgroundDbPopulateHelper.EnsureAsync<User>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-                var bannedLocationss = await BackgroundDbPopulateHelper.EnsureAsync<BannedLocation>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-                var exitSlipStudents = await BackgroundDbPopulateHelper.EnsureAsync<ExitSlipStudent>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-                var roomMovements = await BackgroundDbPopulateHelper.EnsureAsync<RoomMovement>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-                var users2 = await BackgroundDbPopulateHelper.EnsureAsync<User>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-
-                var query = from exitSlip in exitSlips
-                            join user in users on exitSlip.CreatedById equals user.Id
-                            join bannedLocations in bannedLocationss on exitSlip.BannedLocationId equals bannedLocations.Id
-                            join exitSlipStudent in exitSlipStudents on exitSlip.Id equals exitSlipStudent.ExitSlipId
-                            join roomMovement in roomMovements on exitSlipStudent.RoomMovementId equals roomMovement.Id
-                            join user2 in users2 on roomMovement.MovedById equals user2.Id
-
-                            where exitSlipStudent.StudentId == student.Id && exitSlip.IsArchived == false
-
-                            select new ExitSlipModel
-                            {
-
-                                // Id takes the room movement id, not the exit slip id, so it
-                                // always equals RoomMovementId. Two movements under one slip give
-                                // two rows.
-                                Id = roomMovement.Id,
-                                ExitSlipDescription = bannedLocations.AdditionalNotes,
-                                ExitSlipTitle = bannedLocations.SubjectMain.Name + ": " + bannedLocations.SubjectMain.Grade + "-" + bannedLocations.SubjectMain.Class + " " + bannedLocations.SubjectMain.Stream + " [" + bannedLocations.Term.Year.Year + ": " + bannedLocations.Term.Name + ": " + bannedLocations.Term.TermCode + "]",
-                                CreatedByName = user.Fullname + " " + user.Surname + " (" + user.Position.Name + ")",
-                                ArchiveIcon = exitSlip.IsArchived ? "\uf06e" : "\uf070",
-                                ArchiveColor = exitSlip.IsArchived ? "LightSeaGreen" : "IndianRed",
-                                Status = exitSlip.Status,
-                                ExitSlipStudentId = exitSlipStudent.Id,
-                                RoomMovementId = roomMovement.Id,
-                                SignedBy = user2.Fullname + " " + user2.Surname + " " + user2.Otherame,
-                                DateSigned = roomMovement.MovementTime,
-                                Reason = roomMovement.Reason,
-                                ReturnSchedule = roomMovement.ReturnScheduleTime,
-                                ExitSlipTime = exitSlip.DateCreated + " -- " + roomMovement.ReturnScheduleTime
-                            };
-                return new ObservableCollection<ExitSlipModel>(query.ToList());
-            });
+            // The filter runs on a thread-pool thread; ExitSlips is assigned after the await, back
+            // on the calling context, so bound collections change on the UI thread.
+            ObservableCollection<ExitSlipModel> results = await Task.Run(() =>
+                new ObservableCollection<ExitSlipModel>(
+                    AppCache.SchoolPasses
+                        .Where(x => x.StudentId == student.Id && (IncludeArchived || x.IsArchived?.ToLower() != "yes"))
+                        .Select(x => new ExitSlipModel(x))));
 
             ExitSlips = results;
         }
@@ -541,157 +350,52 @@ namespace SchoolUI.PageModels
         }
 
         /// <summary>
-        /// This builds health visits for the student. Visits whose creator, term or year is absent
-        /// from the cache are dropped by the inner joins.
+        /// This lists the student's health reports from the cache. Archived ones are left out
+        /// unless IncludeArchived is set.
         /// </summary>
         private async Task HealthcaresAsync(StudentModel student)
         {
-            ObservableCollection<HealthcareModel> results = await Task.Run(async () =>
-            {
-                var healthcares = await BackgroundDbPopulateHelper.EnsureAsync<Healthcare>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-                var users = await BackgroundDbPopulateHelper.EnsureAsync<User>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-                var terms = await BackgroundDbPopulateHelper.EnsureAsync<Term>(
-                    requiredGlobalKeys: new[] { "Term","Id"}
-                );
-                var years = await BackgroundDbPopulateHelper.EnsureAsync<Year>(
-                    requiredGlobalKeys: new[] { "SchoolTimeline","Id"}
-                );
-
-                var query = from healthcare in healthcares
-                            join user in users on healthcare.CreatedById equals user.Id
-                            join term in terms on healthcare.TermId equals term.Id
-                            join year in years on healthcare.YearId equals year.Id
-                            where healthcare.StudentId == student.Id && healthcare.IsArchived == false
-                            select new HealthcareModel
-                            {
-                                // The viewed-by and recorded-by names all come from the single
-                                // creator join, so they are always the same person.
-                                Id = healthcare.Id,
-                                YearId = healthcare.YearId,
-                                TermId = healthcare.TermId,
-                                DateReported = healthcare.DateReported,
-                                Symptoms = healthcare.Symptoms,
-                                PaymentStatus = healthcare.PaymentStatus,
-                                AmountPaid = healthcare.AmountPaid,
-                                OtherDetails = healthcare.OtherDetails,
-                                SentHome = healthcare.SentHome,
-                                UpdateNextOfKin = healthcare.UpdateNextOfKin,
-                                Result = healthcare.Result,
-                                ResultExplanation = healthcare.ResultExplanation,
-                                FollowUpCategory = healthcare.FollowUpCategory,
-                                Prescriptions = healthcare.Prescriptions,
-                                Complications = healthcare.Complications,
-                                MedicalAid = healthcare.MedicalAid,
-                                YearName = year.Year ?? "N/A",
-                                TermName = term.Name ?? "N/A",
-                                Title = healthcare.DateReported.ToString(@"dd-MM-yyyy") + ": " + healthcare.Symptoms + " (" + healthcare.PaymentStatus + ")",
-                                Caption = student.Fullname + " " + student.Surname + " (" + healthcare.Result + ") - [" + term.Name + ", " + year.Year + "]",
-                                ArchiveIcon = healthcare.IsArchived ? "\uf06e" : "\uf070",
-                                ArchiveColor = healthcare.IsArchived ? "LightSeaGreen" : "IndianRed",
-                                ViewedStudentAction = healthcare.ViewedStudentAction,
-                                ViewedStudentByName = user.Fullname + " " + user.Surname,
-                                ViewedNOKAction = healthcare.ViewedNOKAction,
-                                ViewedNOKByName = user.Fullname + " " + user.Surname,
-                                RecordedByName = user.Fullname + " " + user.Surname
-                            };
-                return new ObservableCollection<HealthcareModel>(query.ToList());
-            });
+            // The filter runs on a thread-pool thread; Healthcares is assigned after the await, back
+            // on the calling context, so bound collections change on the UI thread.
+            ObservableCollection<HealthcareModel> results = await Task.Run(() =>
+                new ObservableCollection<HealthcareModel>(
+                    AppCache.HealthReports
+                        .Where(x => x.StudentId == student.Id && (IncludeArchived || x.IsArchived?.ToLower() != "yes"))
+                        .Select(x => new HealthcareModel(x))));
 
             Healthcares = results;
         }
 
         /// <summary>
-        /// This builds transport assignments. Archived ones are excluded, so the archive icon and
-        /// colour always take their second branch.
+        /// This lists the student's transport assignments from the cache. Archived ones are left
+        /// out unless IncludeArchived is set.
         /// </summary>
         private async Task StudentTransportAsync(StudentModel student)
         {
-            ObservableCollection<StudentTransportModel> results = await Task.Run(async () =>
-            {
-                var studentTransports = await BackgroundDbPopulateHelper.EnsureAsync<StudentTransport>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-                var transportRoutes = await BackgroundDbPopulateHelper.EnsureAsync<TransportRoute>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-
-                var query = from studentTransport in studentTransports
-                            join transportRoute in transportRoutes on studentTransport.TransportRouteId equals transportRoute.Id
-                            where studentTransport.StudentId == student.Id && studentTransport.IsArchived == false
-                            select new StudentTransportModel
-                            {
-                                Id = studentTransport.Id,
-                                TransportRouteId = studentTransport.TransportRouteId,
-                                TransportRouteName = transportRoute.Name,
-                                PaymentStatus = studentTransport.PaymentStatus,
-                                OtherDetails = studentTransport.OtherDetails,
-                                IsArchived = studentTransport.IsArchived,
-                                ArchiveIcon = studentTransport.IsArchived ? "\uf06e" : "\uf070",
-                                ArchiveColor = studentTransport.IsArchived ? "LightSeaGreen" : "IndianRed",
-                            };
-                return new ObservableCollection<StudentTransportModel>(query.ToList());
-            });
+            // The filter runs on a thread-pool thread; StudentTransports is assigned after the await, back
+            // on the calling context, so bound collections change on the UI thread.
+            ObservableCollection<StudentTransportModel> results = await Task.Run(() =>
+                new ObservableCollection<StudentTransportModel>(
+                    AppCache.StudentTransports
+                        .Where(x => x.StudentId == student.Id && (IncludeArchived || x.IsArchived?.ToLower() != "yes"))
+                        .Select(x => new StudentTransportModel(x))));
 
             StudentTransports = results;
         }
 
         /// <summary>
-        /// This builds guardian links. Archived links are not filtered out, so both archive icon
-        /// states can appear here.
+        /// This lists the student's guardian links from the cache. Archived links are not filtered
+        /// out, so both archive states can appear here.
         /// </summary>
         private async Task GuardiansAsync(StudentModel student)
         {
-            ObservableCollection<GuardianModel> results = await Task.Run(async () =>
-            {
-                const string key = "SchemaInfo";
-                // The latest schema timestamp is passed as the dependent value for the guardian
-                // load, tying that load to the newest SchemaInfo entry in the local cache.
-                var localTimeline = await DbContextExtensions.GetAllFlatAsync<SchemaInfo>(key);
-
-                var latestServerUpdate = localTimeline
-                    .Select(t => t.CreatedOnUtc)
-                    .Max();
-
-                var guardians = await BackgroundDbPopulateHelper.DependentEnsureAsync<Guardian>(
-                    requiredGlobalKeys: new[] { "Guardian","Id" },
-                    uniqueProperties: new[] { "SchoolId","Id" },
-                    dependentProperty: key,
-                    dependentValue: latestServerUpdate.ToString()
-                );
-
-                var parents = await BackgroundDbPopulateHelper.EnsureAsync<Parent>(
-                    uniqueProperties: new[] { "SchoolId","Id" }
-                );
-
-                var guardianTypes = await BackgroundDbPopulateHelper.EnsureAsync<GuardianType>(
-                    requiredGlobalKeys: new[] { "GuardianType","Id"}
-                );
-
-                // A guardian is listed only when both its parent and its guardian type are in the
-                // cache.
-                var query = from guardian in guardians
-                            join parent in parents on guardian.ParentId equals parent.Id
-                            join guardianType in guardianTypes on guardian.GuardianTypeId equals guardianType.Id
-                            where guardian.StudentId == student.Id
-                            select new GuardianModel
-                            {
-                                StudentId = guardian.StudentId,
-                                Id = guardian.Id,
-                                DateAdded = guardian.DateAdded,
-                                ParentId = parent.Id,
-                                RelationshipId = guardianType.Id,
-                                Parent = parent.Fullname + " " + parent.Surname + " " + parent.Otherame + " (" + parent.Email + ")",
-                                Relationship = guardianType.Name + " relationship",
-                                Status = guardian.Status,
-                                ArchiveIcon = guardian.IsArchived ? "\uf06e" : "\uf070",
-                                ArchiveColor = guardian.IsArchived ? "LightSeaGreen" : "IndianRed"
-                            };
-                return new ObservableCollection<GuardianModel>(query.ToList());
-            });
+            // The filter runs on a thread-pool thread; Guardians is assigned after the await, back
+            // on the calling context, so bound collections change on the UI thread.
+            ObservableCollection<GuardianModel> results = await Task.Run(() =>
+                new ObservableCollection<GuardianModel>(
+                    AppCache.Guardians
+                        .Where(x => x.StudentId == student.Id)
+                        .Select(x => new GuardianModel(x))));
 
             Guardians = results;
         }

@@ -19,24 +19,6 @@ namespace SchoolUI.PageModels
         [ObservableProperty]
         private ObservableCollection<StreamModel>? streams_;
 
-        [ObservableProperty]
-        private ObservableCollection<SchoolYearModel>? schoolYears;
-
-        [ObservableProperty]
-        private SchoolYearModel? selectedYear;
-
-        [ObservableProperty]
-        private SchoolYearModel? selectedAddFormYear;
-
-        [ObservableProperty]
-        private SchoolYearModel? selectedTuitionAddFormYear;
-
-        [ObservableProperty]
-        private SchoolYearModel? selectedClassAddFormYear;
-
-        [ObservableProperty]
-        private ObservableCollection<SchoolTermModel>? schoolTerms;
-
         [RelayCommand]
         private void ToggleStudentDetails()
         {
@@ -353,7 +335,7 @@ namespace SchoolUI.PageModels
                 case GuardianModel guardian:
                     var guardian_identity = guardian.ParentId;
                     guardian.EditParent = Parents?
-                        .FirstOrDefault(y => y.Guardian_identity == guardian_identity!);
+                        .FirstOrDefault(y => y.Id == guardian_identity!);
 
                     var guardian_tp = guardian.RelationshipId;
                     guardian.EditGtype = GuardianTypes?

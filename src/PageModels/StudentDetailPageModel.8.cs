@@ -14,36 +14,6 @@ namespace SchoolUI.PageModels;
 
 public partial class StudentDetailPageModel : ObservableObject
 {
-    [ObservableProperty]
-    bool isUpdatesFormVisible;
-
-    [ObservableProperty]
-    bool isGradeUpdateFormVisible;
-
-    [ObservableProperty]
-    bool isTuitionUpdateFormVisible;
-
-    [ObservableProperty]
-    bool isClassUpdateFormVisible;
-
-    [ObservableProperty]
-    bool isGuardianUpdateFormVisible;
-
-    [ObservableProperty]
-    bool isStudentDetailsVisible;
-
-    [ObservableProperty]
-    StudentGradeModel? selectedDetailGrade;
-
-    [ObservableProperty]
-    StudentTuitionModel? selectedDetailTuition;
-
-    [ObservableProperty]
-    StudentClassModel? selectedDetailClass;
-
-    [ObservableProperty]
-    GuardianModel? selectedDetailGuardian;
-
     [RelayCommand]
     async Task Refresh()
     {
@@ -92,41 +62,6 @@ public partial class StudentDetailPageModel : ObservableObject
         IsClassUpdateFormVisible = !IsClassUpdateFormVisible;
     }
 
-    /// <summary>
-    /// These handlers are called when the bound selection changes. The tuition list is filtered
-    /// again for the new year, term or grade. The filter call is not awaited, so the setter returns
-    /// before filtering finishes.
-    /// </summary>
-    partial void OnSelectedTuitionAddFormYearChanged(SchoolYearModel value)
-    {
-        FilterTuitionsAsync();
-    }
-
-    partial void OnSelectedTuitionAddFormTermChanged(SchoolTermModel value)
-    {
-        FilterTuitionsAsync();
-    }
-
-    /// <summary>
-    /// Picking a tuition form only updates the amounts, not the list.
-    /// </summary>
-    partial void OnSelectedTuitionAddFormChanged(TuitionModel value)
-    {
-        FilterTuitionsAmount();
-    }
-
-    partial void OnSelectedTuitionAddFormGradeChanged(StudentGradeModel value)
-    {
-        FilterTuitionsAsync();
-    }
-    /// <summary>
-    /// Changing the class form's level reloads the school classes offered for that level.
-    /// </summary>
-    partial void OnSelectedAddClassFormLevelChanged(StudentGradeModel value)
-    {
-        FilterSchoolClassesAsync();
-    }
-
     [RelayCommand]
     async Task ToggleGradeEdit(StudentGradeModel item)
     {
@@ -150,15 +85,6 @@ public partial class StudentDetailPageModel : ObservableObject
 
         item.IsUpdateEditVisible = true;
     }
-    /// <summary>
-    /// IsCurrentGradeString is derived from IsCurrentGrade and has no change event of its own, so
-    /// one is raised here to refresh its bindings.
-    /// </summary>
-    partial void OnIsCurrentGradeChanged(bool value)
-    {
-        OnPropertyChanged(nameof(IsCurrentGradeString));
-    }
-
 
     [RelayCommand]
     async Task AddGradeData()
@@ -621,35 +547,6 @@ public partial class StudentDetailPageModel : ObservableObject
             }
             await LoadTuitionData();
             await LoadDeleteTuitionData();
-        }
-    }
-
-    partial void OnTuitionAmountPaidChanged(int? value)
-    {
-        // If TotalAmount is missing or not a whole number, TryParse leaves totalAmount at 0, so
-        // any positive payment is clamped to 0.
-        int.TryParse(SelectedTuitionAddForm?.TotalAmount, out int totalAmount);
-        if ((value ?? 0) > totalAmount)
-        {
-            // Setting the property here runs this handler again with value equal to totalAmount.
-            // That pass takes the else branch and sets the balance to totalAmount - totalAmount =
-            // 0, so the two branches agree.
-            TuitionAmountPaid = totalAmount;
-            TuitionAmountBal = 0;
-
-            // Dispatcher.Invoke shows the warning on the UI thread, whichever thread raised the
-            // change.
-            Application.Current.Dispatcher.Invoke(() =>
-            {
-                MessageBox.Show($"Can’t pay more than {totalAmount}", "Oops", MessageBoxButton.OK, MessageBoxImage.Warning);
-            });
-        }
-        else
-        {
-            // Balance is the form total minus the amount paid, with null counted as 0. For
-            // example, total 5000 and paid 3000 give a balance of 2000. Paid 6000 is clamped to
-            // 5000 with a balance of 0.
-            TuitionAmountBal = totalAmount - (value ?? 0);
         }
     }
 

@@ -27,31 +27,6 @@ using TextBox = System.Windows.Controls.TextBox;
 namespace SchoolUI.PageModels;
 
 public partial class StudentDetailPageModel : ObservableObject {
-    public StudentDetailPageModel() {}
-
-    public string _module = "Students Module";
-
-    [ObservableProperty]
-    private bool isActiveGuardian = true;
-
-    [ObservableProperty]
-    private string studentImageButtonText = "Select Image";
-
-    [ObservableProperty]
-    private Color studentImageButtonColor = Colors.Gray;
-
-    [ObservableProperty]
-    private bool isScreenBusy = true;
-
-    [ObservableProperty]
-    private string classStatus = "Active";
-
-    [ObservableProperty]
-    private bool isVisible = true;
-
-    [ObservableProperty]
-    private bool isRefreshVisible = true;
-
     [RelayCommand]
     private async Task ArchiveGuardianData(GuardianModel guardian) {
         // Archiving only sets the soft-delete flag; the row stays in the database and can be

@@ -4,23 +4,46 @@ using Microsoft.EntityFrameworkCore;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
 using SchoolUI.Models;
-using SchoolUI.Services;
 using SchoolUI.Utilities;
-using SchoolUI.Views;
 using System;
 using System.Collections.ObjectModel;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 namespace SchoolUI.PageModels
 {
     public partial class StudentDetailPageModel : ObservableObject
     {
+        public StudentDetailPageModel() {}
+
+        public string _module = "Students Module";
+
+        [ObservableProperty]
+        private bool isActiveGuardian = true;
+
+        [ObservableProperty]
+        private string studentImageButtonText = "Select Image";
+
+        [ObservableProperty]
+        private Color studentImageButtonColor = Colors.Gray;
+
+        [ObservableProperty]
+        private bool isScreenBusy = true;
+
+        [ObservableProperty]
+        private string classStatus = "Active";
+
+        [ObservableProperty]
+        private bool isVisible = true;
+
+        [ObservableProperty]
+        private bool isRefreshVisible = true;
+
         /// <summary>
-        /// Reads "No" only when IsCurrentGrade is false and "Yes" otherwise. No change notification
-        /// is raised for this property, so bindings to it do not update when IsCurrentGrade
-        /// changes.
+        /// Reads "No" only when IsCurrentGrade is false and "Yes" otherwise. Its change
+        /// notification is raised by OnIsCurrentGradeChanged.
         /// </summary>
         public string IsCurrentGradeString => IsCurrentGrade == false ? "No" : "Yes";
         // ----------------- PROPERTIES -----------------
@@ -144,6 +167,11 @@ namespace SchoolUI.PageModels
         [ObservableProperty]
         private ObservableCollection<GuardianModel> guardians;
 
+        /// <summary>
+        /// The toolkit turns each field into a public property with its first letter capitalized,
+        /// such as Parents or SelectedParent. Bindings must use those names, and only setting the
+        /// property, not the field, raises change notification.
+        /// </summary>
         [ObservableProperty]
         private ObservableCollection<ParentModel> parents;
 
@@ -222,6 +250,9 @@ namespace SchoolUI.PageModels
         private string searchText;
 
 
+        /// <summary>
+        /// Nullable so that paid and balance can be blank, which is different from zero.
+        /// </summary>
         [ObservableProperty]
         private int? tuitionAmountPaid;
 
@@ -367,6 +398,79 @@ namespace SchoolUI.PageModels
             await Task.WhenAll(
                     LoadCrucialAsync()
                 );
+        }
+
+        /// <summary>
+        /// These handlers are called when the bound selection changes. The tuition list is filtered
+        /// again for the new year, term or grade. The filter call is not awaited, so the setter returns
+        /// before filtering finishes.
+        /// </summary>
+        partial void OnSelectedTuitionAddFormYearChanged(SchoolYearModel value)
+        {
+            FilterTuitionsAsync();
+        }
+
+        partial void OnSelectedTuitionAddFormTermChanged(SchoolTermModel value)
+        {
+            FilterTuitionsAsync();
+        }
+
+        /// <summary>
+        /// Picking a tuition form only updates the amounts, not the list.
+        /// </summary>
+        partial void OnSelectedTuitionAddFormChanged(TuitionModel value)
+        {
+            FilterTuitionsAmount();
+        }
+
+        partial void OnSelectedTuitionAddFormGradeChanged(StudentGradeModel value)
+        {
+            FilterTuitionsAsync();
+        }
+        /// <summary>
+        /// Changing the class form's level reloads the school classes offered for that level.
+        /// </summary>
+        partial void OnSelectedAddClassFormLevelChanged(StudentGradeModel value)
+        {
+            FilterSchoolClassesAsync();
+        }
+
+        /// <summary>
+        /// IsCurrentGradeString is derived from IsCurrentGrade and has no change event of its own, so
+        /// one is raised here to refresh its bindings.
+        /// </summary>
+        partial void OnIsCurrentGradeChanged(bool value)
+        {
+            OnPropertyChanged(nameof(IsCurrentGradeString));
+        }
+
+        partial void OnTuitionAmountPaidChanged(int? value)
+        {
+            // If TotalAmount is missing or not a whole number, TryParse leaves totalAmount at 0, so
+            // any positive payment is clamped to 0.
+            int.TryParse(SelectedTuitionAddForm?.TotalAmount, out int totalAmount);
+            if ((value ?? 0) > totalAmount)
+            {
+                // Setting the property here runs this handler again with value equal to totalAmount.
+                // That pass takes the else branch and sets the balance to totalAmount - totalAmount =
+                // 0, so the two branches agree.
+                TuitionAmountPaid = totalAmount;
+                TuitionAmountBal = 0;
+
+                // Dispatcher.Invoke shows the warning on the UI thread, whichever thread raised the
+                // change.
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    MessageBox.Show($"Can’t pay more than {totalAmount}", "Oops", MessageBoxButton.OK, MessageBoxImage.Warning);
+                });
+            }
+            else
+            {
+                // Balance is the form total minus the amount paid, with null counted as 0. For
+                // example, total 5000 and paid 3000 give a balance of 2000. Paid 6000 is clamped to
+                // 5000 with a balance of 0.
+                TuitionAmountBal = totalAmount - (value ?? 0);
+            }
         }
     }
 }

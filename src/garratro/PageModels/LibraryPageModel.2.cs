@@ -8,12 +8,10 @@ using System.Windows.Media;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.EntityFrameworkCore;
-using SchoolUI.Couch;
 using SchoolUI.Data;
 using SchoolUI.Data.Entities;
 using SchoolUI.Models;
 using SchoolUI.Utilities;
-using garratro.Couch;
 
 namespace garratro.PageModels
 {
@@ -31,8 +29,8 @@ namespace garratro.PageModels
             var matchingItem = Books.FirstOrDefault(b => b.Id == bookId);
             if (matchingItem != null)
             {
-                matchingItem.IsEditing = Constants.VisibilityOptions.Visible;
-                matchingItem.IsFormOn = Constants.VisibilityOptions.Collapsed;
+                matchingItem.IsEditing = "Visible";
+                matchingItem.IsFormOn = "Collapsed";
             }
             return matchingItem;
         }
@@ -72,7 +70,7 @@ namespace garratro.PageModels
                     return;
                 }
                 var result = await ApiDataSaveHelper.SaveAndSyncAsync(
-                    entityData: new { SchoolId = schoolId.Value, Title, Author, Copies, PubYear, Isbn, Image },
+                    data: new { SchoolId = schoolId.Value, Title, Author, Copies, PubYear, Isbn, Image },
                     endpoint: "books",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
@@ -134,12 +132,12 @@ namespace garratro.PageModels
                     return;
                 }
                 var result = await ApiDataArchiveHelper.ArchiveAndSyncAsync(
-                                    entityData: new { Model = "Book" },
+                                    data: new { Model = "Book" },
                                     archiveEndpoint: "archive-data",
-                                    syncEndpoint: "books",
+                                    entityEndpoint: "books",
                                     apiKey: apiKey,
                                     schoolId: schoolId.Value,
-                                    entityId: entityId,
+                                    objectId: entityId,
                                     module: _module
                                 );
                 if (result.Success && result.DataJson != null)
@@ -187,12 +185,12 @@ namespace garratro.PageModels
                     return;
                 }
                 var result = await ApiDataRecoveryHelper.UnarchiveAndSyncAsync(
-                    entityData: new { Model = "Book" },
-                    unarchiveEndpoint: "recover-data",
-                    syncEndpoint: "books",
+                    data: new { Model = "Book" },
+                    recoveryEndpoint: "recover-data",
+                    entityEndpoint: "books",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    entityId: entityId,
+                    objectId: entityId,
                     module: _module
                 );
                 if (result.Success && result.DataJson != null)
@@ -243,12 +241,12 @@ namespace garratro.PageModels
                     return;
                 }
                 var result = await ApiDataDeletionHelper.DeleteAndSyncAsync(
-                                    entityData: new { Model = "Book" },
+                                    data: new { Model = "Book" },
                                     deleteEndpoint: "delete-data",
-                                    syncEndpoint: "books",
+                                    entityEndpoint: "books",
                                     apiKey: apiKey,
                                     schoolId: schoolId.Value,
-                                    entityId: entityId,
+                                    objectId: entityId,
                                     module: _module
                                 );
                 if (result.Success && result.DataJson != null)
@@ -390,26 +388,24 @@ namespace garratro.PageModels
                 .ToList()
                 .Where(b =>
                 {
-                    // Archived view shows only rows with DeletedAt set; the normal view shows only
-                    // rows without it. No row appears in both.
-                    bool isArchivedMatch = _isBorrowArchiveView ? b.DeletedAt != null : b.DeletedAt == null;
+                    // Archived rows are hidden unless IncludeArchivedBorrow is set, the same rule
+                    // as the book list.
+                    bool isArchivedMatch = IncludeArchivedBorrow || b.IsArchived?.ToLower() != "yes";
                     if (!isArchivedMatch) return false;
                     // An empty or whitespace search matches everything. Otherwise the lower-cased,
-                    // trimmed text is matched as a substring of "Last First Mid", the student
-                    // field, either date string or the title; for example "ana" matches last name
-                    // "Santana".
+                    // trimmed text is matched as a substring of the student's names, either date
+                    // string or the title; for example "ana" matches last name "Santana".
                     bool matchesSearch =
                         string.IsNullOrWhiteSpace(searchText) ||
-                        ($"{b.LastName} {b.FirstName} {b.MidName}".ToLower().Contains(searchText) ||
-                          b.Student.ToLower().Contains(searchText ?? "") ||
-                          b.BorrowDate.ToLower().Contains(searchText ?? "") ||
+                        ($"{b.StudentNames}".ToLower().Contains(searchText) ||
+                          b.BoDate.ToLower().Contains(searchText ?? "") ||
                           b.DueDate.ToLower().Contains(searchText ?? "") ||
-                          b.Title.ToLower().Contains(searchText ?? ""));
+                          b.BookTitle.ToLower().Contains(searchText ?? ""));
                     // The year filter compares by name, not id, and treats null or the "Select"
                     // placeholder as no filter.
                     bool matchesYear =
                         (selectedYearName == "Select" || selectedYearName == null) ||
-                        (b.SchoolYear == selectedYearName);
+                        (b.Year == selectedYearName);
                     // A null term or the -1 placeholder means no term filter.
                     bool matchesTerm =
                         selectedTermId == null || selectedTermId == -1 ||
@@ -499,7 +495,7 @@ namespace garratro.PageModels
                 // any of these selections is null. Dates are sent as month/day/year strings with
                 // no leading zeros, for example 3/7/2025; a null date is sent as null.
                 var result = await ApiDataSaveHelper.SaveAndSyncAsync(
-                    entityData: new
+                    data: new
                     {
                         SchoolId = schoolId.Value,
                         YearId = AddYear!.Id,
@@ -569,12 +565,12 @@ namespace garratro.PageModels
                     return;
                 }
                 var result = await ApiDataArchiveHelper.ArchiveAndSyncAsync(
-                    entityData: new { Model = "BorrowedBook" },
+                    data: new { Model = "BorrowedBook" },
                     archiveEndpoint: "archive-data",
-                    syncEndpoint: "borrowed-books",
+                    entityEndpoint: "borrowed-books",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    entityId: entityId,
+                    objectId: entityId,
                     module: _module
                 );
                 if (result.Success && result.DataJson != null)
@@ -624,12 +620,12 @@ namespace garratro.PageModels
                     return;
                 }
                 var result = await ApiDataRecoveryHelper.UnarchiveAndSyncAsync(
-                    entityData: new { Model = "BorrowedBook" },
-                    unarchiveEndpoint: "recover-data",
-                    syncEndpoint: "borrowed-books",
+                    data: new { Model = "BorrowedBook" },
+                    recoveryEndpoint: "recover-data",
+                    entityEndpoint: "borrowed-books",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    entityId: entityId,
+                    objectId: entityId,
                     module: _module
                 );
                 if (result.Success && result.DataJson != null)

@@ -61,7 +61,7 @@ namespace garratro.PageModels
                     }
 
                     var apiResult = await ApiDataDeletionHelper.DeleteAndSyncAsync(
-                            ["BorrowedBook"],
+                            new[] { "BorrowedBook" },
                                 "delete-data",
                                     "borrowed-books",
                                         apiKey,
@@ -106,120 +106,6 @@ namespace garratro.PageModels
         #endregion
 
         #endregion Library Actions
-
-        #region Properties
-        /// <summary>
-        /// These fields are public, but the bindings use the generated PascalCase properties.
-        /// Assigning a field directly raises no change notification.
-        /// </summary>
-        [ObservableProperty]
-        public ObservableCollection<SchoolYearModel> schoolYears;
-        [ObservableProperty]
-        public SchoolYearModel addYear;
-
-        [ObservableProperty]
-        public SchoolYearModel selectedYear;
-
-        [ObservableProperty]
-        public ObservableCollection<SchoolTermModel> allSchoolTerms;
-
-        [ObservableProperty]
-        public ObservableCollection<SchoolTermModel> schoolTerms;
-
-        [ObservableProperty]
-        public ObservableCollection<SchoolTermModel> schoolTermsTwo;
-
-        [ObservableProperty]
-        public SchoolTermModel addTerm;
-
-        [ObservableProperty]
-        public SchoolTermModel selectedTerm;
-
-        [ObservableProperty]
-        public ObservableCollection<StudentModel> students;
-
-        [ObservableProperty]
-        public ObservableCollection<StudentModel> allStudents;
-
-        [ObservableProperty]
-        public StudentModel selectedStudent;
-
-        [ObservableProperty]
-        public StudentModel addStudent;
-
-        [ObservableProperty]
-        public ObservableCollection<BookModel> books;
-
-        [ObservableProperty]
-        public ObservableCollection<BookModel> allBooks;
-
-        [ObservableProperty]
-        public BookModel addBook;
-
-        [ObservableProperty]
-        public ObservableCollection<BorrowModel> borrows;
-
-        [ObservableProperty]
-        public bool isBookFormVisible = false;
-
-        [ObservableProperty]
-        public bool isBorrowFormVisible = false;
-
-
-        #region Auto CComplete Section
-
-        [ObservableProperty]
-        public Brush acolor;
-
-        [ObservableProperty]
-        public Brush bcolor;
-
-        #endregion
-
-        #region Library Section
-
-        [ObservableProperty]
-        public Brush tcolorone;
-
-        [ObservableProperty]
-        public Brush tcolortwo;
-
-        /// <summary>
-        /// On first load the borrowed-books list is shown and the books list is hidden.
-        /// </summary>
-        [ObservableProperty]
-        public bool isBooksContainerVisible = false;
-
-        [ObservableProperty]
-        public bool isBorrowedBooksContainerVisible = true;
-
-        [ObservableProperty]
-        public bool isVisible;
-
-        [ObservableProperty]
-        public bool isBusy;
-
-        [ObservableProperty]
-        public bool isFilterBusy;
-
-        [ObservableProperty]
-        public bool isScreenBusy;
-
-        [ObservableProperty]
-        public bool includeArchivedBook;
-
-        [ObservableProperty]
-        public bool includeArchivedBorrow;
-
-        [ObservableProperty]
-        public string message;
-
-        [ObservableProperty]
-        public string title;
-
-        #endregion
-
-        #endregion
 
     }
 }

@@ -20,6 +20,7 @@ namespace garratro.PageModels
         /// Every exit, including validation failures and exceptions, passes through the finally
         /// block, which restores the busy and visibility flags.
         /// </summary>
+        [RelayCommand]
         private async Task SaveEditAsync(BookModel Booknewobj)
         {
             try

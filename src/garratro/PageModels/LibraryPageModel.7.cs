@@ -24,6 +24,7 @@ namespace garratro.PageModels
         /// and rebuilds the page. Every path, including validation failures and exceptions, runs
         /// the finally block that restores the row's busy and visible state.
         /// </summary>
+        [RelayCommand]
         public async Task UpdateBookAsync(BorrowModel br)
         {
             try

@@ -11,9 +11,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using SchoolUI.Data.Entities;
 using SchoolUI.Models;
-using SchoolUI.Services;
 using SchoolUI.Utilities;
-using SchoolUI.Views;
 
 namespace garratro.PageModels
 {
@@ -402,5 +400,88 @@ namespace garratro.PageModels
         private CancellationTokenSource? _syrstFilterCts;
 
         private CancellationTokenSource? _borrowFilterCts;
+
+        /// <summary>
+        /// Each change handler below reloads only after _isInitialized is set, so assigning
+        /// starting values during setup does not start a burst of loads. The loads are not awaited,
+        /// so the handler returns before its load finishes.
+        /// </summary>
+        partial void OnAddYearChanged(SchoolYearModel value)
+        {
+            if (_isInitialized)
+            {
+                LoadAddYearTermsAsync();
+            }
+        }
+
+        /// <summary>
+        /// A new year changes both the loan list and the terms available for it, so both are
+        /// reloaded.
+        /// </summary>
+        partial void OnSelectedYearChanged(SchoolYearModel value)
+        {
+            if (_isInitialized)
+            {     
+                LoadBoBookAsync();
+                LoadSelectedYearTermsAsync();
+            }
+        }
+
+        partial void OnSelectedTermChanged(SchoolTermModel value)
+        {
+            if (_isInitialized)
+            {
+                LoadBoBookAsync();
+            }
+        }
+
+        partial void OnIncludeArchivedBookChanged(bool value)
+        {
+            if (_isInitialized)
+            {
+                LoadBooksAsync();
+            }
+        }
+
+        partial void OnIncludeArchivedBorrowChanged(bool value)
+        {
+            if (_isInitialized)
+            {
+                LoadBoBookAsync();
+            }
+        }
+
+        partial void OnSearchBooksTextChanged(string? value)
+        {
+            if (_isInitialized)
+            {
+                LoadBooksAsync();
+            }
+        }
+
+        partial void OnSearchBorrowTextChanged(string? value)
+        {
+            if (_isInitialized)
+            {
+                 LoadBoBookAsync();
+            }
+        }
+
+        /// <summary>
+        /// Unlike the other handlers, this one reloads students on every change, including during
+        /// setup.
+        /// </summary>
+        partial void OnFilterBorrowStudentChanged(string? value)
+        {
+            LoadStudentsAsync();
+        }
+
+        partial void OnFilterBooksChanged(string? value)
+        {
+            if (_isInitialized)
+            {
+                LoadFilterBooksAsync();
+            }
+        }
     }
 }
