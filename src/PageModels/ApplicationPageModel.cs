@@ -80,19 +80,19 @@ namespace SchoolUI.PageModels
 
         CancellationTokenSource? _applicationsCts;
 
-        private void OnSelectedAppStatusChanged(string value)
+        partial void OnSelectedAppStatusChanged(string value)
 		{
 			if (_isInitialized)
 				LoadApplicationsAsync();
 		}
 
-		private void OnIncludeArchivedChanged(bool value)
+		partial void OnIncludeArchivedChanged(bool value)
 		{
 			if (_isInitialized)
 				LoadApplicationsAsync();
 		}
 
-		private void OnSearchTextChanged(string value)
+		partial void OnSearchTextChanged(string value)
 		{
 			if (_isInitialized)
 				LoadApplicationsAsync();

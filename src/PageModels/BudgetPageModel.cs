@@ -429,7 +429,7 @@ public partial class BudgetPageModel : ObservableObject
 
             // === Perform full save workflow ===
             var result = await ApiDataSaveHelper.SaveAndSyncAsync(
-                values: budgetData,
+                data: budgetData,
                 endpoint: "school-budgets",
                 apiKey: apiKey,
                 schoolId: (int)schoolId,
@@ -546,11 +546,11 @@ public partial class BudgetPageModel : ObservableObject
 
             // === Perform full update workflow ===
             var result = await ApiDataUpdateHelper.UpdateAndSyncAsync(
-                values: budgetUpdateData,
+                data: budgetUpdateData,
                 endpoint: "school-budgets",
                 apiKey: apiKey,
                 schoolId: (int)schoolId,
-                id: budgetId,
+                objectId: budgetId,
                 module:_module
             );
 
@@ -640,12 +640,12 @@ public partial class BudgetPageModel : ObservableObject
 
             // === Perform full archive workflow ===
             var result = await ApiDataArchiveHelper.ArchiveAndSyncAsync(
-                values: schoolBudget,
-                endpoint: "archive-data",
-                controller: "school-budgets",
+                data: schoolBudget,
+                archiveEndpoint: "archive-data",
+                entityEndpoint: "school-budgets",
                 apiKey: apiKey,
                 schoolId: (int)schoolId,
-                id: budgetId,
+                objectId: budgetId,
                 module:_module
             );
 
@@ -729,12 +729,12 @@ public partial class BudgetPageModel : ObservableObject
 
             // === Perform full recovery workflow ===
             var result = await ApiDataRecoveryHelper.UnarchiveAndSyncAsync(
-                values: schoolBudget,
-                endpoint: "recover-data",
-                controller: "school-budgets",
+                data: schoolBudget,
+                recoveryEndpoint: "recover-data",
+                entityEndpoint: "school-budgets",
                 apiKey: apiKey,
                 schoolId: (int)schoolId,
-                id: budgetId,
+                objectId: budgetId,
                module: _module
             );
 
@@ -830,12 +830,12 @@ public partial class BudgetPageModel : ObservableObject
 
             // === Perform full deletion workflow ===
             var response = await ApiDataDeletionHelper.DeleteAndSyncAsync(
-                values: schoolBudget,
-                endpoint: "delete-data",
-                controller: "school-budgets",
+                data: schoolBudget,
+                deleteEndpoint: "delete-data",
+                entityEndpoint: "school-budgets",
                 apiKey: apiKey,
                 schoolId: (int)schoolId,
-                id: budgetId,
+                objectId: budgetId,
                module: _module
             );
 

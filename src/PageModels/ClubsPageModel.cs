@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using SchoolUI.Collection;
 using SchoolUI.Data;
 using SchoolUI.Data.Entities;
 using SchoolUI.Models;
@@ -592,20 +591,21 @@ public partial class ClubsPageModel : ObservableObject
                 return;
             }
 
-            // Payload values are positional, so the argument order decides which value goes into
-            // each slot. MMembers is sent as raw text, while UpdateData sends EditMaxMembers as a
-            // number that must be above zero.
+            // The member names are the keys the server maps. MMembers is sent as raw text, while
+            // UpdateData sends EditMaxMembers as a number that must be above zero.
             var result = await ApiDataSaveHelper.SaveAndSyncAsync(
-                new Payload<int, string, string, int?, string, string, string, string, string?>(
-                    schoolId.Value,
-                    Name,
-                    ClubType,
-                    AddPatron?.Id,
-                    Slogan,
-                    MDay,
-                    MTime,
-                    MLocation,
-                    MMembers),
+                new
+                {
+                    schoolId = schoolId.Value,
+                    name = Name,
+                    club_type = ClubType,
+                    patron = AddPatron?.Id,
+                    slogan = Slogan,
+                    meeting_day = MDay,
+                    meeting_time = MTime,
+                    meeting_location = MLocation,
+                    max_members = MMembers
+                },
                 endpoint: "clubs",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
@@ -684,21 +684,23 @@ public partial class ClubsPageModel : ObservableObject
             }
 
             var result = await ApiDataUpdateHelper.UpdateAndSyncAsync(
-                payload: new Payload<int, string, string, int?, string, string, string, string, int?, string>(
-                    schoolId.Value,
-                    data.EditName,
-                    data.EditType,
-                    data.EditPatron?.Id,
-                    data.EditSlogan,
-                    data.EditMday,
-                    data.EditMtime,
-                    data.EditMlocation,
-                    data.EditMaxMembers,
-                    data.EditActive ? "Yes" : "No"),
+                data: new
+                {
+                    schoolId = schoolId.Value,
+                    name = data.EditName,
+                    club_type = data.EditType,
+                    patron = data.EditPatron?.Id,
+                    slogan = data.EditSlogan,
+                    meeting_day = data.EditMday,
+                    meeting_time = data.EditMtime,
+                    meeting_location = data.EditMlocation,
+                    max_members = data.EditMaxMembers,
+                    is_active = data.EditActive ? "Yes" : "No"
+                },
                 endpoint: "clubs",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
-                id: dataId,
+                objectId: dataId,
                 module: _module);
 
             if (result.Success && result.DataJson != null)
@@ -760,12 +762,12 @@ public partial class ClubsPageModel : ObservableObject
             }
 
             var result = await ApiDataArchiveHelper.ArchiveAndSyncAsync(
-                payload: new Payload<string>("Club"),
-                action: "archive-data",
-                endpoint: "clubs",
+                data: new { model = "Club" },
+                archiveEndpoint: "archive-data",
+                entityEndpoint: "clubs",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
-                id: dataId,
+                objectId: dataId,
                 module: _module);
 
             if (result.Success && result.DataJson != null)
@@ -818,12 +820,12 @@ public partial class ClubsPageModel : ObservableObject
             }
 
             var result = await ApiDataRecoveryHelper.UnarchiveAndSyncAsync(
-                payload: new Payload<string>("Club"),
-                action: "recover-data",
-                endpoint: "clubs",
+                data: new { model = "Club" },
+                recoveryEndpoint: "recover-data",
+                entityEndpoint: "clubs",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
-                id: dataId,
+                objectId: dataId,
                 module: _module);
 
             if (result.Success && result.DataJson != null)
@@ -883,12 +885,12 @@ public partial class ClubsPageModel : ObservableObject
             }
 
             var result = await ApiDataDeletionHelper.DeleteAndSyncAsync(
-                payload: new Payload<string>("Club"),
-                action: "delete-data",
-                endpoint: "clubs",
+                data: new { model = "Club" },
+                deleteEndpoint: "delete-data",
+                entityEndpoint: "clubs",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
-                id: dataId,
+                objectId: dataId,
                 module: _module);
 
             if (result.Success && result.DataJson != null)
@@ -1007,11 +1009,13 @@ public partial class ClubsPageModel : ObservableObject
             }
 
             var result = await ApiDataSaveHelper.SaveAndSyncAsync(
-                new Payload<int, string, int?, int?>(
-                    schoolId.Value,
-                    Role,
-                    AddClub?.Id,
-                    AddStudent?.Id),
+                new
+                {
+                    schoolId = schoolId.Value,
+                    role = Role,
+                    club = AddClub?.Id,
+                    student = AddStudent?.Id
+                },
                 endpoint: "clubmemberships",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
@@ -1080,16 +1084,18 @@ public partial class ClubsPageModel : ObservableObject
             }
 
             var result = await ApiDataUpdateHelper.UpdateAndSyncAsync(
-                payload: new Payload<int, string, int?, int?, string>(
-                    schoolId.Value,
-                    data.EditRole,
-                    data.EditClub?.Id,
-                    data.EditStudent?.Id,
-                    data.EditActive ? "Yes" : "No"),
+                data: new
+                {
+                    schoolId = schoolId.Value,
+                    role = data.EditRole,
+                    club = data.EditClub?.Id,
+                    student = data.EditStudent?.Id,
+                    is_active = data.EditActive ? "Yes" : "No"
+                },
                 endpoint: "clubmemberships",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
-                id: dataId,
+                objectId: dataId,
                 module: _modulez);
 
             if (result.Success && result.DataJson != null)
@@ -1149,12 +1155,12 @@ public partial class ClubsPageModel : ObservableObject
             }
 
             var result = await ApiDataArchiveHelper.ArchiveAndSyncAsync(
-                payload: new Payload<string>("ClubMembership"),
-                action: "archive-data",
-                endpoint: "clubmemberships",
+                data: new { model = "ClubMembership" },
+                archiveEndpoint: "archive-data",
+                entityEndpoint: "clubmemberships",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
-                id: dataId,
+                objectId: dataId,
                 module: _modulez);
 
             if (result.Success && result.DataJson != null)
@@ -1208,12 +1214,12 @@ public partial class ClubsPageModel : ObservableObject
             }
 
             var result = await ApiDataRecoveryHelper.UnarchiveAndSyncAsync(
-                payload: new Payload<string>("ClubMembership"),
-                action: "recover-data",
-                endpoint: "clubmemberships",
+                data: new { model = "ClubMembership" },
+                recoveryEndpoint: "recover-data",
+                entityEndpoint: "clubmemberships",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
-                id: dataId,
+                objectId: dataId,
                 module: _modulez);
 
             if (result.Success && result.DataJson != null)
@@ -1273,12 +1279,12 @@ public partial class ClubsPageModel : ObservableObject
             }
 
             var result = await ApiDataDeletionHelper.DeleteAndSyncAsync(
-                payload: new Payload<string>("ClubMembership"),
-                action: "delete-data",
-                endpoint: "clubmemberships",
+                data: new { model = "ClubMembership" },
+                deleteEndpoint: "delete-data",
+                entityEndpoint: "clubmemberships",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
-                id: dataId,
+                objectId: dataId,
                 module: _modulez);
 
             if (result.Success && result.DataJson != null)

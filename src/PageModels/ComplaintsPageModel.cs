@@ -505,8 +505,8 @@ namespace SchoolUI.PageModels
                 };
 
                 var result = await ApiDataSaveHelper.SaveAndSyncAsync(
-                    payloadData: payloadData,
-                    providerName: "complaints",
+                    data: payloadData,
+                    endpoint: "complaints",
                     apiKey: apiKey,
                     schoolId: schoolId.Value, _module);
 
@@ -688,14 +688,14 @@ namespace SchoolUI.PageModels
                 }
 
                 // The table name "Complaint" goes in the body and "complaints" is passed as
-                // bodyData. Restore and delete send the same pair.
+                // entityEndpoint. Restore and delete send the same pair.
                 var result = await ApiDataArchiveHelper.ArchiveAndSyncAsync(
-                    dataToArchive: new { _modelTable = "Complaint" },
-                    providerName: "archive-data",
-                    bodyData: "complaints",
+                    data: new { _modelTable = "Complaint" },
+                    archiveEndpoint: "archive-data",
+                    entityEndpoint: "complaints",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    entityId: entityId,
+                    objectId: entityId,
                     _module);
 
                 if (result.Success && result.DataJson != null)
@@ -757,12 +757,12 @@ namespace SchoolUI.PageModels
                 }
 
                 var result = await ApiDataRecoveryHelper.UnarchiveAndSyncAsync(
-                    dataToRecover: new { _modelTable = "Complaint" },
-                    providerName: "recover-data",
-                    bodyData: "complaints",
+                    data: new { _modelTable = "Complaint" },
+                    recoveryEndpoint: "recover-data",
+                    entityEndpoint: "complaints",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    entityId: entityId,
+                    objectId: entityId,
                     _module);
 
                 if (result.Success && result.DataJson != null)
@@ -833,12 +833,12 @@ namespace SchoolUI.PageModels
                 }
 
                 var result = await ApiDataDeletionHelper.DeleteAndSyncAsync(
-                    dataToDelete: new { _modelTable = "Complaint" },
-                    providerName: "delete-data",
-                    bodyData: "complaints",
+                    data: new { _modelTable = "Complaint" },
+                    deleteEndpoint: "delete-data",
+                    entityEndpoint: "complaints",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    entityId: entityId,
+                    objectId: entityId,
                     _module);
 
                 if (result.Success && result.DataJson != null)

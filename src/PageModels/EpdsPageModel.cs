@@ -328,10 +328,10 @@ namespace SchoolUI.PageModels
                 // Call central helper
                 var result = await ApiDataUpdateHelper.UpdateAndSyncAsync(
                     data: data,
-                    tableName: "epds",
+                    endpoint: "epds",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    id: id,
+                    objectId: id,
                     module: _module
                 );
 
@@ -410,10 +410,10 @@ namespace SchoolUI.PageModels
                 // Call central helper
                 var result = await ApiDataUpdateHelper.UpdateAndSyncAsync(
                     data: data,
-                    tableName: "epds",
+                    endpoint: "epds",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    id: id,
+                    objectId: id,
                     module: _module
                 );
 

@@ -707,9 +707,9 @@ public partial class EventsPageModel : ObservableObject
             };
 
             var result = await ApiDataArchiveHelper.ArchiveAndSyncAsync(
-                selectedData: payloadData,
-                formUrl: "archive-data",
-                apiRoute: "events",
+                data: payloadData,
+                archiveEndpoint: "archive-data",
+                entityEndpoint: "events",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
                 Id, _module);
@@ -773,9 +773,9 @@ public partial class EventsPageModel : ObservableObject
             };
 
             var result = await ApiDataRecoveryHelper.UnarchiveAndSyncAsync(
-                selectedData: payloadData,
-                formUrl: "recover-data",
-                apiRoute: "events",
+                data: payloadData,
+                recoveryEndpoint: "recover-data",
+                entityEndpoint: "events",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
                 Id, _module);
@@ -847,9 +847,9 @@ public partial class EventsPageModel : ObservableObject
             };
 
             var result = await ApiDataDeletionHelper.DeleteAndSyncAsync(
-                selectedData: payloadData,
-                formUrl: "delete-data",
-                apiRoute: "events",
+                data: payloadData,
+                deleteEndpoint: "delete-data",
+                entityEndpoint: "events",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
                 Id, _module);

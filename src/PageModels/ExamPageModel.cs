@@ -13,7 +13,6 @@ using System.Windows.Controls;
 using System.Linq;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using SchoolUI.Pages.Modals;
 
 namespace SchoolUI.PageModels
 {

@@ -411,7 +411,7 @@ public partial class ExpensePageModel : ObservableObject
                     date_incurred = incurred?.ToString("M/d/yyyy") ?? null,
                     reciept_image = receiptImg ?? null
                 },
-                intent: "school-expenses",
+                endpoint: "school-expenses",
                 apiKey: apiKey,
                 schoolId: schoolId ?? 0,
                 module: _module
@@ -429,7 +429,7 @@ public partial class ExpensePageModel : ObservableObject
                 RecieptImageButtonText = "Select Image";
                 RecieptImageButtonColor = Colors.Gray;
                 // The budget table is reloaded before InitializeAsync rebuilds the budget lists.
-                await RefetchData.ReloadTableAsync<Budgets>("school-budgets");
+                await RefetchData.ReloadTableAsync<SchoolBudget>("school-budgets");
                 await InitializeAsync();
                 MessageBox.Show(result.Message, "Success", MessageBoxButton.OK, MessageBoxImage.Information);
             }
@@ -634,7 +634,7 @@ public partial class ExpensePageModel : ObservableObject
             if (result.Success && result.DataJson != null)
             {
                 await LocalDbSyncHelper.SyncToLocalDbAsync<Expense>(result.DataJson);
-                await RefetchData.ReloadTableAsync<Budgets>("school-budgets");
+                await RefetchData.ReloadTableAsync<SchoolBudget>("school-budgets");
                 await InitializeAsync();
                 // payloadData is dynamic, so these comparisons bind at run time. _isInitialized is
                 // already true here, so each assignment triggers its own reload.
@@ -830,7 +830,7 @@ public partial class ExpensePageModel : ObservableObject
             if (result.Success && result.DataJson != null)
             {
                 await LocalDbSyncHelper.SyncToLocalDbAsync<Expense>(result.DataJson);
-                await RefetchData.ReloadTableAsync<Budgets>("school-budgets");
+                await RefetchData.ReloadTableAsync<SchoolBudget>("school-budgets");
                 await InitializeAsync();
                 // Only the delete path sets this back after rebuilding; the other paths leave
                 // whatever the cache initializer set.

@@ -4,7 +4,6 @@ using LiveChartsCore;
 using SchoolUI.Data.Entities;
 using SchoolUI.Models;
 using SchoolUI.Utilities;
-using SchoolUI.Views.Popup;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

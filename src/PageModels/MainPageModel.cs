@@ -1412,12 +1412,12 @@ namespace SchoolUI.PageModels
                 }
 
                 var result = await ApiDataUpdateHelper.UpdateAndSyncAsync(
-                    dataDict: dict,
-                    entityType: "school",
+                    data: dict,
+                    endpoint: "school",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    id: id,
-                    _module: _module
+                    objectId: id,
+                    module: _module
                 );
 
                 if (result.Success && result.DataJson != null)
@@ -1503,8 +1503,8 @@ namespace SchoolUI.PageModels
                 };
 
                 var result = await AppDataCreate.UpdatePlanAndSyncAsync(
-                    dataDict: dict,
-                    tableName: "upgrade",
+                    data: dict,
+                    endpoint: "upgrade",
                     apiKey: apiKey,
                     schoolId: schoolId.Value
                 );

@@ -705,7 +705,7 @@ namespace SchoolUI.PageModels
 
                     // Add, update and delete also reload the budgets table; archive and restore do
                     // not.
-                    await RefetchData.ReloadTableAsync<Budgets>("school-budgets");
+                    await RefetchData.ReloadTableAsync<SchoolBudget>("school-budgets");
 
                     // The form is cleared only after a successful save, so a failed attempt keeps
                     // what was typed.
@@ -811,7 +811,7 @@ namespace SchoolUI.PageModels
                 {
                     await LocalDbSyncHelper.SyncToLocalDbAsync<Payroll>(result.DataJson);
 
-                    await RefetchData.ReloadTableAsync<Budgets>("school-budgets");
+                    await RefetchData.ReloadTableAsync<SchoolBudget>("school-budgets");
 
                     await InitializeAsync();
 
@@ -1034,7 +1034,7 @@ namespace SchoolUI.PageModels
                 {
                     await LocalDbSyncHelper.SyncToLocalDbAsync<Payroll>(result.DataJson);
 
-                    await RefetchData.ReloadTableAsync<Budgets>("school-budgets");
+                    await RefetchData.ReloadTableAsync<SchoolBudget>("school-budgets");
 
                     await InitializeAsync();
 

@@ -307,7 +307,7 @@ public partial class ScholarshipPageModel : ObservableObject
             };
 
             var result = await ApiDataSaveHelper.SaveAndSyncAsync(
-                dataObject: dataObject,
+                data: dataObject,
                 endpoint: "iships",
                 apiKey: apiKey!,
                 schoolId: (int)schoolId,
@@ -391,11 +391,11 @@ public partial class ScholarshipPageModel : ObservableObject
             };
 
             var result = await ApiDataUpdateHelper.UpdateAndSyncAsync(
-                dataObject: dataObject,
+                data: dataObject,
                 endpoint: "iships",
                 apiKey: apiKey!,
                 schoolId: (int)schoolId,
-                proId: detailId,
+                objectId: detailId,
                 module: _module
             );
 
@@ -464,12 +464,12 @@ public partial class ScholarshipPageModel : ObservableObject
             };
 
             var result = await ApiDataArchiveHelper.ArchiveAndSyncAsync(
-                dataObject: dataObject,
-                endpoint: "archive-data",
+                data: dataObject,
+                archiveEndpoint: "archive-data",
                 "iships",
                 apiKey: apiKey!,
                 schoolId: (int)schoolId,
-                proId: detailId,
+                objectId: detailId,
                 module: _module
             );
             if (result.Success && result.DataJson != null)
@@ -523,12 +523,12 @@ public partial class ScholarshipPageModel : ObservableObject
             };
 
             var result = await ApiDataRecoveryHelper.UnarchiveAndSyncAsync(
-                dataObject: dataObject,
-                endpoint: "recover-data",
+                data: dataObject,
+                recoveryEndpoint: "recover-data",
                 "iships",
                 apiKey: apiKey!,
                 schoolId: (int)schoolId,
-                proId: detailId,
+                objectId: detailId,
                 module: _module
             );
             if (result.Success && result.DataJson != null)
@@ -598,12 +598,12 @@ public partial class ScholarshipPageModel : ObservableObject
             };
 
             var del_result = await ApiDataDeletionHelper.DeleteAndSyncAsync(
-                dataObject: dataObject,
-                endpoint: "delete-data",
+                data: dataObject,
+                deleteEndpoint: "delete-data",
                 "iships",
                 apiKey: apiKey!,
                 schoolId: (int)schoolId,
-                proId: detailId,
+                objectId: detailId,
                 module: _module
             );
 
@@ -1002,11 +1002,11 @@ public partial class ScholarshipPageModel : ObservableObject
             };
 
             var result = await ApiDataUpdateHelper.UpdateAndSyncAsync(
-                dataObject: dataObject,
+                data: dataObject,
                 endpoint: "scholarshipapps",
                 apiKey: apiKey!,
                 schoolId: (int)schoolId,
-                proId: appId,
+                objectId: appId,
                 module: _module
             );
 
@@ -1074,12 +1074,12 @@ public partial class ScholarshipPageModel : ObservableObject
             };
 
             var result = await ApiDataArchiveHelper.ArchiveAndSyncAsync(
-                dataObject: dataObject,
-                endpoint: "archive-data",
+                data: dataObject,
+                archiveEndpoint: "archive-data",
                 "scholarshipapps",
                 apiKey: apiKey!,
                 schoolId: (int)schoolId,
-                proId: appId,
+                objectId: appId,
                 module: _module
             );
             if (result.Success && result.DataJson != null)
@@ -1137,12 +1137,12 @@ public partial class ScholarshipPageModel : ObservableObject
             };
 
             var result = await ApiDataRecoveryHelper.UnarchiveAndSyncAsync(
-                dataObject: dataObject,
-                endpoint: "recover-data",
+                data: dataObject,
+                recoveryEndpoint: "recover-data",
                 "scholarshipapps",
                 apiKey: apiKey!,
                 schoolId: (int)schoolId,
-                proId: appId,
+                objectId: appId,
                 module: _module
             );
             if (result.Success && result.DataJson != null)
@@ -1210,12 +1210,12 @@ public partial class ScholarshipPageModel : ObservableObject
             };
 
             var del_result = await ApiDataDeletionHelper.DeleteAndSyncAsync(
-                dataObject: dataObject,
-                endpoint: "delete-data",
+                data: dataObject,
+                deleteEndpoint: "delete-data",
                 "scholarshipapps",
                 apiKey: apiKey!,
                 schoolId: (int)schoolId,
-                proId: appId,
+                objectId: appId,
                 module: _module
             );
 

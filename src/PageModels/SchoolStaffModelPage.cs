@@ -4,7 +4,6 @@ using Microsoft.Win32;
 using SchoolUI.Data.Entities;
 using SchoolUI.Models;
 using SchoolUI.Pages;
-using SchoolUI.Services;
 using SchoolUI.Utilities;
 using System;
 using System.Collections.Generic;
@@ -802,11 +801,11 @@ namespace SchoolUI.PageModels
                 var result = await ApiDataArchiveHelper.ArchiveAndSyncAsync(
                     data: new { table = "Employee" },
                     archiveEndpoint: "archive-data",
-                    syncTableRoute: "employees",
+                    entityEndpoint: "employees",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    id: selectedId,
-                    moduleName: _module
+                    objectId: selectedId,
+                    module: _module
                 );
 
 
@@ -886,12 +885,12 @@ namespace SchoolUI.PageModels
                 // --------------------
                 var result = await ApiDataRecoveryHelper.UnarchiveAndSyncAsync(
                     data: new { table = "Employee" },
-                    archiveEndpoint: "recover-data",
-                    syncTableRoute: "employees",
+                    recoveryEndpoint: "recover-data",
+                    entityEndpoint: "employees",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    id: selectedId,
-                    moduleName: _module
+                    objectId: selectedId,
+                    module: _module
                 );
 
 
@@ -990,11 +989,11 @@ namespace SchoolUI.PageModels
                 var respond = await ApiDataDeletionHelper.DeleteAndSyncAsync(
                     data: new { table = "Employee" },
                     deleteEndpoint: "delete-data",
-                    syncTableRoute: "employees",
+                    entityEndpoint: "employees",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    id: selectedId,
-                    moduleName: _module
+                    objectId: selectedId,
+                    module: _module
                 );
 
                 if (respond.Success && respond.DataJson != null)

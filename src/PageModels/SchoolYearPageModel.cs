@@ -4,7 +4,6 @@ using SchoolUI.Data.Entities;
 using SchoolUI.Models;
 using SchoolUI.Pages;
 using SchoolUI.Utilities;
-using SchoolUI.ViewModels;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -299,7 +298,7 @@ namespace SchoolUI.PageModels
 
                 var result = await ApiDataSaveHelper.SaveAndSyncAsync(
                     newClass,
-                    apiRoute: "school-years",
+                    endpoint: "school-years",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
                     _module
@@ -399,11 +398,11 @@ namespace SchoolUI.PageModels
 
 
                 var result = await ApiDataUpdateHelper.UpdateAndSyncAsync(
-                                        item: updatedCls,
-                                        apiRoute: "school-years",
+                                        data: updatedCls,
+                                        endpoint: "school-years",
                                         apiKey: apiKey,
                                         schoolId: schoolId.Value,
-                                        id: id,
+                                        objectId: id,
                                         _module
                                     );
 
@@ -474,12 +473,12 @@ namespace SchoolUI.PageModels
                 var tableName = new { tableName = nameof(SchoolYear) };
 
                 var result = await ApiDataArchiveHelper.ArchiveAndSyncAsync(
-                    item: tableName,
-                    apiRoute: "archive-data",
-                    tableName: "school-years",
+                    data: tableName,
+                    archiveEndpoint: "archive-data",
+                    entityEndpoint: "school-years",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    id: id,
+                    objectId: id,
                     _module
                 );
 
@@ -534,12 +533,12 @@ namespace SchoolUI.PageModels
                 var tableName = new { tableName = nameof(SchoolYear) };
 
                 var result = await ApiDataRecoveryHelper.UnarchiveAndSyncAsync(
-                    item: tableName,
-                    apiRoute: "recover-data",
-                    tableName: "school-years",
+                    data: tableName,
+                    recoveryEndpoint: "recover-data",
+                    entityEndpoint: "school-years",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    id: id,
+                    objectId: id,
                     _module
                 );
 
@@ -603,12 +602,12 @@ namespace SchoolUI.PageModels
                 var tableName = new { tableName = $"{nameof(SchoolYear)}" };
 
                 var result = await ApiDataDeletionHelper.DeleteAndSyncAsync(
-                    item: tableName,
-                    apiRoute: "delete-data",
-                    tableName: "school-years",
+                    data: tableName,
+                    deleteEndpoint: "delete-data",
+                    entityEndpoint: "school-years",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    id: id,
+                    objectId: id,
                     _module
                 );
 

@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using SchoolUI.Data.Entities;
 using SchoolUI.Models;
 using SchoolUI.Properties;
-using SchoolUI.Resources.PageIcons;
 using SchoolUI.Utilities;
 using System.Collections.ObjectModel;
 using System.Windows;

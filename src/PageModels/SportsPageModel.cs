@@ -231,7 +231,7 @@ public partial class SportsPageModel : ObservableObject
                     Coach = AddCoach?.Id,
                     AssistantCoach = AddAssistant?.Id > 0 ? AddAssistant?.Id : (int?)null
                 },
-                tableName: "sports",
+                endpoint: "sports",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
                 module: _module
@@ -305,10 +305,10 @@ public partial class SportsPageModel : ObservableObject
                     Coach = data.EditCoach?.Id,
                     AssistantCoach = data.EditAssistant?.Id > 0 ? data.EditAssistant?.Id : (int?)null
                 },
-                tableName: "sports",
+                endpoint: "sports",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
-                existingId: clssId,
+                objectId: clssId,
                 module: _module
             );
             if (result.Success && result.DataJson != null)
@@ -370,11 +370,11 @@ public partial class SportsPageModel : ObservableObject
                 {
                     TableName = "Sport"
                 },
-                routePath: "archive-data",
-                tableName: "sports",
+                archiveEndpoint: "archive-data",
+                entityEndpoint: "sports",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
-                existingId: clssId,
+                objectId: clssId,
                 module: _module
             );
             if (result.Success && result.DataJson != null)
@@ -432,11 +432,11 @@ public partial class SportsPageModel : ObservableObject
                 {
                     TableName = "Sport"
                 },
-                routePath: "recover-data",
-                tableName: "sports",
+                recoveryEndpoint: "recover-data",
+                entityEndpoint: "sports",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
-                existingId: clssId,
+                objectId: clssId,
                 module: _module
             );
             if (result.Success && result.DataJson != null)
@@ -494,11 +494,11 @@ public partial class SportsPageModel : ObservableObject
                 {
                     TableName = "Sport"
                 },
-                routePath: "delete-data",
-                tableName: "sports",
+                deleteEndpoint: "delete-data",
+                entityEndpoint: "sports",
                 apiKey: apiKey,
                 schoolId: schoolId.Value,
-                existingId: clssId,
+                objectId: clssId,
                 module: _module
             );
             if (result.Success && result.DataJson != null)

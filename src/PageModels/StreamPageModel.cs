@@ -481,7 +481,7 @@ namespace SchoolUI.PageModels
                     endpoint: "streams",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    id: id,
+                    objectId: id,
                     module: _module);
 
                 if (result.Success && result.DataJson != null)
@@ -575,11 +575,11 @@ namespace SchoolUI.PageModels
                     {
                         Model = "SchoolStream"
                     },
-                    endpoint: "archive-data",
-                    tableName: "streams",
+                    archiveEndpoint: "archive-data",
+                    entityEndpoint: "streams",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    recordId: hId,
+                    objectId: hId,
                     module: _module);
 
                 if (result.Success && result.DataJson != null)
@@ -657,11 +657,11 @@ namespace SchoolUI.PageModels
                        {
                            Model = "SchoolStream"
                        },
-                       endpoint: "recover-data",
-                       tableName: "streams",
+                       recoveryEndpoint: "recover-data",
+                       entityEndpoint: "streams",
                        apiKey: apiKey,
                        schoolId: schoolId.Value,
-                       recordId: hId,
+                       objectId: hId,
                        module: _module);
 
                 if (result.Success && result.DataJson != null)
@@ -749,11 +749,11 @@ namespace SchoolUI.PageModels
                        {
                            Model = "SchoolStream"
                        },
-                       endpoint: "delete-data",
-                       tableName: "streams",
+                       deleteEndpoint: "delete-data",
+                       entityEndpoint: "streams",
                        apiKey: apiKey,
                        schoolId: schoolId.Value,
-                       recordId: tId,
+                       objectId: tId,
                        module: _module);
 
                 if (apiResult.Success && apiResult.DataJson != null)

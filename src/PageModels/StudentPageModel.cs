@@ -632,11 +632,11 @@ namespace SchoolUI.PageModels
                     await LocalDbSyncHelper.SyncToLocalDbAsync<Student>(result.DataJson);
 
                     // Related student tables are reloaded after the archive and before the list is
-                    // rebuilt. The keys are passed exactly as written, mixed case included.
+                    // rebuilt.
                     await RefetchData.ReloadTableAsync<StudentClass>("student-classes");
                     await RefetchData.ReloadTableAsync<StudentExam>("student-exams");
                     await RefetchData.ReloadTableAsync<StudentTransportation>("student-transportation");
-                    await RefetchData.ReloadTableAsync<StudentTuition>("student-Tuitions");
+                    await RefetchData.ReloadTableAsync<StudentTuition>("student-tuition");
                     await RefetchData.ReloadTableAsync<StudentYearLevel>("student-year-level");
                     await RefetchData.ReloadTableAsync<SchoolUI.Data.Entities.Attendance>("student-attendance");
                     await RefetchData.ReloadTableAsync<SchoolUI.Data.Entities.Guardian>("student-guardian");
@@ -762,7 +762,7 @@ namespace SchoolUI.PageModels
                     await RefetchData.ReloadTableAsync<StudentClass>("student-classes");
                     await RefetchData.ReloadTableAsync<StudentExam>("student-exams");
                     await RefetchData.ReloadTableAsync<StudentTransportation>("student-transportation");
-                    await RefetchData.ReloadTableAsync<StudentTuition>("student-Tuitions");
+                    await RefetchData.ReloadTableAsync<StudentTuition>("student-tuition");
                     await RefetchData.ReloadTableAsync<StudentYearLevel>("student-year-level");
                     await RefetchData.ReloadTableAsync<SchoolUI.Data.Entities.Attendance>("student-attendance");
                     await RefetchData.ReloadTableAsync<SchoolUI.Data.Entities.Guardian>("student-guardian");

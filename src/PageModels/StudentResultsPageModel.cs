@@ -4,7 +4,6 @@ using SchoolUI.Data;
 using SchoolUI.Data.Entities;
 using SchoolUI.Models;
 using SchoolUI.Utilities;
-using SchoolUI.Views.DialogBoxes.Forms;
 using System.Collections.ObjectModel;
 using System.Windows;
 

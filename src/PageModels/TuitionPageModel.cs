@@ -526,7 +526,7 @@ namespace SchoolUI.PageModels
                         FeeAmount = totalAmount,
                         RelatedGrades = yearLevels
                     },
-                    tableName: "tuitions",
+                    endpoint: "tuitions",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
                     _module
@@ -635,10 +635,10 @@ namespace SchoolUI.PageModels
                         FeeAmount = totalAmount,
                         RelatedGrades = yearLevels
                     },
-                    tableName: "tuitions",
+                    endpoint: "tuitions",
                     apiKey: apiKey,
                     schoolId: schoolId.Value,
-                    id: id,
+                    objectId: id,
                     _module
                 );
 
@@ -720,11 +720,11 @@ namespace SchoolUI.PageModels
 
                 var result = await ApiDataArchiveHelper.ArchiveAndSyncAsync(
                     new { Module = "Tuition" },
-                    endpoint: "archive-data",
-                    tableName: "tuitions",
+                    archiveEndpoint: "archive-data",
+                    entityEndpoint: "tuitions",
                     apiKey: apiKey,
                     schoolId: schoolId!.Value,
-                    id: id,
+                    objectId: id,
                     _module
                 );
 
@@ -790,11 +790,11 @@ namespace SchoolUI.PageModels
 
                 var result = await ApiDataRecoveryHelper.UnarchiveAndSyncAsync(
                     new { Module = "Tuition" },
-                    endpoint: "recover-data",
-                    tableName: "tuitions",
+                    recoveryEndpoint: "recover-data",
+                    entityEndpoint: "tuitions",
                     apiKey: apiKey,
                     schoolId: schoolId!.Value,
-                    id: id,
+                    objectId: id,
                     _module
                 );
 
@@ -869,11 +869,11 @@ namespace SchoolUI.PageModels
 
                 var deleteResult = await ApiDataDeletionHelper.DeleteAndSyncAsync(
                     new { Module = "Tuition" },
-                    endpoint: "delete-data",
-                    tableName: "tuitions",
+                    deleteEndpoint: "delete-data",
+                    entityEndpoint: "tuitions",
                     apiKey: apiKey,
                     schoolId: schoolId!.Value,
-                    id: id,
+                    objectId: id,
                     _module
                 );
 
