@@ -338,21 +338,19 @@ namespace SchoolUI.PageModels
                 // A success without DataJson is shown as an error.
                 if (result.Success && result.DataJson != null)
                 {
-                    // The order matters. The returned rows are written locally and permits are
-                    // refetched before PermissionManager reads AppCache. The main window then
-                    // applies them, and only then is the list rebuilt.
+                    // The order matters. The returned rows are written locally, permits are
+                    // refetched and the cache and list are reloaded before PermissionManager reads
+                    // AppCache. The main window then applies them.
                     await LocalDbSyncHelper.SyncToLocalDbAsync<EmployeePassword>(result.DataJson);
                     await RefetchData.ReloadTableAsync<Permit>("perms");
+                    await InitializeAsync();
 
-                    
                     // Reload permissions from AppCache
                     await PermissionManager.InitializeAsync();
 
                     // Apply permissions immediately to update UI
                     ((MainWindow)Application.Current.MainWindow).ApplyPermissions();
 
-
-                    await InitializeAsync();
              
 
                     MessageBox.Show(result.Message, "Success", MessageBoxButton.OK, MessageBoxImage.Information);

@@ -147,6 +147,15 @@ sealed class Store
             if (row == null) return Detail($"{def["entity"]} not found.", 404);
             if (body is not JsonObject values) return Detail("A JSON object is required.", 400);
             var error = Apply(r, name, values, row.Data, id) ?? Apply(r, name, new JsonObject { ["updated_at"] = DateTime.UtcNow.ToString("o") }, row.Data, id);
+            // A login's update carries its profile's permits: each replaces that profile's permit for its module.
+            if (error == null && name == "epds" && values["permits"] is JsonArray permits)
+                foreach (var permit in permits.OfType<JsonObject>().Select(p => (JsonObject)p.DeepClone()))
+                {
+                    rows.RemoveAll(x => x.Ep == "perms" && x.School == sid && x.Data["profile"]?.ToString() == permit["profileId"]?.ToString()
+                        && x.Data["module"]?.ToString() == permit["moduleId"]?.ToString());
+                    permit["module_name"] = rows.FirstOrDefault(x => x.Ep == "modules" && x.Id.ToString() == permit["moduleId"]?.ToString())?.Data["name"]?.DeepClone();
+                    Add("perms", sid, permit, nextId++);
+                }
             return error != null ? Detail(error, 400) : Detail($"{def["entity"]} updated.");
         }
     }

@@ -124,13 +124,20 @@ public class ApiTests
         var credits = await ApiDataUpdateHelper.UpdateAndSyncAsync(new
         {
             SchoolId = school, Names = "Head Teacher", UserName = "head", ActionFunc = "update_username",
-            Permits = new[] { new { ProfileId = epd.UserId, ModuleId = 101, CanView = true, CanAdd = true, CanEdit = true, CanDelete = true, CanArchive = true, CanUnarchive = true } },
+            Permits = new[] { new { ProfileId = epd.UserId, ModuleId = 101, CanView = false, CanAdd = true, CanEdit = true, CanDelete = true, CanArchive = true, CanUnarchive = true } },
         }, "epds", key, school, epd.Id, "Credits");
         Assert.True(credits.Success, credits.Message);
         await LocalDbSyncHelper.SyncToLocalDbAsync<EmployeePassword>(credits.DataJson!);
         await StandIn.ReloadCacheAsync();
         var updated = AppCache.EmployeePasswords!.Single();
         Assert.Equal(("head", "Head Teacher", epd.UserId), (updated.Username, updated.Names, updated.UserId));
+
+        // As the credentials page does next: refetch the permits and re-apply them.
+        await RefetchData.ReloadTableAsync<Permit>("perms");
+        await StandIn.ReloadCacheAsync();
+        await PermissionManager.InitializeAsync();
+        Assert.False(PermissionManager.CanView("Academic Years Module"));
+        Assert.True(PermissionManager.CanView("Students Module"));
     }
 
     [Fact]
