@@ -24,7 +24,7 @@ namespace SchoolUI
         {
             var page = PageCacheService.GetPage<T>();
             MainContentArea.Content = page;
-            Sidebar.Visibility = page is Login or Register ? Visibility.Collapsed : Visibility.Visible;
+            Sidebar.Visibility = page is Login or Register or Account ? Visibility.Collapsed : Visibility.Visible;
         }
 
         /// <summary>

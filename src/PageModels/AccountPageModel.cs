@@ -147,8 +147,8 @@ namespace SchoolUI.PageModels
                 }
 
 
-                string? apiKey = null;
-                int? schoolId = null;
+                string? apiKey = await UserDataHelper.GetApiKeyAsync();
+                int? schoolId = await UserDataHelper.GetSchoolIdAsync();
 
                 if (string.IsNullOrWhiteSpace(apiKey) || schoolId == null)
                 {

@@ -545,7 +545,7 @@ namespace SchoolUI.PageModels
                 _isInitialized = false;
 
                 // Validate fields
-                if (string.IsNullOrWhiteSpace(slip.SlipReason) ||
+                if (string.IsNullOrWhiteSpace(slip.EditReason) ||
                     !(slip.EditYear?.Id > 0) ||
                     !(slip.EditTerm?.Id > 0) ||
                     !(slip.EditEmployee?.Id > 0) ||

@@ -1491,7 +1491,7 @@ public partial class SportDetailPageModel : ObservableObject
             IsBusy = true;
             _isInitialized = false;
 
-            if (string.IsNullOrWhiteSpace(GameStatus) || string.IsNullOrWhiteSpace(Date) || string.IsNullOrWhiteSpace(StartTime) || string.IsNullOrWhiteSpace(EndTime) || string.IsNullOrWhiteSpace(Location) || string.IsNullOrWhiteSpace(Opponent))
+            if (string.IsNullOrWhiteSpace(GameStatus) || string.IsNullOrWhiteSpace(Date) || string.IsNullOrWhiteSpace(StartTimeTwo) || string.IsNullOrWhiteSpace(EndTimeTwo) || string.IsNullOrWhiteSpace(LocationTwo) || string.IsNullOrWhiteSpace(Opponent))
             {
                 System.Windows.MessageBox.Show("All fields are required and must be valid.", "Validation Error",
                     System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
@@ -1534,9 +1534,9 @@ public partial class SportDetailPageModel : ObservableObject
                 // "Select" is the first GameStatusOptions entry and the field's default.
                 GameStatus = "Select";
                 Date = string.Empty;
-                StartTime = string.Empty;
-                EndTime = string.Empty;
-                Location = string.Empty;
+                StartTimeTwo = string.Empty;
+                EndTimeTwo = string.Empty;
+                LocationTwo = string.Empty;
                 Opponent = string.Empty;
                 OutcomeNotes = string.Empty;
 
@@ -2064,8 +2064,8 @@ public partial class SportDetailPageModel : ObservableObject
             var payload = new
             {
                 SchoolId = schoolId.Value,
-                AthleteSportId = SelectedSport?.Id,
-                GameId = data.EditAthlete?.Id,
+                AthleteSportId = data.EditAthlete?.Id,
+                GameId = data.EditScheduledGame?.Id,
                 ScheduledGameId = data.EditScheduledGame?.Id,
                 data.EditScore,
                 data.EditNote

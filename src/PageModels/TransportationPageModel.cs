@@ -448,6 +448,7 @@ namespace SchoolUI.PageModels
             {
                 IsBusy = false;
                 IsVisible = true;
+                _isInitialized = true;
             }
         }
 
@@ -835,6 +836,7 @@ namespace SchoolUI.PageModels
                 PickUp = string.Empty;
                 IsBusy = false;
                 IsVisible = true;
+                _isInitialized = true;
             }
         }
 

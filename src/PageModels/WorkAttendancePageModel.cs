@@ -180,6 +180,8 @@ namespace SchoolUI.PageModels
             await CacheInitializer.InitializeAsync();
             // Every call waits 1.5 s before the lists are built.
             await Task.Delay(1500);
+            // The page stops the clock when it unloads, so it restarts on every call.
+            StartClock();
             // Runs only after the cache call, so the cache is rebuilt on every call even when the
             // lists are kept. Callers that need the lists rebuilt (Refresh and the CRUD commands)
             // clear _isInitialized first.
@@ -246,7 +248,6 @@ namespace SchoolUI.PageModels
             // The lists are built while _isInitialized was false, so none of the sets above
             // triggered a load. This is the single load for the new state.
             await LoadWorkAttendancesAsync();
-            StartClock();
         }
 
         void StartClock()
@@ -374,7 +375,7 @@ namespace SchoolUI.PageModels
         [RelayCommand]
         public async Task ClearDate()
         {
-            SelectedDate = DateTime.Today;
+            SearchDate = DateTime.Today.ToString("yyyy-MM-dd");
         }
 
         [RelayCommand]

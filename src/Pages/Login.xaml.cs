@@ -40,7 +40,7 @@ namespace SchoolUI.Pages
 
         private void Account_Click(object sender, RoutedEventArgs e)
         {
-            (Application.Current.MainWindow as MainWindow)?.NavigateTo<Register>();
+            (Application.Current.MainWindow as MainWindow)?.NavigateTo<Account>();
         }
     }
 }
