@@ -30,7 +30,6 @@ namespace AForge.Video.DirectShow
     {
         public FilterInfo(string monikerString) => MonikerString = monikerString;
 
-        public string Name => MonikerString;
         public string MonikerString { get; }
     }
 
@@ -50,9 +49,9 @@ namespace AForge.Video.DirectShow
 
     public class VideoCaptureDevice
     {
-        public VideoCaptureDevice(string deviceMoniker) => Source = deviceMoniker;
-
-        public string Source { get; }
+        public VideoCaptureDevice(string deviceMoniker)
+        {
+        }
 
         public bool IsRunning { get; private set; }
 
