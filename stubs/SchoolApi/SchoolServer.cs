@@ -84,7 +84,7 @@ sealed class Store
             foreach (var m in rows.Where(r => r.Ep == "modules").ToList())
                 Add("perms", user.School, new JsonObject
                 {
-                    ["profile"] = user.Id, ["module"] = m.Id, ["module_name"] = m.Data["name"]?.DeepClone(),
+                    ["profile"] = user.Id, ["module"] = m.Id,
                     ["can_view"] = true, ["can_add"] = true, ["can_edit"] = true,
                     ["can_delete"] = true, ["can_archive"] = true, ["can_unarchive"] = true,
                 }, nextId++);
@@ -126,13 +126,29 @@ sealed class Store
             if (Refuse(r, null, out var user) is { } refused) return refused;
             if (Endpoint(ep) is not (string name, JsonObject def) || def["global"] != null) return Detail("Unknown endpoint.", 404);
             if (body is not JsonObject values) return Detail("A JSON object is required.", 400);
-            var id = nextId;
-            var data = new JsonObject();
-            var error = Apply(r, name, def["defaults"]?.AsObject() ?? new JsonObject(), data, id) ?? Apply(r, name, values, data, id);
-            if (error != null) return Detail(error, 400);
-            nextId++;
+            // A "bulk" list gives one row per item; each item's "nested" lists give rows of another endpoint.
+            var bulk = (string?)def["bulk"];
+            var items = bulk != null && values[bulk] is JsonArray list ? list.ToList() : [null];
+            var created = new List<(string Ep, JsonObject Data)>();
+            foreach (var item in items)
+            {
+                var data = new JsonObject();
+                var id = nextId + created.Count;
+                var error = Apply(r, name, def["defaults"]?.AsObject() ?? new JsonObject(), data, id) ?? Apply(r, name, values, data, id)
+                    ?? (item == null ? null : Apply(r, name, item as JsonObject ?? new JsonObject { [bulk!] = item.DeepClone() }, data, id));
+                if (error != null) return Detail(error, 400);
+                created.Add((name, data));
+                foreach (var (key, target) in def["nested"]?.AsObject() ?? new JsonObject())
+                    foreach (var child in (item?[key] as JsonArray ?? []).OfType<JsonObject>())
+                    {
+                        var at = ((string)target!).Split('.');   // "endpoint.field", the field taking the new row's id
+                        var row = new JsonObject { [at[1]] = id };
+                        Apply(r, at[0], child, row, nextId + created.Count);
+                        created.Add((at[0], row));
+                    }
+            }
             // A new school is its own school; every other record belongs to the caller's school.
-            Add(name, name == "school" ? id : user!.School, data, id);
+            foreach (var (ep2, data) in created) Add(ep2, name == "school" ? nextId : user!.School, data, nextId++);
             return Detail($"{def["entity"]} saved.");
         }
     }
@@ -153,7 +169,6 @@ sealed class Store
                 {
                     rows.RemoveAll(x => x.Ep == "perms" && x.School == sid && x.Data["profile"]?.ToString() == permit["profileId"]?.ToString()
                         && x.Data["module"]?.ToString() == permit["moduleId"]?.ToString());
-                    permit["module_name"] = rows.FirstOrDefault(x => x.Ep == "modules" && x.Id.ToString() == permit["moduleId"]?.ToString())?.Data["name"]?.DeepClone();
                     Add("perms", sid, permit, nextId++);
                 }
             return error != null ? Detail(error, 400) : Detail($"{def["entity"]} updated.");
@@ -206,7 +221,7 @@ sealed class Store
             rows.RemoveAll(x => x.Ep == "plan" && x.School == sid);
             Add("plan", sid, new JsonObject
             {
-                ["subscription_type"] = price.Id, ["plan_name"] = price.Data["name"]?.DeepClone(),
+                ["subscription_type"] = price.Id,
                 ["billing_cycle"] = cycle, ["subscription_price"] = price.Data["price"]?.DeepClone(),
                 ["start_date"] = start.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
                 ["end_date"] = end.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
@@ -290,11 +305,78 @@ sealed class Store
         return null;
     }
 
+    /// <summary>The row through its entity class, with the endpoint's "derive" fields computed from the rows as they stand.</summary>
     JsonNode? Output(Row row)
     {
         var type = EntityType(row.Ep);
-        return JsonSerializer.SerializeToNode(JsonSerializer.Deserialize(row.Data, type, ReadOptions), type);
+        var data = (JsonObject)row.Data.DeepClone();
+        var props = Props(type);
+        foreach (var (field, spec) in Endpoint(row.Ep)!.Value.Def["derive"]?.AsObject() ?? new JsonObject())
+            if (props.TryGetValue(Norm(field), out var p) && TryConvert(Eval(row, spec, field), p.Prop, out var value))
+                data[p.Name] = value;
+        return JsonSerializer.SerializeToNode(JsonSerializer.Deserialize(data, type, ReadOptions), type);
     }
+
+    /// <summary>Evaluates a "derive" spec (fields.json "_about") for field self of row.</summary>
+    JsonNode? Eval(Row row, JsonNode? spec, string? self)
+    {
+        if (spec is JsonValue v && v.TryGetValue(out string? text))
+            return !text.Contains('{') ? Path(row, text, self)
+                : Regex.Replace(text, @"\{([^}]+)\}", m => Text(Path(row, m.Groups[1].Value, self))).Trim() is { Length: > 0 } t ? t : null;
+        if (spec is JsonObject agg)
+        {
+            // The first key names the aggregate and its endpoint; "by" picks the rows that refer to this one, "where" those with these values.
+            var (kind, ep) = agg.Select(kv => (kv.Key, (string)kv.Value!)).First();
+            var where = (agg["where"]?.AsObject() ?? []).Select(w => (w.Key, Value: (string?)w.Value))
+                .Concat(agg["by"] is JsonNode by ? [((string)by!, row.Id.ToString())] : []);
+            var found = rows.Where(x => x.Ep == ep && x.School == row.School && (string?)x.Data["is_deleted"] != "Yes"
+                && where.All(w => Texts(Path(x, w.Key, null)).Contains(w.Value, StringComparer.OrdinalIgnoreCase))).ToList();
+            var of = found.Select(x => Path(x, (string?)agg["of"] ?? "id", null));
+            return kind switch
+            {
+                "count" => found.Count,
+                "sum" => of.Sum(Number) ?? 0,
+                _ => string.Join((string?)agg["sep"] ?? ",", of.Select(Text).Where(x => x.Length > 0)),
+            };
+        }
+        if (spec is not JsonArray op) return spec?.DeepClone();
+        decimal? N(int i) => Number(Eval(row, op[i], self));
+        return (string?)op[0] switch
+        {
+            "+" => N(1) + N(2),
+            "-" => N(1) - N(2),
+            "%" => N(2) is > 0 and var whole ? Math.Round(N(1) * 100 / whole ?? 0, 2) : null,
+            ">" => N(1) > N(2),
+            "len" => Texts(Eval(row, op[1], self)).Count,
+            "days" => DateTime.TryParse(Text(Eval(row, op[1], self)), CultureInfo.InvariantCulture, DateTimeStyles.None, out var date)
+                ? (date.Date - DateTime.Today).Days : null,
+            _ => throw new FormatException($"Unknown derive op {op[0]}."),
+        };
+    }
+
+    /// <summary>"a.b.c": field a of the row (derived unless it is self), then field b of the row whose id a holds, ...;
+    /// a list of ids gives each row's value, joined with ",".</summary>
+    JsonNode? Path(Row row, string path, string? self)
+    {
+        var parts = path.Split('.');
+        var value = parts[0] != self && Endpoint(row.Ep)!.Value.Def["derive"]?[parts[0]] is JsonNode spec ? Eval(row, spec, parts[0]) : row.Data[parts[0]]?.DeepClone();
+        foreach (var part in parts.Skip(1))
+        {
+            var ids = Texts(value);
+            var found = ids.Select(id => rows.FirstOrDefault(x => x.Id.ToString() == id)).Select(x => x == null ? null : Path(x, part, null)).ToList();
+            value = value is JsonArray || ids.Count > 1 ? string.Join(",", found.Select(Text).Where(x => x.Length > 0)) : found.FirstOrDefault();
+        }
+        return value;
+    }
+
+    static string Text(JsonNode? value) => value?.ToString() ?? "";
+
+    /// <summary>The items of a list ([1, 2] or "1,2"), or the one value.</summary>
+    static List<string> Texts(JsonNode? value) => value is JsonArray list ? list.Select(Text).ToList()
+        : Text(value).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).ToList();
+
+    static decimal? Number(JsonNode? value) =>
+        decimal.TryParse(Text(value), NumberStyles.Float, CultureInfo.InvariantCulture, out var number) ? number : null;
 
     static readonly JsonSerializerOptions ReadOptions = new() { PropertyNameCaseInsensitive = true };
     static readonly NullabilityInfoContext Nullability = new();

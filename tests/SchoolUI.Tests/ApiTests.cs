@@ -141,6 +141,26 @@ public class ApiTests
     }
 
     [Fact]
+    public async Task AttendanceForTwoStudentsGivesTwoRowsWithTheirNamesAndTheYearsName()
+    {
+        var (key, school) = await StandIn.SignInAsync();
+        var year = await StandIn.AddAsync("school-years", school, new { yearName = "Year Attendance", isCurrent = "Yes" });
+        var term = await StandIn.AddAsync("school-terms", school, new { termNumber = 1, academicYearId = year });
+        var ann = await StandIn.AddAsync("students", school, new { firstName = "Ann", lastName = "Present" });
+        var ben = await StandIn.AddAsync("students", school, new { firstName = "Ben", lastName = "Present" });
+
+        var result = await ApiDataSaveHelper.SaveAndSyncAsync(
+            new { schoolId = school, yearId = year, termId = term, gradeId = 91, attendanceDate = "3/9/2026", studentIdsList = new List<int> { ann, ben } },
+            "student-attendance", key, school, "Attendance Module");
+
+        Assert.True(result.Success, result.Message);
+        await LocalDbSyncHelper.SyncToLocalDbAsync<Attendance>(result.DataJson!);
+        await StandIn.ReloadCacheAsync();
+        var rows = AppCache.StudentAttendance!.Where(a => a.AcademicYearId == year).OrderBy(a => a.StudentId).ToList();
+        Assert.Equal([("Ann Present", "Year Attendance"), ("Ben Present", "Year Attendance")], rows.Select(a => (a.StudentNames, a.YearName)));
+    }
+
+    [Fact]
     public async Task ReloadTableReplacesTheLocalTableWithTheServerList()
     {
         var (_, school) = await StandIn.SignInAsync();

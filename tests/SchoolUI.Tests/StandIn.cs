@@ -73,5 +73,12 @@ internal static class StandIn
         return rows.Single(r => r.RoomName == name).Id;
     }
 
+    /// <summary>Creates a row on the stand-in and returns its id (the newest in the list).</summary>
+    public static async Task<int> AddAsync(string ep, int school, object body)
+    {
+        await SendAsync(HttpMethod.Post, ep + "/", body);
+        return JsonDocument.Parse(await SendAsync(HttpMethod.Get, $"{ep}/{school}/")).RootElement.EnumerateArray().Max(r => r.GetProperty("id").GetInt32());
+    }
+
     public static async Task<byte[]> MediaAsync(string path) => await Http.GetByteArrayAsync(await Url.Value + path);
 }
