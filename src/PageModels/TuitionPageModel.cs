@@ -146,13 +146,14 @@ namespace SchoolUI.PageModels
             var yearLevels = AppCache.YearLevels
                 .Select(e => new YearLevelModel(e))
                 .ToList();
+            yearLevels.Insert(0, new YearLevelModel(new SchoolUI.Data.Entities.YearLevel { Id = -1, LevelName = "Select" }));
 
             // The selections below are assigned while _isInitialized is still false, so the year
             // handlers start no loads of their own. Term and level changes still start a balance
             // load, and its debounce folds those into the explicit call at the end.
             YearLevels = new ObservableCollection<YearLevelModel>(yearLevels);
             // The grade checkboxes for the add and edit forms come from AllYearLevels, which omits
-            // the first cached entry.
+            // the "Select" placeholder.
             AllYearLevels = new ObservableCollection<YearLevelModel>(yearLevels.Skip(1));
 
             // Defaults to the first level whose Id is not -1, or null when there is none.
@@ -565,6 +566,7 @@ namespace SchoolUI.PageModels
                 IsBusy = false;
                 IsVisible = true;
                 IsFormVisible = false;
+                _isInitialized = true;
             }
         }
 
@@ -664,7 +666,7 @@ namespace SchoolUI.PageModels
 
                     SelectedTerm = selectedTerm;
 
-                    var grades = tuition.RelatedGrades?.Split('\n', StringSplitOptions.RemoveEmptyEntries);
+                    var grades = tuition.RelatedGrades?.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
                     var selectedYearLevel = YearLevels?
                             .FirstOrDefault(e => grades?.Any(g => g.Equals(e.LevelName, StringComparison.OrdinalIgnoreCase)) == true);
 
@@ -744,7 +746,7 @@ namespace SchoolUI.PageModels
 
                     SelectedTerm = selectedTerm;
 
-                    var grades = tuition.RelatedGrades?.Split('\n', StringSplitOptions.RemoveEmptyEntries);
+                    var grades = tuition.RelatedGrades?.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
                     var selectedYearLevel = YearLevels?
                             .FirstOrDefault(e => grades?.Any(g => g.Equals(e.LevelName, StringComparison.OrdinalIgnoreCase)) == true);
 
@@ -814,7 +816,7 @@ namespace SchoolUI.PageModels
 
                     SelectedTerm = selectedTerm;
 
-                    var grades = tuition.RelatedGrades?.Split('\n', StringSplitOptions.RemoveEmptyEntries);
+                    var grades = tuition.RelatedGrades?.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
                     var selectedYearLevel = YearLevels?
                             .FirstOrDefault(e => grades?.Any(g => g.Equals(e.LevelName, StringComparison.OrdinalIgnoreCase)) == true);
 
