@@ -465,11 +465,11 @@ public partial class ExpensePageModel : ObservableObject
         expense.EditExpenseTotal = expense.ExpenseTotal;
         expense.EditExpensePaid = expense.ExpensePaid;
         expense.EditExpenseDetails = expense.ExpenseDetails;
-        // Only "MM/dd/yyyy" with two-digit month and day parses. Any other stored text puts
+        // "M/d/yyyy", as add and update store it, parses. Any other stored text puts
         // today's date in the edit field.
         expense.EditDateIncurred = DateTime.TryParseExact(
             expense.DateIncurred,
-            "MM/dd/yyyy",
+            "M/d/yyyy",
             CultureInfo.InvariantCulture,
             DateTimeStyles.None,
             out var dt) ? dt : (DateTime?)DateTime.Today;
