@@ -47,9 +47,9 @@ namespace SchoolUI.PageModels
                     return;
                 }
 
-                // If CourseUnits is null the list is empty and the check below rejects the update,
-                // so at least one grade is always sent.
-                var selectedGrades = CourseUnits
+                // If EditCourseUnits is null the list is empty and the check below rejects the
+                // update, so at least one grade is always sent.
+                var selectedGrades = schoolClass.EditCourseUnits
                     ?.Where(y => y.IsEditSelected)
                     .Select(y => y.Id)
                     .ToList() ?? new List<int>();
@@ -391,12 +391,9 @@ namespace SchoolUI.PageModels
                 {
                     await LocalDbSyncHelper.SyncToLocalDbAsync<SchoolUI.Data.Entities.ClassSchedule>(result.DataJson);
                     await InitializeAsync();
-                    // Single throws if the reloaded list holds no class, or more than one class,
-                    // with ChoiceClassId; that exception lands in the catch below even though the
-                    // schedule was already saved and synced.
-                    var myclass = SchoolClasses?.Single(v => v.Id == ChoiceClassId);
-                    // myclass can be null if SchoolClasses is null, in which case each selection
-                    // becomes whatever matches a null id.
+                    var myclass = SchoolClasses?.FirstOrDefault(v => v.Id == ChoiceClassId);
+                    // myclass is null if SchoolClasses is null or its filters hide the class, in
+                    // which case each selection becomes whatever matches a null id.
                     SelectedSubject = Subjects?.FirstOrDefault(e => e.Id == myclass?.SubjectId);
                     SelectedEmployee = Employees?.FirstOrDefault(e => e.Id == myclass?.TeacherId);
                     SelectedYearLevel = YearLevels?.FirstOrDefault(e => e.Id == myclass?.GradeId);

@@ -67,10 +67,8 @@ namespace SchoolUI.PageModels
                     // ✅ ShowLocal
                     await InitializeAsync();
 
-                    // Single throws when no class, or more than one, has this classId. By then the
-                    // server change and the local sync have already gone through, so the catch
-                    // below reports an unexpected error for a change that was in fact saved.
-                    var myclass = SchoolClasses?.Single(l => l.Id == classId);
+                    // myclass is null when the reloaded list's filters hide the class.
+                    var myclass = SchoolClasses?.FirstOrDefault(l => l.Id == classId);
                     SelectedSubject = Subjects?.FirstOrDefault(e => e.Id == myclass?.SubjectId);
                     SelectedEmployee = Employees?.FirstOrDefault(e => e.Id == myclass?.TeacherId);
                     SelectedYearLevel = YearLevels?.FirstOrDefault(e => e.Id == myclass?.GradeId);
@@ -144,9 +142,8 @@ namespace SchoolUI.PageModels
 
                     // Show LocalDb
                     await InitializeAsync();
-                    // Single throws if the class is absent after reload, and the catch then shows
-                    // it as an unexpected error.
-                    var myclass = SchoolClasses?.Single(l => l.Id == classId);
+                    // myclass is null when the reloaded list's filters hide the class.
+                    var myclass = SchoolClasses?.FirstOrDefault(l => l.Id == classId);
                     SelectedSubject = Subjects?.FirstOrDefault(e => e.Id == myclass?.SubjectId);
                     SelectedEmployee = Employees?.FirstOrDefault(e => e.Id == myclass?.TeacherId);
                     SelectedYearLevel = YearLevels?.FirstOrDefault(e => e.Id == myclass?.GradeId);
@@ -210,9 +207,8 @@ namespace SchoolUI.PageModels
 
                     // Show LocalDb
                     await InitializeAsync();
-                    // Single throws if the class is absent after reload, and the catch then shows
-                    // it as an unexpected error.
-                    var myclass = SchoolClasses?.Single(l => l.Id == classid);
+                    // myclass is null when the reloaded list's filters hide the class.
+                    var myclass = SchoolClasses?.FirstOrDefault(l => l.Id == classid);
                     SelectedSubject = Subjects?.FirstOrDefault(e => e.Id == myclass?.SubjectId);
                     SelectedEmployee = Employees?.FirstOrDefault(e => e.Id == myclass?.TeacherId);
                     SelectedYearLevel = YearLevels?.FirstOrDefault(e => e.Id == myclass?.GradeId);
