@@ -218,6 +218,7 @@ namespace SchoolUI.PageModels
             PreviousTermId = AcademicPeriodUtility.GetPreviousTermId();
 
 
+            await LoadStudentsAsync();
             // Load Student Results
             _isInitialized = true;
             LoadStudentResultsAsync();
@@ -327,7 +328,7 @@ namespace SchoolUI.PageModels
 
                 var studentResultsList = AppCache.StudentResults != null ? AppCache.StudentResults
                                 .Where(x =>
-                                  x.IsArchived != "yes" &&
+                                  (IncludeArchived || x.IsArchived?.ToLower() != "yes") &&
                                     x.TaskYear == selectedYearName &&
                                     x.TaskTerm == selectedTermNum &&
                                     x.TaskYearLevel == selectedLevelName &&
@@ -352,7 +353,7 @@ namespace SchoolUI.PageModels
 
                 var unitMarkLookup = (AppCache.UnitMarks != null ? AppCache.UnitMarks
                 .Where(x =>
-                    x.IsArchived != "yes"
+                    IncludeArchived || x.IsArchived?.ToLower() != "yes"
                 )
                 .Select(x => new UnitMarkModel(x))
                 .ToList() : [])
@@ -831,9 +832,10 @@ namespace SchoolUI.PageModels
         #region HELPER METHODS
 
         /// <summary>
-        /// Ranks every student with a non-archived result for the selected year, term, level and
-        /// exam by summed raw Score, with missing scores counted as 0. A student absent from the
-        /// ranking gets 0, because FirstOrDefault on a value tuple yields (0, 0).
+        /// Ranks every student with a result, archived ones only when IncludeArchived is set, for
+        /// the selected year, term, level and exam by summed raw Score, with missing scores
+        /// counted as 0. A student absent from the ranking gets 0, because FirstOrDefault on a
+        /// value tuple yields (0, 0).
         /// </summary>
         public int GetStudentPosition(
     int studentId)
@@ -849,7 +851,7 @@ namespace SchoolUI.PageModels
 
             var filteredResults = AppCache.StudentResults != null ? AppCache.StudentResults
                 .Where(x =>
-                    x.IsArchived != "yes" &&
+                    (IncludeArchived || x.IsArchived?.ToLower() != "yes") &&
                     x.TaskYear == selectedYearName &&
                     x.TaskTerm == selectedTermNum &&
                     x.TaskYearLevel == selectedLevelName &&
