@@ -732,7 +732,7 @@ public partial class AthletesPageModel : ObservableObject
             data.IsBusy = false;
             data.IsVisible = true;
             SelectedDetail = null;
-            IsDetailsVisible = true;
+            IsDetailsVisible = false;
             _isInitialized = true;
         }
     }

@@ -911,7 +911,7 @@ public partial class ClubsPageModel : ObservableObject
         finally
         {
             SelectedDetail = null;
-            IsDetailsVisible = true;
+            IsDetailsVisible = false;
             _isInitialized = true;
         }
 
@@ -1307,7 +1307,7 @@ public partial class ClubsPageModel : ObservableObject
         finally
         {
             SelectedDetailTwo = null;
-            IsDetailsTwoVisible = true;
+            IsDetailsTwoVisible = false;
             _isInitialized = true;
         }
 

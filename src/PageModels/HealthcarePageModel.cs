@@ -858,7 +858,7 @@ namespace SchoolUI.PageModels
                 heal.IsBusy = false;
                 heal.IsVisible = true;
                 SelectedDetail = null;
-                IsDetailsVisible = true;
+                IsDetailsVisible = false;
                 _isInitialized = true;
             }
         }

@@ -526,8 +526,7 @@ public partial class SportsPageModel : ObservableObject
             data.IsBusy = false;
             data.IsVisible = true;
             SelectedDetail = null;
-            // The details panel flag is set to visible here even though the selection is cleared.
-            IsDetailsVisible = true;
+            IsDetailsVisible = false;
             _isInitialized = true;
         }
     }

@@ -276,7 +276,7 @@ namespace garratro.PageModels
                 // Runs on every exit path, including a declined confirmation, so the detail
                 // selection is always cleared here.
                 SelectedDetail = null;
-                IsDetailsVisible = true;
+                IsDetailsVisible = false;
                 _isInitialized = true;
             }
 
