@@ -398,9 +398,9 @@ namespace garratro.PageModels
                     bool matchesSearch =
                         string.IsNullOrWhiteSpace(searchText) ||
                         ($"{b.StudentNames}".ToLower().Contains(searchText) ||
-                          b.BoDate.ToLower().Contains(searchText ?? "") ||
-                          b.DueDate.ToLower().Contains(searchText ?? "") ||
-                          b.BookTitle.ToLower().Contains(searchText ?? ""));
+                          b.BoDate?.ToLower().Contains(searchText ?? "") == true ||
+                          b.DueDate?.ToLower().Contains(searchText ?? "") == true ||
+                          b.BookTitle?.ToLower().Contains(searchText ?? "") == true);
                     // The year filter compares by name, not id, and treats null or the "Select"
                     // placeholder as no filter.
                     bool matchesYear =
