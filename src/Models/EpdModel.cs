@@ -69,8 +69,8 @@ public partial class EpdModel : ObservableObject
     }
     public string IsArchived
     {
-        get => Entity.IsAssigned;
-        set { Entity.IsAssigned = value; OnPropertyChanged(nameof(IsArchived)); }
+        get => Entity.IsArchived;
+        set { Entity.IsArchived = value; OnPropertyChanged(nameof(IsArchived)); }
     }
     public DateTime? CreatedAt
     {

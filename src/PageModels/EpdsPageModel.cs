@@ -192,6 +192,7 @@ namespace SchoolUI.PageModels
                     .Where(b => string.IsNullOrWhiteSpace(searchTextChar)
                              || (b.Names?.ToLower().Contains(searchTextChar) ?? false)
                              || (b.Username?.ToLower().Contains(searchTextChar) ?? false))
+                    .Where(b => IncludeArchived || b.IsArchived?.ToLower() != "yes")
 
                     .Select(a =>
                     {
