@@ -24,7 +24,8 @@ namespace SchoolUI
         {
             var page = PageCacheService.GetPage<T>();
             MainContentArea.Content = page;
-            Sidebar.Visibility = page is Login or Register or Account ? Visibility.Collapsed : Visibility.Visible;
+            // Register and Account keep the sidebar as it is: hidden when opened from Login, shown from the sidebar.
+            Sidebar.Visibility = page is Login ? Visibility.Collapsed : page is Register or Account ? Sidebar.Visibility : Visibility.Visible;
         }
 
         /// <summary>
