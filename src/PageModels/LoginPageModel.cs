@@ -184,6 +184,7 @@ public partial class LoginPageModel : ObservableObject
             LoaderBar = "Hidden";
             LoggerForm = "Visible";
             LoadProgress = 0;
+            PageCacheService.Clear();
 
             if (Application.Current.MainWindow is MainWindow mainWindow)
                 mainWindow.NavigateTo<Pages.Login>();
