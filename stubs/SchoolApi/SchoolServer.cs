@@ -336,7 +336,7 @@ sealed class Store
             {
                 "count" => found.Count,
                 "sum" => of.Sum(Number) ?? 0,
-                _ => string.Join((string?)agg["sep"] ?? ",", of.Select(Text).Where(x => x.Length > 0)),
+                _ => string.Join((string?)agg["sep"] ?? ",", of.Select(Text).Where(x => x.Length > 0).Distinct()),
             };
         }
         if (spec is not JsonArray op) return spec?.DeepClone();
