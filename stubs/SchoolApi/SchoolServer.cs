@@ -335,7 +335,7 @@ sealed class Store
             return kind switch
             {
                 "count" => found.Count,
-                "sum" => of.Sum(Number) ?? 0,
+                "sum" => of.Sum(Number),
                 _ => string.Join((string?)agg["sep"] ?? ",", of.Select(Text).Where(x => x.Length > 0).Distinct()),
             };
         }

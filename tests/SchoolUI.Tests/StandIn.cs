@@ -66,12 +66,8 @@ internal static class StandIn
     }
 
     /// <summary>Creates a classroom on the stand-in and returns its server-assigned id.</summary>
-    public static async Task<int> AddClassroomAsync(int school, string name)
-    {
-        await SendAsync(HttpMethod.Post, "classrooms/", new { roomTypeID = 11, roomName = name, roomCapacity = 30 });
-        var rows = JsonSerializer.Deserialize<List<Classroom>>(await SendAsync(HttpMethod.Get, $"classrooms/{school}/"))!;
-        return rows.Single(r => r.RoomName == name).Id;
-    }
+    public static Task<int> AddClassroomAsync(int school, string name) =>
+        AddAsync("classrooms", school, new { roomTypeID = 11, roomName = name, roomCapacity = 30 });
 
     /// <summary>Creates a row on the stand-in and returns its id (the newest in the list).</summary>
     public static async Task<int> AddAsync(string ep, int school, object body)
