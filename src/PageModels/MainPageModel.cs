@@ -921,7 +921,7 @@ namespace SchoolUI.PageModels
                 await Task.Delay(300, token);
 
                 var selectedYearName = SelectedYear?.Name;
-                var selectedTermId = SelectedTerm?.Id;
+                var selectedTermId = SelectedTerm?.Id == -1 ? -1 : SelectedTerm?.TermNumber;
                 var selectedYearLevelName = SelectedYearLevel?.LevelName;
                 var selectedFeeType = SelectedFeeType?.Name;
 

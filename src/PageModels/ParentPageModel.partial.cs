@@ -239,6 +239,7 @@ namespace SchoolUI.PageModels
                 parent.EditUploadBtnText = "Update Photo";
                 // Puts the preview back to the saved photo.
                 parent.EditPreviewSource = parent.Photo;
+                parent.EditParentImage = null;
             }
             catch (Exception ex)
             {

@@ -1245,7 +1245,7 @@ public partial class ScholarshipPageModel : ObservableObject
             ap.IsBusy = false;
             ap.IsVisible = true;
             SelectedDetail = null;
-            IsDetailsVisible = true;
+            IsDetailsVisible = false;
             _isInitialized = true;
         }
     }

@@ -256,6 +256,7 @@ namespace SchoolUI.PageModels
 
                 employee.EditUploadBtnText = "Update Photo";
                 employee.EditPreviewSource = employee.Photo;
+                employee.EditEmployeeImage = null;
             }
             catch (Exception ex)
             {

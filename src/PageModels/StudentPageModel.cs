@@ -263,6 +263,7 @@ namespace SchoolUI.PageModels
                 student.EditUploadBtnText = "Change Photo";
                 student.EditUploadBtnText = "Update Photo";
                 student.EditPreviewSource = student.Photo;
+                student.EditStudentImage = null;
             }
             catch (Exception ex)
             {
