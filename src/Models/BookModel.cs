@@ -112,7 +112,7 @@ namespace SchoolUI.Models
         public string IsArchived
         {
             get => Entity.IsArchived;
-            set { Entity.IsArchived = value; OnPropertyChanged(); }
+            set { Entity.IsArchived = value; OnPropertyChanged(); OnPropertyChanged(nameof(ShowBox)); OnPropertyChanged(nameof(ShowRecover)); }
         }
 
         public DateTime? CreatedAt
