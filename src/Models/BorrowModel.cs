@@ -49,7 +49,7 @@ public partial class BorrowModel : ObservableObject
     /// </summary>
     [JsonIgnore] public string ShowBox { get { if (IsArchived?.ToLower() == "no") return "Visible"; else return "Collapsed"; } }
     [JsonIgnore] public string ShowRecover { get { if (IsArchived?.ToLower() == "yes") return "Visible"; else return "Collapsed"; } }
-    public string? IsArchived { get => Entity.IsArchived; set { Entity.IsArchived = value; OnPropertyChanged(); } }
+    public string? IsArchived { get => Entity.IsArchived; set { Entity.IsArchived = value; OnPropertyChanged(); OnPropertyChanged(nameof(ShowBox)); OnPropertyChanged(nameof(ShowRecover)); } }
     public DateTime? CreatedAt { get => Entity.CreatedAt; set { Entity.CreatedAt = value; OnPropertyChanged(); } }
     public DateTime? UpdatedAt { get => Entity.UpdatedAt; set { Entity.UpdatedAt = value; OnPropertyChanged(); } }
     //--
