@@ -135,6 +135,7 @@ namespace SchoolUI.Models
             {
                 Entity.BudgetTotal = value;
                 OnPropertyChanged(nameof(BudgetTotal));
+                OnPropertyChanged(nameof(BudgetTotalFormatted));
             }
         }
 
@@ -235,6 +236,7 @@ namespace SchoolUI.Models
             {
                 Entity.TotalExpenditure = value;
                 OnPropertyChanged(nameof(TotalExpenditure));
+                OnPropertyChanged(nameof(AmountSpentFormatted));
             }
         }
 
@@ -255,6 +257,7 @@ namespace SchoolUI.Models
             {
                 Entity.RemainingBudgetBalance = value;
                 OnPropertyChanged(nameof(RemainingBudgetBalance));
+                OnPropertyChanged(nameof(AmountBalanceFormatted));
             }
         }
 
@@ -371,6 +374,8 @@ namespace SchoolUI.Models
             {
                 Entity.IsArchived = value;
                 OnPropertyChanged(nameof(IsArchived));
+                OnPropertyChanged(nameof(ShowBox));
+                OnPropertyChanged(nameof(ShowRecover));
             }
         }
         public DateTime? CreatedAt
