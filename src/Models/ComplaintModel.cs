@@ -194,6 +194,8 @@ namespace SchoolUI.Models
             {
                 Entity.IsArchived = value;
                 OnPropertyChanged(nameof(IsArchived));
+                OnPropertyChanged(nameof(ShowBox));
+                OnPropertyChanged(nameof(ShowRecover));
             }
         }
         public DateTime? CreatedAt
