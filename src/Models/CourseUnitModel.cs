@@ -128,6 +128,8 @@ namespace SchoolUI.Models
             {
                 Entity.IsArchived = value;
                 OnPropertyChanged();
+                OnPropertyChanged(nameof(ShowBox));
+                OnPropertyChanged(nameof(ShowRecover));
             }
         }
         public DateTime? CreatedAt
