@@ -91,7 +91,7 @@ namespace SchoolUI.Models
         public string Photo
         {
             get => Entity.Photo;
-            set { Entity.Photo = value; OnPropertyChanged(nameof(Photo)); }
+            set { Entity.Photo = value; OnPropertyChanged(nameof(Photo)); OnPropertyChanged(nameof(PhotoUri)); }
         }
 
         /// <summary>
@@ -229,7 +229,7 @@ namespace SchoolUI.Models
         public string IsArchived
         {
             get => Entity.IsArchived;
-            set { Entity.IsArchived = value; OnPropertyChanged(nameof(IsArchived)); }
+            set { Entity.IsArchived = value; OnPropertyChanged(nameof(IsArchived)); OnPropertyChanged(nameof(ShowBox)); OnPropertyChanged(nameof(ShowRecover)); }
         }
 
         /// <summary>
