@@ -15,8 +15,8 @@ namespace SchoolUI.Models
         public int Id => Entity.Id;
 
         /// <summary>
-        /// Maps to the entity's SportId. Each setter raises change only for its own name, with no
-        /// validation and no old-value check.
+        /// Maps to the entity's SportId. Each setter raises change for its own name (IsArchived also
+        /// for ShowBox and ShowRecover), with no validation and no old-value check.
         /// </summary>
         public int? SpportId
         {
@@ -114,6 +114,8 @@ namespace SchoolUI.Models
             {
                 Entity.IsArchived = value;
                 OnPropertyChanged();
+                OnPropertyChanged(nameof(ShowBox));
+                OnPropertyChanged(nameof(ShowRecover));
             }
         }
 
