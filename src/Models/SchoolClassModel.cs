@@ -122,7 +122,7 @@ public partial class SchoolClassModel : ObservableObject
     /// </summary>
     public string? DisplayClass => !string.IsNullOrWhiteSpace(SubjectName) || !string.IsNullOrWhiteSpace(GradeName) ? SubjectName + ((SubjectName != null && GradeName != null) ? ", " : "") + GradeName : null;
 
-    public string? IsArchived { get => Entity.IsArchived; set { Entity.IsArchived = value; OnPropertyChanged(nameof(IsArchived)); } }
+    public string? IsArchived { get => Entity.IsArchived; set { Entity.IsArchived = value; OnPropertyChanged(nameof(IsArchived)); OnPropertyChanged(nameof(ShowBox)); OnPropertyChanged(nameof(ShowRecover)); } }
 
     public int? StreamId { get => Entity.StreamId; set { Entity.StreamId = value; OnPropertyChanged(nameof(StreamId)); } }
     public string? StreamName { get => Entity.StreamName; set { Entity.StreamName = value; OnPropertyChanged(nameof(StreamName)); } }
