@@ -388,6 +388,8 @@ namespace SchoolUI.Models
             {
                 Entity.IsArchived = value;
                 OnPropertyChanged();
+                OnPropertyChanged(nameof(ShowBox));
+                OnPropertyChanged(nameof(ShowRecover));
             }
         }
 
@@ -415,7 +417,7 @@ namespace SchoolUI.Models
         /// <summary>
         /// Computed on each read from IsArchived, compared case-insensitively, and returned as a
         /// Visibility name. Only "no" shows the box, and null or any other value collapses it.
-        /// Setting IsArchived raises a change only for IsArchived itself.
+        /// Setting IsArchived raises a change for IsArchived, ShowBox and ShowRecover.
         /// </summary>
         [JsonIgnore]
         public string ShowBox { get => IsArchived?.ToLower() != "no" ? "Collapsed" : "Visible"; }
