@@ -80,6 +80,7 @@ public partial class SchoolTermModel : ObservableObject
   {
    Entity.IsCurrent = value;
    OnPropertyChanged();
+   OnPropertyChanged(nameof(Indicate));
   }
  }
 
@@ -130,6 +131,8 @@ public partial class SchoolTermModel : ObservableObject
   {
    Entity.IsArchived = value;
    OnPropertyChanged();
+   OnPropertyChanged(nameof(ShowBox));
+   OnPropertyChanged(nameof(ShowRecover));
   }
  }
  //---------------------------
