@@ -76,6 +76,7 @@ public partial class SchoolYearModel : ObservableObject
   {
    Entity.IsCurrent = value;
    OnPropertyChanged();
+   OnPropertyChanged(nameof(Indicate));
   }
  }
 
@@ -106,6 +107,8 @@ public partial class SchoolYearModel : ObservableObject
   {
    Entity.IsArchived = value;
    OnPropertyChanged();
+   OnPropertyChanged(nameof(ShowBox));
+   OnPropertyChanged(nameof(ShowRecover));
   }
  }
  //---------------------------
