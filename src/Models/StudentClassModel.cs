@@ -72,7 +72,7 @@ namespace SchoolUI.Models
         public DateTime? CreatedAt { get => Entity.CreatedAt; set { Entity.CreatedAt = value; OnPropertyChanged(); } }
         public DateTime? UpdatedAt { get => Entity.UpdatedAt; set { Entity.UpdatedAt = value; OnPropertyChanged(); } }
 
-        public string IsArchived { get => Entity.IsArchived; set { Entity.IsArchived = value; OnPropertyChanged(); } }
+        public string IsArchived { get => Entity.IsArchived; set { Entity.IsArchived = value; OnPropertyChanged(); OnPropertyChanged(nameof(ShowBox)); OnPropertyChanged(nameof(ShowRecover)); } }
 
         /// <summary>
         /// Visible only when IsArchived equals No, ignoring case; a null or any other value hides
