@@ -47,7 +47,7 @@ namespace SchoolUI.Models
         public DateTime? CreatedAt { get => Entity.CreatedAt; set { Entity.CreatedAt = value; OnPropertyChanged(); } }
         public DateTime? UpdatedAt { get => Entity.UpdatedAt; set { Entity.UpdatedAt = value; OnPropertyChanged(); } }
 
-        public string IsArchived { get => Entity.IsArchived; set { Entity.IsArchived = value; OnPropertyChanged(); } }
+        public string IsArchived { get => Entity.IsArchived; set { Entity.IsArchived = value; OnPropertyChanged(); OnPropertyChanged(nameof(ShowBox)); OnPropertyChanged(nameof(ShowRecover)); } }
 
         /// <summary>
         /// Unlike StudentClassModel, null or any value but Yes, ignoring case, counts as not
