@@ -222,6 +222,8 @@ namespace SchoolUI.Modelss
             {
                 Entity.IsArchived = value;
                 OnPropertyChanged(nameof(IsArchived));
+                OnPropertyChanged(nameof(ShowBox));
+                OnPropertyChanged(nameof(ShowRecover));
             }
         }
 
