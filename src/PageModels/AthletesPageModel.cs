@@ -406,6 +406,7 @@ public partial class AthletesPageModel : ObservableObject
     [RelayCommand]
     public async Task UpdateData(AthleteModel data)
     {
+        bool refreshed = false;
         try
         {
             // Busy and visible flags belong to the row being edited, not to the page.
@@ -461,6 +462,7 @@ public partial class AthletesPageModel : ObservableObject
             {
                 await LocalDbSyncHelper.SyncToLocalDbAsync<Athlete>(result.DataJson);
                 await InitializeAsync();
+                refreshed = true;
 
                 System.Windows.MessageBox.Show(
                     result.Message,
@@ -497,8 +499,11 @@ public partial class AthletesPageModel : ObservableObject
             // Looked up again by Id because the rebuild replaced the model objects. ToggleDetails
             // then refills the edit fields from the fresh values; if the record is now filtered
             // out, this is null and ToggleDetails does nothing.
-            SelectedDetail = GetClsById(data.Id);
-            ToggleDetails(SelectedDetail);
+            if (refreshed)
+            {
+                SelectedDetail = GetClsById(data.Id);
+                ToggleDetails(SelectedDetail);
+            }
             IsDetailsVisible = true;
         }
     }
