@@ -294,6 +294,9 @@ namespace SchoolUI.PageModels
                 // placeholder at index 0. AddTerm then becomes the placeholder with Id -1, which
                 // AddData's validation rejects.
                 AddTerm = SchoolTermsTwo.FirstOrDefault();
+
+                IsScreenBusy = true;
+                IsFilterBusy = false;
             }
             catch (OperationCanceledException)
             {
@@ -953,6 +956,8 @@ namespace SchoolUI.PageModels
             {
                 // The details panel is closed whatever the outcome, including after a cancelled or
                 // failed delete.
+                studentAttendance.IsBusy = false;
+                studentAttendance.IsVisible = true;
                 SelectedDetail = null;
                 IsDetailsVisible = false;
                 _isInitialized = true;
