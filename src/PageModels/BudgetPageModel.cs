@@ -209,6 +209,9 @@ public partial class BudgetPageModel : ObservableObject
             // the "Select" placeholder. With a real year, this is the first matching term, or null
             // if none match.
             AddTerm = SchoolTermsTwo.FirstOrDefault();
+
+            IsFilterBusy = false;
+            IsScreenBusy = true;
         }
         catch (OperationCanceledException)
         {
