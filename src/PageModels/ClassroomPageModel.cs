@@ -123,7 +123,7 @@ public partial class ClassroomPageModel : ObservableObject
         SelectedRoomType = result.selected;
 
         _isInitialized = true;
-        ClassroomsLoad();
+        await ClassroomsLoad();
     }
 
     [RelayCommand]
