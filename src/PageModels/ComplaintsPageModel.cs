@@ -264,6 +264,9 @@ namespace SchoolUI.PageModels
                 // Falls back to the placeholder, so a term must be picked again after every
                 // add-form year change.
                 AddTerm = SchoolTermsTwo.FirstOrDefault();
+
+                IsScreenBusy = true;
+                IsFilterBusy = false;
             }
             catch (OperationCanceledException)
             {
@@ -466,6 +469,7 @@ namespace SchoolUI.PageModels
 
                 // Validate fields
                 if (string.IsNullOrWhiteSpace(AddPersonType) ||
+                    AddPersonType == "Select" ||
                     string.IsNullOrWhiteSpace(AddPersonNames) ||
                     string.IsNullOrWhiteSpace(AddSubject) ||
                     string.IsNullOrWhiteSpace(AddComplaintDetails) ||
@@ -862,6 +866,8 @@ namespace SchoolUI.PageModels
             finally
             {
                 // Runs on every exit, including a declined confirmation.
+                cmp.IsBusy = false;
+                cmp.IsVisible = true;
                 SelectedDetail = null;
                 IsDetailsVisible = false;
 
