@@ -236,6 +236,9 @@ public partial class EventsPageModel : ObservableObject
 
             // Select first item
             AddTerm = SchoolTermsTwo.FirstOrDefault();
+
+            IsScreenBusy = true;
+            IsFilterBusy = false;
         }
         catch (OperationCanceledException)
         {
@@ -741,6 +744,8 @@ public partial class EventsPageModel : ObservableObject
         }
         finally
         {
+            eve.IsBusy = false;
+            eve.IsVisible = true;
             _isInitialized = true;
         }
     }
@@ -872,6 +877,8 @@ public partial class EventsPageModel : ObservableObject
         }
         finally
         {
+            eve.IsBusy = false;
+            eve.IsVisible = true;
             _isInitialized = true;
         }
     }
