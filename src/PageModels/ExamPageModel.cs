@@ -11,6 +11,7 @@ using System.Windows;
 using System.Text.Json.Serialization;
 using System.Windows.Controls;
 using System.Linq;
+using System.Globalization;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 
@@ -328,7 +329,7 @@ namespace SchoolUI.PageModels
                         bool matchCohort = selectedYearLevelName == null || selectedYearLevelName == "Select";
                         if (!matchCohort && !string.IsNullOrWhiteSpace(b.RelatedGrades))
                         {
-                            matchCohort = b.RelatedGrades.Contains(selectedYearLevelName, StringComparison.OrdinalIgnoreCase);
+                            matchCohort = b.RelatedGrades.Split(',').Any(g => string.Equals(g.Trim(), selectedYearLevelName, StringComparison.OrdinalIgnoreCase));
                         }
 
                         // Dates are matched as exact text against TaskStart and TaskEnd, not as a
@@ -497,14 +498,14 @@ namespace SchoolUI.PageModels
                     }
                 }
 
-                // The stored date text is parsed with the current culture. When parsing fails, the
-                // previous EditStartDate stays.
-                if (DateTime.TryParse(ex.TaskStart, out var parsedStart))
+                // The stored date text is parsed in the same "M/d/yyyy" shape it is written in. When
+                // parsing fails, the previous EditStartDate stays.
+                if (DateTime.TryParseExact(ex.TaskStart, "M/d/yyyy", CultureInfo.CurrentCulture, DateTimeStyles.None, out var parsedStart))
                 {
                     ex.EditStartDate = parsedStart;
                 }
 
-                if (DateTime.TryParse(ex.TaskEnd, out var parsedEnd))
+                if (DateTime.TryParseExact(ex.TaskEnd, "M/d/yyyy", CultureInfo.CurrentCulture, DateTimeStyles.None, out var parsedEnd))
                 {
                     ex.EditEndDate = parsedEnd;
                 }
@@ -604,6 +605,7 @@ namespace SchoolUI.PageModels
 
                     var yearLvl = SchoolYears?.FirstOrDefault(e => e.Id == payloadData.school_year);
                     SelectedYear = yearLvl;
+                    await LoadSelectedYearTermsAsync();
                     var termLvl = SchoolTerms?.FirstOrDefault(e => e.Id == payloadData.school_term);
                     SelectedTerm = termLvl;
                     var typeLvl = ExamTypes?.FirstOrDefault(e => e.Id == payloadData.exam_type);
