@@ -447,7 +447,7 @@ namespace SchoolUI.PageModels
                     year = AddYear?.Id,
                     level = AddYearLevel?.Id,
                     date = this.Date?.ToString("yyyy-MM-dd"),
-                    program = this.AddYearLevel?.LevelName,
+                    program = this.Program,
                     details
                 };
 
