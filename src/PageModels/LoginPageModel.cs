@@ -154,6 +154,8 @@ public partial class LoginPageModel : ObservableObject
             // fails, the new session row is already saved and stays in place.
             Message = ex.Message;
             Logger = "Visible";
+            LoaderBar = "Hidden";
+            LoggerForm = "Visible";
         }
         finally
         {
