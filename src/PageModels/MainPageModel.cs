@@ -1360,6 +1360,8 @@ namespace SchoolUI.PageModels
         [RelayCommand]
         public async Task UpdateSchDetailData(SchoolModel sch)
         {
+            bool synced = false;
+
             try
             {
                 sch.IsVisible = false;
@@ -1435,6 +1437,8 @@ namespace SchoolUI.PageModels
 
                     await InitializeAsync();
 
+                    synced = true;
+
                     MessageBox.Show(result.Message, "Success", MessageBoxButton.OK, MessageBoxImage.Information);
                 }
                 else
@@ -1454,12 +1458,13 @@ namespace SchoolUI.PageModels
                 sch.IsVisible = true;
                 _isInitialized = true;
 
-                // InitializeAsync replaces SchoolDetails with new model instances, so the form is
-                // reopened on the instance found by id rather than on sch. When the id is no
-                // longer present, GetClsById returns null and the form is not reopened.
+                // After a successful sync, InitializeAsync replaces SchoolDetails with new model
+                // instances, so the form is reopened on the instance found by id rather than on
+                // sch. Otherwise the form stays as it is with the values the user entered. When
+                // the id is no longer present, GetClsById returns null and the form is not reopened.
                 var schTpl = GetClsById(sch.Id);
 
-                if (schTpl != null)
+                if (synced && schTpl != null)
                 {
                     await ToggleSchoolDetailsFormVisibility(schTpl);
                 }
