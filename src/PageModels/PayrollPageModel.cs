@@ -749,6 +749,7 @@ namespace SchoolUI.PageModels
         [RelayCommand]
         public async Task UpdatePayrollData(PayrollModel payroll)
         {
+            bool updated = false;
             try
             {
                 payroll.IsVisible = false;
@@ -821,6 +822,7 @@ namespace SchoolUI.PageModels
                     SelectedYear = SchoolYears?.FirstOrDefault(e => e.Id == payrollUpdateData.school_year);
                     SelectedTerm = SchoolTerms?.FirstOrDefault(e => e.Id == payrollUpdateData.school_term);
                     SelectedBudget = Budgets?.FirstOrDefault(e => e.Id == payrollUpdateData.school_budget);
+                    updated = true;
 
                     MessageBox.Show(result.Message, "Success", MessageBoxButton.OK, MessageBoxImage.Information);
                 }
@@ -845,7 +847,7 @@ namespace SchoolUI.PageModels
                 // current filters exclude it, the details pane is not reopened.
                 var item = GetPayrollById(payroll.Id);
 
-                if (item is not null)
+                if (updated && item is not null)
                 {
                     ToggleDetails(item);
                 }
