@@ -63,6 +63,7 @@ namespace SchoolUI.PageModels
                     RoomId = schoolClassModel.RoomId,
                     Section = schoolClassModel.Section,
                     ClassStatus = schoolClassModel.ClassStatus,
+                    StreamId = schoolClassModel.StreamId,
                     Capacity = schoolClassModel.Capacity
                 };
 
@@ -140,23 +141,23 @@ namespace SchoolUI.PageModels
         {
             IsScreenBusy = true;
 
-            // Both time strings must parse as TimeSpan text, e.g. "08:30" gives 8 h 30 min. They
-            // are parsed here, before the try block, so a FormatException is not reported by the
-            // message box below.
-            var period = new
-            {
-                uid = _uid,
-                name = _selectedPeriodTypeAdd,
-                period_start = TimeSpan.Parse(_periodTimeIn),
-                period_exit = TimeSpan.Parse(_periodTimeOut),
-                class_teacher = _selectedTeacher?.Id,
-                class_room = _selectedClassroom?.Id,
-                subject = _selectedPeriodSubject?.Id,
-                period_order = _periodOrder
-            };
-
             try
             {
+                // Both time strings must parse as TimeSpan text, e.g. "08:30" gives 8 h 30 min. They
+                // are parsed inside the try block, so a FormatException is reported by the
+                // message box below.
+                var period = new
+                {
+                    uid = _uid,
+                    name = _selectedPeriodTypeAdd,
+                    period_start = TimeSpan.Parse(_periodTimeIn),
+                    period_exit = TimeSpan.Parse(_periodTimeOut),
+                    class_teacher = _selectedTeacher?.Id,
+                    class_room = _selectedClassroom?.Id,
+                    subject = _selectedPeriodSubject?.Id,
+                    period_order = _periodOrder
+                };
+
                 using var httpClient = new HttpClient();
                 string baseUrl = Properties.Settings.Default._baseUrl;
                 string apiUrl = $"{baseUrl}/schoolapp/api/classperiods";
@@ -201,27 +202,27 @@ namespace SchoolUI.PageModels
         public async Task UpdatePeriodData(PeriodModel period)
         {
             IsScreenBusy = true;
-            // Same time parsing as in AddPeriodData, also outside the try block. The period id
-            // goes in the query string, not the body.
-            var add = new
-            {
-                name = _selectedPeriodTypeAdd,
-                period_start = TimeSpan.Parse(_periodTimeIn),
-                period_exit = TimeSpan.Parse(_periodTimeOut),
-                class_teacher = _selectedTeacher?.Id,
-                class_room = _selectedClassroom?.Id,
-                subject = _selectedPeriodSubject?.Id,
-                period_order = _periodOrder
-            };
-
-            // Period id and uid travel in the query string. The body carries only the edited
-            // fields.
-            string apiUrl = $"{Properties.Settings.Default._baseUrl}/schoolapp/api/classperiods?uid={_uid}&id={period.Id}";
-            var json = JsonSerializer.Serialize(add);
-            var content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
-
             try
             {
+                // Same time parsing as in AddPeriodData, also inside the try block. The period id
+                // goes in the query string, not the body.
+                var add = new
+                {
+                    name = _selectedPeriodTypeAdd,
+                    period_start = TimeSpan.Parse(_periodTimeIn),
+                    period_exit = TimeSpan.Parse(_periodTimeOut),
+                    class_teacher = _selectedTeacher?.Id,
+                    class_room = _selectedClassroom?.Id,
+                    subject = _selectedPeriodSubject?.Id,
+                    period_order = _periodOrder
+                };
+
+                // Period id and uid travel in the query string. The body carries only the edited
+                // fields.
+                string apiUrl = $"{Properties.Settings.Default._baseUrl}/schoolapp/api/classperiods?uid={_uid}&id={period.Id}";
+                var json = JsonSerializer.Serialize(add);
+                var content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
+
                 using var httpClient = new HttpClient();
                 var response = await httpClient.PutAsync(apiUrl, content);
 
@@ -569,25 +570,34 @@ namespace SchoolUI.PageModels
                 uid = _uid
             };
 
-            using var httpClient = new HttpClient();
-            string baseUrl = Properties.Settings.Default._baseUrl;
-            string apiUrl = $"{baseUrl}/schoolapp/api/schoolclasses?uid={_uid}&id={schoolClassModel.Id}";
-
-            var json = JsonSerializer.Serialize(payload);
-
-            var content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
-
-            var response = await httpClient.PutAsync(apiUrl, content);
-
-            if (response.IsSuccessStatusCode)
+            try
             {
-                // The grid state is switched before the refresh, so it changes even if
-                // RefereshData fails.
-                NoGridVisibility();
-                await RefereshData();
-            }
+                using var httpClient = new HttpClient();
+                string baseUrl = Properties.Settings.Default._baseUrl;
+                string apiUrl = $"{baseUrl}/schoolapp/api/schoolclasses?uid={_uid}&id={schoolClassModel.Id}";
 
-            IsScreenBusy = false;
+                var json = JsonSerializer.Serialize(payload);
+
+                var content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
+
+                var response = await httpClient.PutAsync(apiUrl, content);
+
+                if (response.IsSuccessStatusCode)
+                {
+                    // The grid state is switched before the refresh, so it changes even if
+                    // RefereshData fails.
+                    NoGridVisibility();
+                    await RefereshData();
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show($"Network error updating class: {ex.Message}");
+            }
+            finally
+            {
+                IsScreenBusy = false;
+            }
         }
 
         [RelayCommand]
@@ -664,16 +674,26 @@ namespace SchoolUI.PageModels
             string baseUrl = Properties.Settings.Default._baseUrl;
             string apiUrl = $"{baseUrl}/schoolapp/api/schoolclasses?uid={_uid}&id={schoolClassModel.Id}";
 
-            using var httpClient = new HttpClient();
-
-            var response = await httpClient.DeleteAsync(apiUrl);
-
-            if (response.IsSuccessStatusCode)
+            try
             {
-                NoGridVisibility();
-                await RefereshData();
+                using var httpClient = new HttpClient();
+
+                var response = await httpClient.DeleteAsync(apiUrl);
+
+                if (response.IsSuccessStatusCode)
+                {
+                    NoGridVisibility();
+                    await RefereshData();
+                }
             }
-            IsScreenBusy = false;
+            catch (Exception ex)
+            {
+                MessageBox.Show($"Network error deleting class: {ex.Message}");
+            }
+            finally
+            {
+                IsScreenBusy = false;
+            }
         }
 
         [ObservableProperty]
@@ -711,7 +731,7 @@ namespace SchoolUI.PageModels
 
             var payload = new
             {
-                name = _newStream == null ? _newStream?.Name : _newTime.Name,
+                name = _newStream != null ? _newStream.Name : _newTime.Name,
                 start_time = _startTime,
                 end_time = _endTime,
                 school = _schoolId,
@@ -776,30 +796,39 @@ namespace SchoolUI.PageModels
 
             var updateTime = new
             {
-                name = _newStream == null ? _newStream?.Name : _newTime.Name,
+                name = _newStream != null ? _newStream.Name : _newTime.Name,
                 start_time = _startTime,
                 end_time = _endTime,
                 school = _schoolId,
                 uid = _uid
             };
 
-            using var httpClient = new HttpClient();
-            string baseUrl = Properties.Settings.Default._baseUrl;
-            string apiUrl = $"{baseUrl}/schoolapp/api/timetables?uid={_uid}&id={schoolClassModel.Id}";
-
-            var json = JsonSerializer.Serialize(updateTime);
-
-            var content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
-
-            var response = await httpClient.PutAsync(apiUrl, content);
-
-            if (response.IsSuccessStatusCode)
+            try
             {
-                NoGridVisibility();
-                await RefereshData();
-            }
+                using var httpClient = new HttpClient();
+                string baseUrl = Properties.Settings.Default._baseUrl;
+                string apiUrl = $"{baseUrl}/schoolapp/api/timetables?uid={_uid}&id={schoolClassModel.Id}";
 
-            IsScreenBusy = false;
+                var json = JsonSerializer.Serialize(updateTime);
+
+                var content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
+
+                var response = await httpClient.PutAsync(apiUrl, content);
+
+                if (response.IsSuccessStatusCode)
+                {
+                    NoGridVisibility();
+                    await RefereshData();
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show($"Network error updating time: {ex.Message}");
+            }
+            finally
+            {
+                IsScreenBusy = false;
+            }
         }
 
         [RelayCommand]
