@@ -296,13 +296,13 @@ namespace SchoolUI.PageModels
 
             _isInitialized = true;
 
-            // These loads are started without await, so InitializeAsync returns before the lists
-            // are filled, and an exception thrown inside them is not observed here.
-            LoadPeriodsAsync();
+            // These loads are awaited, so InitializeAsync returns after the lists are filled, and
+            // an exception thrown inside them reaches the caller.
+            await LoadPeriodsAsync();
 
-            LoadClassesAsync();
+            await LoadClassesAsync();
 
-            LoadCriticalAsync();
+            await LoadCriticalAsync();
 
           
         }
