@@ -468,6 +468,7 @@ namespace SchoolUI.PageModels
             employee.EditEmailAddress =employee.Email;
             employee.EditHomeAddress =employee.Home;
             employee.EditPreviewSource =employee.Photo;
+            employee.EditEmployeeImage = null;
 
             IsDetailsVisible = true; // our OverlayPanel Visibility
         }
@@ -755,11 +756,12 @@ namespace SchoolUI.PageModels
                 employee.IsVisible = true;
                 _isInitialized = true;
 
-                // Employees has been rebuilt with new EmployeeModel instances, so the details
-                // panel is reopened with the instance found by id. If the employee is not in the
-                // filtered list, the panel stays as it is.
+                // After a successful save, Employees has been rebuilt with new EmployeeModel
+                // instances, so the details panel is reopened with the instance found by id. If
+                // the employee is not in the filtered list, or the list was not rebuilt, the panel
+                // stays as it is.
                 EmployeeModel? detaiEmployee = GetClsById(employee.Id);
-                if (detaiEmployee is not null)
+                if (detaiEmployee is not null && !ReferenceEquals(detaiEmployee, employee))
                     ToggleDetails(detaiEmployee);
             }
 
