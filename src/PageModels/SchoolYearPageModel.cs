@@ -6,6 +6,7 @@ using SchoolUI.Pages;
 using SchoolUI.Utilities;
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -291,8 +292,8 @@ namespace SchoolUI.PageModels
                 {
                     schoolId = schoolId.Value,
                     yearName = YearName,
-                    startDate = YearStartDate?.ToString("M/d/yyyy"),
-                    endDate = YearEndDate?.ToString("M/d/yyyy"),
+                    startDate = YearStartDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
+                    endDate = YearEndDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
                     isCurrent = IsCurrentYear ? "Yes" : "No",
                 };
 
@@ -391,8 +392,8 @@ namespace SchoolUI.PageModels
                 {
                     schoolId = schoolId.Value,
                     yearName = yr.EditYearName,
-                    startDate = yr.EditStart?.ToString("M/d/yyyy"),
-                    endDate = yr.EditEnd?.ToString("M/d/yyyy"),
+                    startDate = yr.EditStart?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
+                    endDate = yr.EditEnd?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
                     isCurrent = yr.EditCurrent ? "Yes" : "No",
                 };
 
