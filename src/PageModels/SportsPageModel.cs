@@ -77,7 +77,7 @@ public partial class SportsPageModel : ObservableObject
         (Employees, AddCoach) = await employeesTask;
 
         _isInitialized = true;
-        LoadSportsDataAsync();
+        await LoadSportsDataAsync();
     }
 
     [RelayCommand]
