@@ -439,6 +439,7 @@ namespace SchoolUI.PageModels
         [RelayCommand]
         public async Task UpdateData(StreamModel stm)
         {
+            var isUpdated = false;
             try
             {
                 stm.IsVisible = false;
@@ -493,6 +494,8 @@ namespace SchoolUI.PageModels
                     await RefetchData.ReloadTableAsync<Data.Entities.Streamm>("streams");
 
                     await InitializeAsync(); // Reload the stream list after saving
+                    await StreamsLoad(); // Wait until the rebuilt list is in place
+                    isUpdated = true;
 
                     MessageBox.Show(
                         result.Message,
@@ -524,10 +527,10 @@ namespace SchoolUI.PageModels
                 _isInitialized = true;
 
                 // InitializeAsync replaces Streams_ with new StreamModel objects, so the edited
-                // stream is looked up again by Id. If the current filters exclude it, or it was
-                // never reloaded, the lookup returns null and the details panel stays on the old
-                // object.
-                var updatedStream = GetStreamById(stm.Id);
+                // stream is looked up again by Id, only after a successful update and reload. If
+                // the current filters exclude it, the lookup returns null and the details panel
+                // stays on the old object.
+                var updatedStream = isUpdated ? GetStreamById(stm.Id) : null;
                 if (updatedStream != null)
                 {
                     ToggleDetails(updatedStream); // Reopen the details view with updated data
