@@ -17,6 +17,7 @@ namespace SchoolUI.PageModels
         {
             if (student == null)
                 return;
+            bool saved = false;
             try
             {
                 //disable interaction
@@ -88,6 +89,7 @@ namespace SchoolUI.PageModels
                     // The local copy is written only after the server reports success and returns
                     // data, so it follows the server's version.
                     await LocalDbSyncHelper.SyncToLocalDbAsync<Student>(result.DataJson);
+                    saved = true;
                     if (SelectedStudent != null)
                         await InitializeAsync(SelectedStudent, false);
                     MessageBox.Show(result.Message ?? "Record updated successfully!", "Success", MessageBoxButton.OK, MessageBoxImage.Information);
@@ -107,9 +109,10 @@ namespace SchoolUI.PageModels
             {
                 student.IsBusy = false;
                 student.IsVisible = true;
-                // Runs on every exit path, including validation failures and missing credentials,
-                // so the student is reloaded by id even when nothing was saved.
-                SelectedStudent = await GetStudentByIdAsync(student.Id);
+                // The student is reloaded by id only after a save, so unsaved edits are kept
+                // when validation, credentials or the save fail.
+                if (saved)
+                    SelectedStudent = await GetStudentByIdAsync(student.Id);
                 if (SelectedStudent != null)
                 {
                     // Called before the flag is set to true, so the details end up visible
