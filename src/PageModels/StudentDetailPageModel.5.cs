@@ -385,10 +385,10 @@ namespace SchoolUI.PageModels
                     classs.EditTerm = SchoolTerms?
                         .FirstOrDefault(t => t.Id == tamId);
 
-                    // This matches ClassId against the Ids in StudentGrades, and the next lookup
-                    // matches the same ClassId against SchoolClasses.
+                    // This picks the student's grade record for the class's year, and the next
+                    // lookup matches ClassId against SchoolClasses.
                     classs.EditLevel = StudentGrades?
-                        .FirstOrDefault(l => l.Id == s_class);
+                        .FirstOrDefault(l => l.YearId == yaId);
 
                     SelectedAddClassFormLevel = classs.EditLevel;
 
