@@ -110,9 +110,8 @@ public partial class StudentDetailPageModel : ObservableObject {
     private void CloseStudentDetails(StudentModel model) {
            if (model is null) return;
            var studentIndex = Students.IndexOf(model);
-           // Nothing happens when the student is at index 0. When the student is not in the list
-           // at all, IndexOf gives -1 and the close still goes ahead.
-           if (studentIndex is not 0) {
+           // Nothing happens when the student is not in the list at all, where IndexOf gives -1.
+           if (studentIndex >= 0) {
                var mainWindow = Application.Current.MainWindow as MainWindow;
                if (mainWindow != null) {
                    object contextValue = mainWindow.MainContentArea.DataContext;
