@@ -384,7 +384,7 @@ namespace SchoolUI.PageModels
                 var tempList = tExams.Where(exam =>
                     (string.IsNullOrEmpty(selectedYearName) || selectedYearName == "Select" || exam.YearName == selectedYearName) &&
                     (!selectedTermId.HasValue || selectedTermId == -1 || exam.AcademicTermId == selectedTermId) &&
-                    (string.IsNullOrEmpty(selectedLevelName) || (exam.RelatedGrades?.Trim().Contains(selectedLevelName.Trim(), StringComparison.OrdinalIgnoreCase) ?? false)) &&
+                    (string.IsNullOrEmpty(selectedLevelName) || selectedLevelName == "Select" || (exam.RelatedGrades?.Trim().Contains(selectedLevelName.Trim(), StringComparison.OrdinalIgnoreCase) ?? false)) &&
                     (!selectedTypeId.HasValue || selectedTypeId == -1 || exam.TaskTypeId == selectedTypeId)
                 ).Select(e => new ExamModel(e)).ToList();
 
@@ -400,7 +400,7 @@ namespace SchoolUI.PageModels
                 var fisl = all
                     .Where(cls =>
                     {
-                        return (string.IsNullOrEmpty(selectedLevelName) ||  cls.ClassGrade == selectedLevelName) && cls.IsDropped?.ToLower() != "yes" && cls.IsArchived?.ToLower() != "yes";
+                        return (string.IsNullOrEmpty(selectedLevelName) || selectedLevelName == "Select" || cls.ClassGrade == selectedLevelName) && cls.IsDropped?.ToLower() != "yes" && cls.IsArchived?.ToLower() != "yes";
                     })
                     .Select(cls => new StudentClassModel(cls))
                     .ToList();
@@ -449,7 +449,10 @@ namespace SchoolUI.PageModels
 
                 // Records are matched by ClassId, and course units by the SubjectId of the
                 // selected class record.
-                var matchingClasses = AllStudentClasses.Where(cls =>  cls.ClassId == selectedClassId).ToList();
+                var matchingClasses = AppCache.StudentClasses
+                    .Where(cls => cls.IsDropped?.ToLower() != "yes" && cls.IsArchived?.ToLower() != "yes")
+                    .Select(cls => new StudentClassModel(cls))
+                    .Where(cls => cls.ClassId == selectedClassId).ToList();
                 var matchingCourseUnits = AppCache.CourseUnits.Where(cls => cls.SubjectId == selectedSubjectId).ToList();
 
                 // Get distinct student IDs from matching student-class records
