@@ -294,6 +294,7 @@ public partial class SubjectDetailPageModel : ObservableObject
     [RelayCommand]
     public async Task UpdateData(CourseUnitModel data)
     {
+        bool saved = false;
         try
         {
             data.IsVisible = false;
@@ -346,6 +347,7 @@ public partial class SubjectDetailPageModel : ObservableObject
 
                 await RefetchData.ReloadTableAsync<SchoolUI.Data.Entities.Subject>("subjects");
                 await InitializeAsync(SelectedSubject);
+                saved = true;
 
                 MessageBox.Show(result.Message, "Success", MessageBoxButton.OK, MessageBoxImage.Information);
             }
@@ -364,10 +366,10 @@ public partial class SubjectDetailPageModel : ObservableObject
             data.IsVisible = true;
             _isInitialized = true;
             // The reload replaced every row instance, so the unit is looked up again by Id to
-            // reopen its details. This also runs after a failed validation or API call, and
-            // ToggleDetails then refills the edit fields from the stored values.
+            // reopen its details. This runs only after a successful save, so edits that were not
+            // saved stay in the edit fields.
             var subject = GetClsById(data.Id);
-            if (subject != null)
+            if (saved && subject != null)
                 ToggleDetails(subject);
         }
     }
