@@ -239,6 +239,9 @@ namespace SchoolUI.PageModels
                 // year has none.
                 SchoolTermsTwo = new ObservableCollection<SchoolTermModel>(filtered);
                 AddTerm = SchoolTermsTwo.FirstOrDefault();
+
+                IsFilterBusy = false;
+                IsScreenBusy = true;
             }
             catch (OperationCanceledException) { }
         }
@@ -694,7 +697,7 @@ namespace SchoolUI.PageModels
                 // reopened on the instance with the same Id. If the filters hide that row, the
                 // pane keeps the object that was passed in.
                 var updatedTuition = GetTuitionById(tuition.Id);
-                if (updatedTuition != null)
+                if (updatedTuition != null && !ReferenceEquals(updatedTuition, tuition))
                 {
                     ToggleDetails(updatedTuition);
                 }
