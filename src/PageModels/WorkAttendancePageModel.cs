@@ -5,6 +5,7 @@ using SchoolUI.Data.Entities;
 using SchoolUI.Models;
 using SchoolUI.Utilities;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Threading;
 
@@ -467,7 +468,7 @@ namespace SchoolUI.PageModels
                     TermId = AddTerm.Id,
                     EmployeeId = AddEmployee.Id,
                     Status = AddAttendanceStatus,
-                    Date = AddDate?.ToString("M/d/yyyy"),
+                    Date = AddDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
                     TimeIn = AddTime?.ToString("hh:mm tt"),
                     TimeOut = "",
                     Notes = Notes
@@ -506,6 +507,7 @@ namespace SchoolUI.PageModels
         [RelayCommand]
         public async Task UpdateData(WorkAttendanceModel workAttendance)
         {
+            bool saved = false;
             try
             {
                 workAttendance.IsVisible = false;
@@ -552,6 +554,7 @@ namespace SchoolUI.PageModels
                 {
                     await LocalDbSyncHelper.SyncToLocalDbAsync<WorkPresence>(result.DataJson);
                     await InitializeAsync();
+                    saved = true;
                     // InitializeAsync has just reset the filters to the current year, current term
                     // and today. Pointing them back at the edited record keeps it in view. Because
                     // _isInitialized is true again, these sets go through the debounced reload.
@@ -575,10 +578,11 @@ namespace SchoolUI.PageModels
                 workAttendance.IsVisible = true;
                 _isInitialized = true;
                 // This runs in finally, so it also runs after a validation or API failure. The
-                // lookup uses the list as it stands at this point. IsDetailsVisible is set to true
-                // whether or not the record was found.
+                // lookup uses the list as it stands at this point. The stored values are copied
+                // back into the edit fields only after a successful save. IsDetailsVisible is set
+                // to true whether or not the record was found.
                 var stuSelD = GetClsById(workAttendance.Id);
-                if (stuSelD != null) ToggleDetails(stuSelD);
+                if (stuSelD != null && saved) ToggleDetails(stuSelD);
                 IsDetailsVisible = true;
             }
         }
