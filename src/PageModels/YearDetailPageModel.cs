@@ -2,6 +2,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -290,8 +291,8 @@ namespace SchoolUI.PageModels
                         SchoolId = schoolId.Value,
                         TermNumber = TermNum,
                         AcademicYearId = SelectedYear?.Id,
-                        StartDate = TermStartDate?.ToString("M/d/yyyy"),
-                        EndDate = TermEndDate?.ToString("M/d/yyyy"),
+                        StartDate = TermStartDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
+                        EndDate = TermEndDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
                         Indicate = IsCurrentTerm ? "Yes" : "No"
                     },
                     "school-terms", apiKey, schoolId.Value, _module);
