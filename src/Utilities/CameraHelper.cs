@@ -16,6 +16,7 @@ namespace SchoolUI.Utilities
         private FilterInfoCollection _videoDevices;
         private VideoCaptureDevice _videoSource;
         private Bitmap _latestFrame;
+        private readonly object _frameLock = new object();
 
         private bool _isCameraRunning = false;
 
@@ -49,11 +50,13 @@ namespace SchoolUI.Utilities
         // =========================
         private void Video_NewFrame(object sender, NewFrameEventArgs eventArgs)
         {
-            _latestFrame?.Dispose();
-            _latestFrame = (Bitmap)eventArgs.Frame.Clone();
-
             using var stream = new MemoryStream();
-            _latestFrame.Save(stream, ImageFormat.Bmp);
+            lock (_frameLock)
+            {
+                _latestFrame?.Dispose();
+                _latestFrame = (Bitmap)eventArgs.Frame.Clone();
+                _latestFrame.Save(stream, ImageFormat.Bmp);
+            }
             stream.Seek(0, SeekOrigin.Begin);
 
             var image = new System.Windows.Media.Imaging.BitmapImage();
@@ -73,11 +76,14 @@ namespace SchoolUI.Utilities
         {
             EnsureCamera();
 
-            if (_latestFrame == null)
-                return;
-
             using var stream = new MemoryStream();
-            _latestFrame.Save(stream, ImageFormat.Jpeg);
+            lock (_frameLock)
+            {
+                if (_latestFrame == null)
+                    return;
+
+                _latestFrame.Save(stream, ImageFormat.Jpeg);
+            }
             CapturedBase64 = Convert.ToBase64String(stream.ToArray());
         }
 
@@ -102,8 +108,11 @@ namespace SchoolUI.Utilities
             }
 
             _isCameraRunning = false;
-            _latestFrame?.Dispose();
-            _latestFrame = null;
+            lock (_frameLock)
+            {
+                _latestFrame?.Dispose();
+                _latestFrame = null;
+            }
         }
     }
 }
