@@ -49,12 +49,15 @@ namespace SchoolUI.Utilities
 
                 var table = db.Set<T>();
 
+                await using var transaction = await db.Database.BeginTransactionAsync();
+
                 table.RemoveRange(table);
                 await db.SaveChangesAsync();
 
                 await table.AddRangeAsync(data);
 
                 await db.SaveChangesAsync();
+                await transaction.CommitAsync();
             }
             catch (Exception)
             {
@@ -99,11 +102,14 @@ namespace SchoolUI.Utilities
                 if (data == null)
                     return;
 
+                await using var transaction = await db.Database.BeginTransactionAsync();
+
                 db.RemoveRange(table);
                 await db.SaveChangesAsync();
 
                 await db.AddAsync(data);
                 await db.SaveChangesAsync();
+                await transaction.CommitAsync();
             }
             catch (Exception)
             {
