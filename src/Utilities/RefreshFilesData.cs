@@ -227,9 +227,11 @@ namespace SchoolUI.Utilities
             var table = dbSetSelector(db);
 
             // Clear the table in a single statement, then insert the downloaded rows
+            await using var transaction = await db.Database.BeginTransactionAsync();
             await table.ExecuteDeleteAsync();
             await table.AddRangeAsync(data);
             await db.SaveChangesAsync();
+            await transaction.CommitAsync();
         }
 
         /// <summary>
