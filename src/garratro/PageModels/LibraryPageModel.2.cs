@@ -326,6 +326,8 @@ namespace garratro.PageModels
                 SchoolTermsTwo = new ObservableCollection<SchoolTermModel>(filtered);
 
                 AddTerm = SchoolTermsTwo.FirstOrDefault();
+                IsScreenBusy = true;
+                IsFilterBusy = false;
             }
             catch (OperationCanceledException)
             {
