@@ -28,6 +28,7 @@ namespace garratro.PageModels
         [RelayCommand]
         public async Task DeleteBorrowData(BorrowModel br)
         {
+            bool deleted = false;
             try
             {
                 br.IsVisible = false;
@@ -77,6 +78,7 @@ namespace garratro.PageModels
                         // table is reloaded. The screen is rebuilt from local data only after
                         // both, so it never shows the pre-deletion state.
                         await LocalDbSyncHelper.SyncToLocalDbAsync<BorrowedBook>(apiResult.DataJson);
+                        deleted = true;
                         await RefetchData.ReloadTableAsync<Book>("books");
                         await InitializeAsync();
                         MessageBox.Show(apiResult.Message, "Success", MessageBoxButton.OK, MessageBoxImage.Information);
@@ -100,6 +102,11 @@ namespace garratro.PageModels
                 // The second detail pane is cleared and hidden after every outcome, including No.
                 SelectedDetailTwo = null;
                 IsDetailsVisibleTwo = false;
+                if (!deleted)
+                {
+                    br.IsVisible = true;
+                    br.IsBusy = false;
+                }
                 _isInitialized = true; // Reset the flag
             }
         }
