@@ -145,9 +145,11 @@ namespace garratro.PageModels
             {
                 string photo = dialog.FileName;
 
-                // The book's current file is removed before its path is replaced with the chosen
-                // file's path.
-                if (File.Exists(book.ImageSource))
+                // The book's current file is removed, when it lies in the images folder and is not
+                // the chosen file, before its path is replaced with the chosen file's path.
+                if (File.Exists(book.ImageSource)
+                    && Path.GetFullPath(book.ImageSource).StartsWith(Path.GetFullPath(App.ImagesFolder), StringComparison.OrdinalIgnoreCase)
+                    && !string.Equals(Path.GetFullPath(book.ImageSource), Path.GetFullPath(photo), StringComparison.OrdinalIgnoreCase))
                     File.Delete(book.ImageSource);
 
                 book.ImageSource = photo;
