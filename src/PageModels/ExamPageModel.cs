@@ -246,6 +246,9 @@ namespace SchoolUI.PageModels
                 // When no year is chosen this is the "Select" row (Id -1), which AddData's
                 // validation rejects.
                 AddTerm = SchoolTermsTwo.FirstOrDefault();
+
+                IsFilterBusy = false;
+                IsScreenBusy = true;
             }
             catch (OperationCanceledException)
             {

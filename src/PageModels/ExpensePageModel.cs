@@ -180,7 +180,6 @@ public partial class ExpensePageModel : ObservableObject
         try
         {
             await Task.Delay(300, token);
-            // Unlike LoadExpenseAsync, this method sets the busy flags but never resets them.
             IsFilterBusy = true;
             IsScreenBusy = false;
 
@@ -202,6 +201,9 @@ public partial class ExpensePageModel : ObservableObject
             // This is the first entry of the narrowed list. It is the placeholder only when no
             // real year is chosen, and null when the year has no terms.
             AddTerm = SchoolTermsTwo.FirstOrDefault();
+
+            IsFilterBusy = false;
+            IsScreenBusy = true;
         }
         catch (OperationCanceledException)
         {

@@ -377,6 +377,9 @@ namespace SchoolUI.PageModels
 
                 // Obtain Default Selected Term
                 AddTerm = SchoolTermsTwo.FirstOrDefault();
+
+                IsFilterBusy = false;
+                IsScreenBusy = true;
             }
             catch (OperationCanceledException)
             {

@@ -265,6 +265,9 @@ namespace SchoolUI.PageModels
                 // Takes the first entry. With no year chosen, that entry is the placeholder, which
                 // validation rejects.
                 AddTerm = SchoolTermsTwo.FirstOrDefault();
+
+                IsFilterBusy = false;
+                IsScreenBusy = true;
             }
             catch (OperationCanceledException)
             {

@@ -329,6 +329,8 @@ namespace SchoolUI.PageModels
                 // This assignment fires OnAddTermChanged, which reloads the exam and class
                 // pickers.
                 AddTerm = SchoolTermsTwo.FirstOrDefault();
+                IsFilterBusy = false;
+                IsScreenBusy = true;
             }
             catch (OperationCanceledException) { }
         }
