@@ -565,6 +565,7 @@ namespace SchoolUI.PageModels
 
                 // Validate fields
                 if (string.IsNullOrWhiteSpace(cmp.EditPersonType) ||
+                    cmp.EditPersonType == "Select" ||
                     string.IsNullOrWhiteSpace(cmp.EditPersonNames) ||
                     string.IsNullOrWhiteSpace(cmp.EditSubject) ||
                     string.IsNullOrWhiteSpace(cmp.EditComplaintDetails) ||

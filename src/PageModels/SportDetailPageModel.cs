@@ -1099,7 +1099,7 @@ public partial class SportDetailPageModel : ObservableObject
             IsBusy = true;
             _isInitialized = false;
 
-            if (string.IsNullOrWhiteSpace(Rotation) || string.IsNullOrWhiteSpace(StartTime) || string.IsNullOrWhiteSpace(EndTime) || string.IsNullOrWhiteSpace(Location))
+            if (string.IsNullOrWhiteSpace(Rotation) || Rotation == "Select" || string.IsNullOrWhiteSpace(StartTime) || string.IsNullOrWhiteSpace(EndTime) || string.IsNullOrWhiteSpace(Location))
             {
                 System.Windows.MessageBox.Show("All fields are required and must be valid.", "Validation Error",
                     System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
@@ -1225,7 +1225,7 @@ public partial class SportDetailPageModel : ObservableObject
             data.IsBusy = true;
             _isInitialized = false;
 
-            if (string.IsNullOrWhiteSpace(data.EditRotation) || string.IsNullOrWhiteSpace(data.EditLocation) || string.IsNullOrWhiteSpace(data.EditStart) || string.IsNullOrWhiteSpace(data.EditEnd))
+            if (string.IsNullOrWhiteSpace(data.EditRotation) || data.EditRotation == "Select" || string.IsNullOrWhiteSpace(data.EditLocation) || string.IsNullOrWhiteSpace(data.EditStart) || string.IsNullOrWhiteSpace(data.EditEnd))
             {
                 System.Windows.MessageBox.Show("All fields are required and must be valid.", "Validation Error",
                     System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
@@ -1491,7 +1491,7 @@ public partial class SportDetailPageModel : ObservableObject
             IsBusy = true;
             _isInitialized = false;
 
-            if (string.IsNullOrWhiteSpace(GameStatus) || string.IsNullOrWhiteSpace(Date) || string.IsNullOrWhiteSpace(StartTimeTwo) || string.IsNullOrWhiteSpace(EndTimeTwo) || string.IsNullOrWhiteSpace(LocationTwo) || string.IsNullOrWhiteSpace(Opponent))
+            if (string.IsNullOrWhiteSpace(GameStatus) || GameStatus == "Select" || string.IsNullOrWhiteSpace(Date) || string.IsNullOrWhiteSpace(StartTimeTwo) || string.IsNullOrWhiteSpace(EndTimeTwo) || string.IsNullOrWhiteSpace(LocationTwo) || string.IsNullOrWhiteSpace(Opponent))
             {
                 System.Windows.MessageBox.Show("All fields are required and must be valid.", "Validation Error",
                     System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
@@ -1662,7 +1662,7 @@ public partial class SportDetailPageModel : ObservableObject
             data.IsBusy = true;
             _isInitialized = false;
 
-            if (string.IsNullOrWhiteSpace(data.EditDate) || string.IsNullOrWhiteSpace(data.EditLocation) || string.IsNullOrWhiteSpace(data.EditOpponent) || string.IsNullOrWhiteSpace(data.EditStart) || string.IsNullOrWhiteSpace(data.EditOutcome) || string.IsNullOrWhiteSpace(data.EditGameStatus) || string.IsNullOrWhiteSpace(data.EditEnd))
+            if (string.IsNullOrWhiteSpace(data.EditDate) || string.IsNullOrWhiteSpace(data.EditLocation) || string.IsNullOrWhiteSpace(data.EditOpponent) || string.IsNullOrWhiteSpace(data.EditStart) || string.IsNullOrWhiteSpace(data.EditOutcome) || string.IsNullOrWhiteSpace(data.EditGameStatus) || data.EditGameStatus == "Select" || string.IsNullOrWhiteSpace(data.EditEnd))
             {
                 System.Windows.MessageBox.Show("All fields are required and must be valid.", "Validation Error",
                     System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
