@@ -910,6 +910,8 @@ public partial class ClubsPageModel : ObservableObject
         }
         finally
         {
+            data.IsBusy = false;
+            data.IsVisible = true;
             SelectedDetail = null;
             IsDetailsVisible = false;
             _isInitialized = true;
@@ -1306,6 +1308,8 @@ public partial class ClubsPageModel : ObservableObject
         }
         finally
         {
+            data.IsBusy = false;
+            data.IsVisible = true;
             SelectedDetailTwo = null;
             IsDetailsTwoVisible = false;
             _isInitialized = true;

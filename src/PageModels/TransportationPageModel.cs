@@ -717,6 +717,8 @@ namespace SchoolUI.PageModels
             {
                 // The details panel closes on every path, including a No answer and a failed
                 // delete.
+                transport.IsBusy = false;
+                transport.IsVisible = true;
                 SelectedTrpDetail = null;
                 IsTrpDetailsVisible = false;
                 _isInitialized = true;
