@@ -249,11 +249,11 @@ namespace SchoolUI.PageModels
                     // grade is selected.
                     string getGrades = b.RelatedGrades?.ToLower() ?? string.Empty;
 
-                    // Grade matching is a case-insensitive substring test on RelatedGrades; for
-                    // example "Grade 1" also matches a tuition listing "Grade 10".
+                    // The grade must equal one of the comma-separated RelatedGrades entries,
+                    // ignoring case; for example "Grade 1" does not match a tuition listing "Grade 10".
                     bool gradeMatch = string.IsNullOrEmpty(selectedStdGrade)
                         || selectedStdGrade == "Select"
-                        || getGrades.Contains((selectedStdGrade).ToLower());
+                        || getGrades.Split(',', StringSplitOptions.TrimEntries).Contains(selectedStdGrade.ToLower());
 
                     return yearMatch && termMatch && gradeMatch;
                 })

@@ -380,13 +380,14 @@ namespace SchoolUI.PageModels
 
                 token.ThrowIfCancellationRequested();
 
-                // Year is matched by name and term by Id. Level is a case-insensitive substring
-                // test on RelatedGrades: level "Grade 8" matches RelatedGrades "Grade 7, Grade 8".
+                // Year is matched by name and term by Id. Level must equal one of the
+                // comma-separated RelatedGrades entries, ignoring case: level "Grade 8" matches
+                // RelatedGrades "Grade 7, Grade 8", and "Grade 1" does not match "Grade 10".
                 // An exam with null RelatedGrades never matches a non-empty level.
                 var tempList = tExams.Where(exam =>
                     (string.IsNullOrEmpty(selectedYearName) || selectedYearName == "Select" || exam.YearName == selectedYearName) &&
                     (!selectedTermId.HasValue || selectedTermId == -1 || exam.AcademicTermId == selectedTermId) &&
-                    (string.IsNullOrEmpty(selectedLevelName) || selectedLevelName == "Select" || (exam.RelatedGrades?.Trim().Contains(selectedLevelName.Trim(), StringComparison.OrdinalIgnoreCase) ?? false)) &&
+                    (string.IsNullOrEmpty(selectedLevelName) || selectedLevelName == "Select" || (exam.RelatedGrades?.Split(',', StringSplitOptions.TrimEntries).Contains(selectedLevelName.Trim(), StringComparer.OrdinalIgnoreCase) ?? false)) &&
                     (!selectedTypeId.HasValue || selectedTypeId == -1 || exam.TaskTypeId == selectedTypeId)
                 ).Select(e => new ExamModel(e)).ToList();
 
@@ -592,12 +593,12 @@ namespace SchoolUI.PageModels
             ex.EditStudentClass = IClasses.FirstOrDefault(cls => cls.Id == classId);
 
             var gradeLvl = ex.TaskYearLevel;
-            // Exams are offered when RelatedGrades contains the result's level,
-            // case-insensitively, and the exam is not archived. A null level matches any exam with
-            // non-empty RelatedGrades.
+            // Exams are offered when one of the comma-separated RelatedGrades entries equals the
+            // result's level, case-insensitively, and the exam is not archived. A null level
+            // matches any exam with non-empty RelatedGrades.
             var filteredExams = AppCache.Exams
                 .Where(exam => !string.IsNullOrEmpty(exam.RelatedGrades)
-                    && exam.RelatedGrades.Contains(gradeLvl ?? string.Empty, StringComparison.OrdinalIgnoreCase)
+                    && (string.IsNullOrEmpty(gradeLvl) || exam.RelatedGrades.Split(',', StringSplitOptions.TrimEntries).Contains(gradeLvl, StringComparer.OrdinalIgnoreCase))
                     && exam.IsArchived?.ToLower() != "yes")
                 .Select(exam => new ExamModel(exam))
                 .ToList();

@@ -316,10 +316,10 @@ namespace SchoolUI.PageModels
                             : true;
 
                         var relatedGradesLower = b.RelatedGrades?.ToLower() ?? string.Empty;
-                        // The grade filter is a substring test on the lowercased RelatedGrades
-                        // text, unlike the balance list, which matches whole comma-separated
-                        // entries. An empty level name or the "Select" placeholder disables it.
-                        var isYearLevelMatch = string.IsNullOrEmpty(selectedYearLevelName) || selectedYearLevelName == "Select" || relatedGradesLower.Contains(selectedYearLevelName.ToLower());
+                        // The grade filter matches whole comma-separated entries of the lowercased
+                        // RelatedGrades text, as the balance list does. An empty level name or the
+                        // "Select" placeholder disables it.
+                        var isYearLevelMatch = string.IsNullOrEmpty(selectedYearLevelName) || selectedYearLevelName == "Select" || relatedGradesLower.Split(',', StringSplitOptions.TrimEntries).Contains(selectedYearLevelName.ToLower());
 
                         var nameLower = b.Name?.ToLower() ?? string.Empty;
                         // Search is a case-insensitive substring match on the fee name only. Null
