@@ -17,6 +17,7 @@ using static SchoolUI.Utilities.ApiDataUpdateHelper;
 using static SchoolUI.Utilities.ApiDataArchiveHelper;
 using static SchoolUI.Utilities.ApiDataDeletionHelper;
 using static SchoolUI.Utilities.ApiDataSaveHelper;
+using System.Globalization;
 
 namespace SchoolUI.PageModels
 {
@@ -377,11 +378,11 @@ namespace SchoolUI.PageModels
                 var selectedTermId = SelectedTerm?.Id;
                 var selectedYearLevelName = SelectedYearLevel?.LevelName;
                 var searchTextChar = SearchText?.Trim().ToLower();
-                // The "/" in a custom format is the current culture's date separator. The match
+                // The invariant culture keeps the "/" of the format on every machine. The match
                 // against AttendanceDate is a plain string comparison, so the stored value must
                 // use the same month/day/year form without leading zeros. A null SelectedDate
                 // removes the date filter.
-                var selectedDateString = SelectedDate?.ToString("M/d/yyyy");
+                var selectedDateString = SelectedDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture);
 
                 var attendances = AppCache.StudentAttendance;
 
@@ -500,7 +501,7 @@ namespace SchoolUI.PageModels
             studentAttendance.EditYearLevel = YearLevels?.FirstOrDefault(l => l.Id == yearLevelId);
 
             // If AtDate doesn't parse, EditDate keeps whatever value it already had.
-            if (DateTime.TryParse(studentAttendance.AtDate, out var parsedDate))
+            if (DateTime.TryParse(studentAttendance.AtDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out var parsedDate))
             {
                 studentAttendance.EditDate = parsedDate;
             }
@@ -588,7 +589,7 @@ namespace SchoolUI.PageModels
                         yearId = AddYear!.Id,
                         termId = AddTerm!.Id,
                         gradeId = AddYearLevel!.Id,
-                        attendanceDate = AddDate?.ToString("M/d/yyyy"),
+                        attendanceDate = AddDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
                         studentIdsList
                     },
                     "student-attendance",
@@ -687,7 +688,7 @@ namespace SchoolUI.PageModels
                            termId = studentAttendance.EditTerm.Id,
                            studentId = studentAttendance.EditStudent.Id,
                            gradeId = studentAttendance.EditYearLevel.Id,
-                           attendanceDate = studentAttendance.EditDate?.ToString("M/d/yyyy"),
+                           attendanceDate = studentAttendance.EditDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
                            atStatus = studentAttendance.IsPresent ? "Present" : "Absent",
                            absenceReason = studentAttendance.EditAbsenceReason
                        },

@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows;
 using MessageBox = System.Windows.MessageBox;
 using ComplaintEntity = SchoolUI.Data.Entities.Complaint;
+using System.Globalization;
 
 namespace SchoolUI.PageModels
 {
@@ -406,7 +407,7 @@ namespace SchoolUI.PageModels
             cmp.EditComplaintDetails = cmp.ComplaintDetails;
 
             // Date Filed
-            if (DateTime.TryParse(cmp.DateFiled, out var dtFiled))
+            if (DateTime.TryParse(cmp.DateFiled, CultureInfo.InvariantCulture, DateTimeStyles.None, out var dtFiled))
             {
                 // Only on a successful parse; an unparseable DateFiled leaves the previous
                 // EditFiledDate in place.
@@ -425,7 +426,7 @@ namespace SchoolUI.PageModels
                 cmp.EditResolutionDetails = cmp.ResolutionDetails;
 
                 // Date Resolved
-                if (DateTime.TryParse(cmp.DateResolved, out var dtRslv))
+                if (DateTime.TryParse(cmp.DateResolved, CultureInfo.InvariantCulture, DateTimeStyles.None, out var dtRslv))
                 {
                     cmp.EditResolvedDate = dtRslv;
                 }
@@ -504,7 +505,7 @@ namespace SchoolUI.PageModels
                     p_type = AddPersonType,
                     name = AddPersonNames,
                     subject = AddSubject,
-                    date_f = AddFiledDate?.ToString("M/d/yyyy"),
+                    date_f = AddFiledDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
                     complaint = AddComplaintDetails
                 };
 
@@ -609,15 +610,15 @@ namespace SchoolUI.PageModels
                 payloadData.name = cmp.EditPersonNames != null ? cmp.EditPersonNames : null;
                 payloadData.subject = cmp.EditSubject != null ? cmp.EditSubject : null;
                 // M/d/yyyy writes month and day without leading zeros and a four-digit year, and
-                // "/" becomes the current culture's date separator. The add form uses the same
+                // the invariant culture keeps the "/" on every machine. The add form uses the same
                 // format. A null date sends null.
-                payloadData.date_f = cmp.EditFiledDate?.ToString("M/d/yyyy") != null ? cmp.EditFiledDate?.ToString("M/d/yyyy") : null;
+                payloadData.date_f = cmp.EditFiledDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture) != null ? cmp.EditFiledDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture) : null;
                 payloadData.complaint = cmp.EditComplaintDetails != null ? cmp.EditComplaintDetails : null;
                 payloadData.is_resolved = cmp.EditIsResolved ? "Yes" : "No";
                 if (cmp.EditIsResolved == true)
                 {
                     // Always the date of saving; EditResolvedDate is not read here.
-                    payloadData.date_resolved = DateTime.Now.ToString("M/d/yyyy");
+                    payloadData.date_resolved = DateTime.Now.ToString("M/d/yyyy", CultureInfo.InvariantCulture);
                     payloadData.resolution = cmp.EditResolutionDetails != null ? cmp.EditResolutionDetails : null;
                 }
 

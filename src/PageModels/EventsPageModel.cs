@@ -9,6 +9,7 @@ using SchoolUI.Data.Entities;
 using SchoolUI.Utilities;
 using System.ComponentModel.Design;
 using Microsoft.EntityFrameworkCore;
+using System.Globalization;
 
 namespace SchoolUI.PageModels;
 
@@ -370,9 +371,9 @@ public partial class EventsPageModel : ObservableObject
             var searchTextChar = SearchText?.Trim().ToLower();
 
             // EvDate is compared as text, so this format must match the one the payloads send
-            // ("M/d/yyyy", e.g. 3 March 2024 gives "3/3/2024"). In a custom format "/" stands for
-            // the current culture's date separator.
-            string? selectedDateString = SelectedDate?.ToString("M/d/yyyy");
+            // ("M/d/yyyy", e.g. 3 March 2024 gives "3/3/2024"). The invariant culture keeps the
+            // "/" on every machine.
+            string? selectedDateString = SelectedDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture);
 
             token.ThrowIfCancellationRequested();
 
@@ -450,7 +451,7 @@ public partial class EventsPageModel : ObservableObject
         eve.EditEndTime = eve.EvEndTime;
 
         // Try parsing date into DateTime from the string
-        if (DateTime.TryParse(eve.EvDate, out var parsedDate))
+        if (DateTime.TryParse(eve.EvDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out var parsedDate))
         {
             eve.EditDate = parsedDate;
         }
@@ -528,7 +529,7 @@ public partial class EventsPageModel : ObservableObject
                 school_id = schoolIdv,
                 school_year = yearIdv,
                 school_term = termIdv,
-                ev_date = dateIdv.ToString("M/d/yyyy"), 
+                ev_date = dateIdv.ToString("M/d/yyyy", CultureInfo.InvariantCulture), 
                 event_title = Title,
                 event_location = Location,
                 event_details = Details,
@@ -628,7 +629,7 @@ public partial class EventsPageModel : ObservableObject
                 school_id = schoolId.Value,
                 school_year = eve.EditYear.Id,
                 school_term = eve.EditTerm.Id,
-                ev_date = eve.EditDate?.ToString("M/d/yyyy"),
+                ev_date = eve.EditDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
                 event_title = eve.EditTitle,
                 event_location = eve.EditLocation,
                 event_details = eve.EditDetails,

@@ -309,8 +309,8 @@ namespace SchoolUI.PageModels
                 var selectedYearLevelName = SelectedYearLevel?.LevelName;
 
                 var selectedExamType = SelectedExamType?.Id;
-                var selectedStart = SelectedStartDate?.ToString("M/d/yyyy");
-                var selectedEnd = SelectedEndDate?.ToString("M/d/yyyy");
+                var selectedStart = SelectedStartDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture);
+                var selectedEnd = SelectedEndDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture);
 
                 var db = AppCache.Exams;
                 token.ThrowIfCancellationRequested();
@@ -337,8 +337,8 @@ namespace SchoolUI.PageModels
 
                         // Dates are matched as exact text against TaskStart and TaskEnd, not as a
                         // range. Both sides must use the same "M/d/yyyy" shape, for example 3
-                        // March 2025 becomes "3/3/2025". The "/" in a custom format is the current
-                        // culture's date separator.
+                        // March 2025 becomes "3/3/2025". The invariant culture keeps the "/" on
+                        // every machine.
                         bool matchStart = string.IsNullOrEmpty(selectedStart) || b.TaskStart == selectedStart;
                         bool matchEnd = string.IsNullOrEmpty(selectedEnd) || b.TaskEnd == selectedEnd;
 
@@ -416,8 +416,8 @@ namespace SchoolUI.PageModels
                     school_term = AddTerm!.Id,
                     exam_type = AddExamType!.Id,
                     description = string.IsNullOrWhiteSpace(Details) ? "No Data Provided" : Details,
-                    start = StartDate?.ToString("M/d/yyyy"),
-                    end = EndDate?.ToString("M/d/yyyy"),
+                    start = StartDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
+                    end = EndDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
                     lvs = selectedYearLevels
                 };
 
@@ -503,12 +503,12 @@ namespace SchoolUI.PageModels
 
                 // The stored date text is parsed in the same "M/d/yyyy" shape it is written in. When
                 // parsing fails, the previous EditStartDate stays.
-                if (DateTime.TryParseExact(ex.TaskStart, "M/d/yyyy", CultureInfo.CurrentCulture, DateTimeStyles.None, out var parsedStart))
+                if (DateTime.TryParseExact(ex.TaskStart, "M/d/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var parsedStart))
                 {
                     ex.EditStartDate = parsedStart;
                 }
 
-                if (DateTime.TryParseExact(ex.TaskEnd, "M/d/yyyy", CultureInfo.CurrentCulture, DateTimeStyles.None, out var parsedEnd))
+                if (DateTime.TryParseExact(ex.TaskEnd, "M/d/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var parsedEnd))
                 {
                     ex.EditEndDate = parsedEnd;
                 }
@@ -583,8 +583,8 @@ namespace SchoolUI.PageModels
                     school_term = exam.EditTerm.Id,
                     exam_type = exam.EditType.Id,
                     description = string.IsNullOrWhiteSpace(exam.EditDetails) ? "No Data Provided" : exam.EditDetails,
-                    start = exam.EditStartDate?.ToString("M/d/yyyy"),
-                    end = exam.EditEndDate?.ToString("M/d/yyyy"),
+                    start = exam.EditStartDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
+                    end = exam.EditEndDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
                     lvs = selectedYearLevels
                 };
 

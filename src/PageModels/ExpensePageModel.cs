@@ -410,7 +410,7 @@ public partial class ExpensePageModel : ObservableObject
                     expense_total = totalcost,
                     amount_paid = totalpaid,
                     description = description ?? null,
-                    date_incurred = incurred?.ToString("M/d/yyyy") ?? null,
+                    date_incurred = incurred?.ToString("M/d/yyyy", CultureInfo.InvariantCulture) ?? null,
                     reciept_image = receiptImg ?? null
                 },
                 endpoint: "school-expenses",
@@ -615,7 +615,7 @@ public partial class ExpensePageModel : ObservableObject
             payloadData.description = expense.EditExpenseDetails;
             // "M/d/yyyy" writes month and day without leading zeros, e.g. month 3, day 5 gives
             // "3/5/" followed by the four-digit year.
-            payloadData.date_incurred = expense.EditDateIncurred?.ToString("M/d/yyyy");
+            payloadData.date_incurred = expense.EditDateIncurred?.ToString("M/d/yyyy", CultureInfo.InvariantCulture);
 
             // An existing receipt is not resent; only a newly picked image is sent.
             if (!string.IsNullOrWhiteSpace(expense.EditRecieptImage))

@@ -233,10 +233,10 @@ namespace SchoolUI.PageModels
 
             // Start and end are held as strings; if one does not parse, its edit field keeps its
             // earlier value.
-            if (DateTime.TryParse(cls.StartDate, out var start))
+            if (DateTime.TryParse(cls.StartDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out var start))
                 cls.EditStart = start;
 
-            if (DateTime.TryParse(cls.EndDate, out var end))
+            if (DateTime.TryParse(cls.EndDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out var end))
                 cls.EditEnd = end;
 
             cls.EditCurrent = cls.Indicate;

@@ -230,10 +230,10 @@ namespace SchoolUI.PageModels
             // The stored start, end, flag and number are copied into the Edit fields so the form
             // edits a copy. A date string that does not parse leaves the matching Edit value
             // unchanged.
-            if (DateTime.TryParse(cls.StartDate, out var sd))
+            if (DateTime.TryParse(cls.StartDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out var sd))
                 cls.EditStart = sd;
 
-            if (DateTime.TryParse(cls.EndDate, out var ed))
+            if (DateTime.TryParse(cls.EndDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out var ed))
                 cls.EditEnd = ed;
 
             cls.EditCurrent = cls.Indicate;
@@ -379,8 +379,8 @@ namespace SchoolUI.PageModels
                         SchoolId = schoolId.Value,
                         AcademicYearId = SelectedYear?.Id,
                         TermNumber = tr.EditNum,
-                        StartDate = tr.EditStart?.ToString("M/d/yyyy"),
-                        EndDate = tr.EditEnd?.ToString("M/d/yyyy"),
+                        StartDate = tr.EditStart?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
+                        EndDate = tr.EditEnd?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
                         Indicate = tr.EditCurrent ? "Yes" : "No"
                     },
                     "school-terms", apiKey, schoolId.Value, Id, _module);

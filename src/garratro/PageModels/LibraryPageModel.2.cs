@@ -12,6 +12,7 @@ using SchoolUI.Data;
 using SchoolUI.Data.Entities;
 using SchoolUI.Models;
 using SchoolUI.Utilities;
+using System.Globalization;
 
 namespace garratro.PageModels
 {
@@ -434,11 +435,11 @@ namespace garratro.PageModels
             if (Borrows == null) return;
             SelectedDetailTwo = br;
             br.EditYear = SchoolYears?.FirstOrDefault(y => y.Id == br.YearId);
-            if (DateTime.TryParse(br.BoDate, out DateTime parsedBo))
+            if (DateTime.TryParse(br.BoDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime parsedBo))
             {
                 br.EditDate = parsedBo;
             }
-            if (DateTime.TryParse(br.DueDate, out DateTime parsedDueDate))
+            if (DateTime.TryParse(br.DueDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime parsedDueDate))
             {
                 br.EditDueDate = parsedDueDate;
             }
@@ -504,8 +505,8 @@ namespace garratro.PageModels
                         TermId = AddTerm!.Id,
                         BookId = AddBook!.Id,
                         StudentId = AddStudent!.Id,
-                        BorrowDate = AddDate?.ToString("M/d/yyyy"),
-                        DueDate = DueDate?.ToString("M/d/yyyy"),
+                        BorrowDate = AddDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
+                        DueDate = DueDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture),
                         LateFee
                     },
                     endpoint: "borrowed-books",

@@ -12,6 +12,7 @@ using SchoolUI.Data;
 using SchoolUI.Data.Entities;
 using SchoolUI.Models;
 using SchoolUI.Utilities;
+using System.Globalization;
 
 namespace garratro.PageModels
 {
@@ -64,15 +65,15 @@ namespace garratro.PageModels
                 payloadData.student = br.EditStudent.Id;
                 // A null date leaves the field null instead of throwing; dates use month/day/year
                 // without padding, e.g. 3/7/2024.
-                payloadData.b_date = br.EditDate?.ToString("M/d/yyyy");
-                payloadData.d_date = br.EditDueDate?.ToString("M/d/yyyy");
+                payloadData.b_date = br.EditDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture);
+                payloadData.d_date = br.EditDueDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture);
                 payloadData.late_fee = br.EditLateFee;
                 payloadData.is_returned = br.EditReturn ? "Yes" : "No"; // store "Yes"/"No" as a string
                 // r_date is only added when the book is marked returned, so an unreturned loan
                 // sends no r_date field at all.
                 if (br.EditReturn) // If the book is returned, set r_date to today
                 {
-                    payloadData.r_date = DateTime.Now.ToString("M/d/yyyy");
+                    payloadData.r_date = DateTime.Now.ToString("M/d/yyyy", CultureInfo.InvariantCulture);
                 }
 
                 // **Update and Sync Data**
