@@ -129,7 +129,7 @@ namespace SchoolUI.PageModels
 
 			_isInitialized = true;
 
-			LoadApplicationsAsync();
+			await LoadApplicationsAsync();
 		}
 
 		private async Task LoadApplicationsAsync()

@@ -257,9 +257,10 @@ namespace SchoolUI.PageModels
             AllStudents = new ObservableCollection<StudentModel>(listStudents);
 
             // The flag is set only after all default selections are assigned, so the attendance
-            // list is filtered once here rather than once per assignment. The load is not awaited.
+            // list is filtered once here rather than once per assignment. The load is awaited, so
+            // the list is rebuilt when this method returns.
             _isInitialized = true;
-            LoadAttendanceAsync();
+            await LoadAttendanceAsync();
         }
 
         private async Task LoadAddYearTermsAsync()

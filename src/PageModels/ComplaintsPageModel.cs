@@ -216,8 +216,9 @@ namespace SchoolUI.PageModels
             // load. The single load is started explicitly below.
             _isInitialized = true;
 
-            // Not awaited; the load first waits out its own 300 ms debounce.
-            _ = LoadComplaintsAsync();
+            // Awaited, so the list is rebuilt when this method returns; the load first waits out
+            // its own 300 ms debounce.
+            await LoadComplaintsAsync();
         }
 
         private async Task LoadAddYearTermsAsync()

@@ -192,7 +192,7 @@ public partial class EventsPageModel : ObservableObject
 
         _isInitialized = true;
 
-        LoadEventsAsync();
+        await LoadEventsAsync();
     }
 
     #endregion

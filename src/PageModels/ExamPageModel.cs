@@ -108,7 +108,7 @@ namespace SchoolUI.PageModels
             // LoadExamsAsync call follows instead.
             _isInitialized = true;
 
-            _ = LoadExamsAsync();
+            await LoadExamsAsync();
         }
 
         [ObservableProperty] private ObservableCollection<YearLevelModel>? yearLevels;

@@ -210,7 +210,7 @@ namespace SchoolUI.PageModels
             _isInitialized = true;
 
             // Initial filter call
-            _ = LoadStudentResultsAsync();
+            await LoadStudentResultsAsync();
         }
 
 

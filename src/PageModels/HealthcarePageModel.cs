@@ -280,7 +280,7 @@ namespace SchoolUI.PageModels
             _isInitialized = true;
 
             // Load initial data
-            _ = LoadHealthcareAsync();
+            await LoadHealthcareAsync();
             _ = LoadStudentsAsync();
         }
 

@@ -133,10 +133,11 @@ public partial class ScholarshipPageModel : ObservableObject
 
         _isInitialized = true;
 
-        // The three loads are started without awaiting, so this method returns before the lists
-        // are filled. Each load swaps in its own collection when it finishes.
-        LoadApplicationsAsync();
-        LoadScholarshipsAsync();
+        // The application and scholarship loads are awaited, so those lists are filled when this
+        // method returns; the student-scholarship load is not awaited and swaps in its own
+        // collection when it finishes.
+        await LoadApplicationsAsync();
+        await LoadScholarshipsAsync();
         LoadStudentScholarshipsAsync();
     }
 

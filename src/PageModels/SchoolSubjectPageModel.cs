@@ -144,7 +144,7 @@ namespace SchoolUI.PageModels
             _isInitialized = true;
 
             // Load subjects
-            _ = SubjectsLoad();
+            await SubjectsLoad();
         }
 
         private async Task SubjectsLoad()

@@ -223,9 +223,9 @@ namespace SchoolUI.PageModels
             // trigger the change handlers. The two loads below then run once, with the final
             // filters.
             _isInitialized = true;
-            // These are not awaited. Both loads debounce and cancel any earlier run, so
-            // InitializeAsync returns before the lists fill.
-            _ = LoadExitsAsync();
+            // Both loads debounce and cancel any earlier run. The exit-slip load is awaited, so
+            // that list is filled when InitializeAsync returns; the student load is not.
+            await LoadExitsAsync();
             _ = LoadStudentsAsync();
         }
 

@@ -296,9 +296,9 @@ namespace SchoolUI.PageModels
 
             // Load
             _isInitialized = true;
-            // Not awaited, so InitializeAsync returns before the results grid is filled. This is
-            // the single results load for all the selections made above.
-            LoadStudentResultsAsync();
+            // Awaited, so InitializeAsync returns after the results grid is filled. This is the
+            // single results load for all the selections made above.
+            await LoadStudentResultsAsync();
         }
 
         private async Task LoadAddYearTermsAsync()

@@ -171,14 +171,14 @@ namespace SchoolUI.PageModels
             // change handlers reload only when it is true. Properties assigned above while it was
             // false, such as SelectedTransport, start no reload.
             _isInitialized = true;
-            // These three loaders are not awaited, so this method returns before the bound lists
-            // are rebuilt. The two debounced loaders take at least 300 ms.
-            LoadTransportsAsync();
+            // The vehicle and student-transport loaders are awaited, so those lists are rebuilt
+            // when this method returns. The two debounced loaders take at least 300 ms.
+            await LoadTransportsAsync();
             // After its debounce, this replaces the Students list built above with one that has no
             // "Select" entry. It sets AddStudent to the first real student, or leaves AddStudent
             // unchanged when no student matches.
             LoadStudentsAsync();
-            LoadStudentTransportsAsync();
+            await LoadStudentTransportsAsync();
         }
 
         private async Task LoadTransportsAsync()
