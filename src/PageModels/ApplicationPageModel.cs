@@ -368,7 +368,7 @@ namespace SchoolUI.PageModels
 				// The record is looked up again by Id because the reloaded list may hold new model
 				// objects. If it is not found, the details panel is not reopened.
 				var aap = GetClsById(ap.Id);
-				if (aap != null)
+				if (aap != null && !ReferenceEquals(aap, ap))
 					ToggleDetails(aap);
 			}
 		}

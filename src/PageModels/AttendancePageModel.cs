@@ -741,7 +741,7 @@ namespace SchoolUI.PageModels
                 // the details, so the edit fields are seeded again from that entry. Nothing
                 // reopens if the Id is not listed.
                 var updatedCls = GetClsById(studentAttendance.Id);
-                if (updatedCls != null)
+                if (updatedCls != null && !ReferenceEquals(updatedCls, studentAttendance))
                     ToggleDetails(updatedCls);
             }
         }

@@ -603,9 +603,10 @@ public partial class BudgetPageModel : ObservableObject
             _isInitialized = true;
             // Looked up in the rebuilt Budgets by Id, so the details panel reopens with fresh
             // data. If the budget is no longer in the filtered list, the panel is not refreshed.
-            // This also runs after validation or API failures.
+            // A failed or refused update finds the same instance, which is not reopened, so the
+            // user's edits stay.
             var b = GetBudgetById(budget.Id);
-            if (b != null)
+            if (b != null && !ReferenceEquals(b, budget))
             {
                 await ToggleDetails(b);
             }

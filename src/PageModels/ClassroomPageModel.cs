@@ -354,10 +354,10 @@ public partial class ClassroomPageModel : ObservableObject
             _isInitialized = true;
 
             // InitializeAsync rebuilds Classrooms with new ClassroomModel instances, so the open
-            // detail is looked up again by Id. This runs on every exit, including a failed
-            // validation, and ToggleDetails then reloads the Edit fields from the saved values.
+            // detail is looked up again by Id. A failed validation or save finds the same
+            // instance, which is not reopened, so the Edit fields keep what the user typed.
             var isExists = GetClsById(classroom.Id);
-            if (isExists is not null)
+            if (isExists is not null && !ReferenceEquals(isExists, classroom))
                 ToggleDetails(isExists);
         }
     }

@@ -727,11 +727,11 @@ public partial class ClubsPageModel : ObservableObject
 
             // This runs after success, failure and validation errors alike. After a successful
             // save InitializeAsync has replaced Clubs, so the panel reopens on the new instance
-            // with the same Id and copies its stored values back into the Edit* fields. That copy
-            // also happens after a validation error. If the club is not in the filtered list,
-            // SelectedDetail keeps the old instance.
+            // with the same Id and copies its stored values back into the Edit* fields. After a
+            // validation error the same instance is found and not reopened, so the edits stay.
+            // If the club is not in the filtered list, SelectedDetail keeps the old instance.
             var dataResult = GetClsById(data.Id);
-            if (dataResult != null)
+            if (dataResult != null && !ReferenceEquals(dataResult, data))
             {
                 ToggleDetails(dataResult);
             }

@@ -662,11 +662,11 @@ namespace SchoolUI.PageModels
                 cmp.IsVisible = true;
                 _isInitialized = true;
 
-                // This runs on every exit, validation failures and early returns included.
-                // ToggleDetails copies the stored values back over the Edit fields of the item
-                // found by Id. Nothing reopens when no item with that Id is in Complaints.
+                // After a reload ToggleDetails copies the stored values back over the Edit fields
+                // of the new item found by Id. A failure or early return finds the same item and
+                // keeps its edits. Nothing reopens when no item with that Id is in Complaints.
                 var itemToSync = GetClsById(cmp.Id);
-                if (itemToSync != null)
+                if (itemToSync != null && !ReferenceEquals(itemToSync, cmp))
                 {
                     _ = ToggleDetails(itemToSync);
                 }

@@ -678,7 +678,7 @@ public partial class EventsPageModel : ObservableObject
             // Get current page data
             var currentCls = GetClsById(eve.Id);
 
-            if (currentCls != null)
+            if (currentCls != null && !ReferenceEquals(currentCls, eve))
                 ToggleDetails(currentCls);
         }
     }

@@ -642,7 +642,7 @@ namespace SchoolUI.PageModels
                 // reopened from that instance. Nothing reopens when the current filters exclude
                 // it.
                 var retrievedData = GetClsById(exam.Id);
-                if (retrievedData is not null)
+                if (retrievedData is not null && !ReferenceEquals(retrievedData, exam))
                 {
                     await ToggleDetails(retrievedData);
                 }

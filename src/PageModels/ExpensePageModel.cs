@@ -665,7 +665,7 @@ public partial class ExpensePageModel : ObservableObject
             // refreshed.
             var expensed = GetExpensesById(expense.Id);
 
-            if (expensed != null)
+            if (expensed != null && !ReferenceEquals(expensed, expense))
             {
                 ToggleDetails(expensed);
             }

@@ -607,14 +607,14 @@ namespace SchoolUI.PageModels
             }
             finally
             {
-                // Runs on every exit, validation and credential failures included. It reopens the
-                // details of the record with the same Id in the current Graduates, which reloads
-                // its Edit* fields from the stored values.
+                // After a reload this reopens the details of the record with the same Id in the
+                // current Graduates, which reloads its Edit* fields from the stored values. After a
+                // validation or credential failure the same record is found and keeps its edits.
                 studentResult.IsBusy = false;
                 studentResult.IsVisible = true;
                 _isInitialized = true;
                 var cls = GetClsById(studentResult.Id);
-                if (cls != null)
+                if (cls != null && !ReferenceEquals(cls, studentResult))
                 {
                     _ = ToggleDetails(cls);
 

@@ -689,7 +689,7 @@ namespace SchoolUI.PageModels
                 // ToggleDetails is not awaited, so finally returns before its student list has
                 // loaded.
                 var item = GetClsById(heal.Id);
-                if (item != null)
+                if (item != null && !ReferenceEquals(item, heal))
                     ToggleDetails(item);
             }
         }

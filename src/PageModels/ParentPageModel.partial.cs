@@ -679,12 +679,12 @@ namespace SchoolUI.PageModels
                 parent.IsVisible = true;
                 _isInitialized = true;
 
-                // This runs even after a failed save or a validation return. It finds the row by
-                // Id in the rebuilt list and opens its details; if the row is filtered out,
-                // nothing opens.
+                // This finds the row by Id in the rebuilt list and opens its details; if the row
+                // is filtered out, nothing opens. After a failed save or a validation return the
+                // same row is found and keeps its edits.
                 var updatePerson = GetParentById(parent.Id);
 
-                if (updatePerson != null)
+                if (updatePerson != null && !ReferenceEquals(updatePerson, parent))
                 {
                     ToggleDetails(updatePerson);
                 }

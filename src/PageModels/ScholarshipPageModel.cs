@@ -430,10 +430,10 @@ public partial class ScholarshipPageModel : ObservableObject
             data.IsVisible = true;
             _isInitialized = true;
             // The reload replaced every ScholarshipModel, so the panel is reopened on the new
-            // instance found by Id. If the record is now filtered out, nothing is reopened. This
-            // also runs after validation failures and errors.
+            // instance found by Id. If the record is now filtered out, nothing is reopened. After
+            // validation failures and errors the same instance is found and keeps its edits.
             var updatedData = GetScholarshipById(data.Id);
-            if(updatedData != null)
+            if(updatedData != null && !ReferenceEquals(updatedData, data))
                 ScholarshipsToggle(updatedData);
         }
     }
@@ -1043,7 +1043,7 @@ public partial class ScholarshipPageModel : ObservableObject
             // The panel is reopened on the reloaded instance so that its Edit fields show the
             // saved status and notes.
             var upClass = GetClsById(ap.Id);
-            if (upClass is not null)
+            if (upClass is not null && !ReferenceEquals(upClass, ap))
                 ToggleDetails(upClass);
 
             IsDetailsVisible = true;

@@ -127,10 +127,10 @@ namespace SchoolUI.PageModels
                 schoolClass.IsBusy = false;
                 schoolClass.IsVisible = true;
                 _isInitialized = true;
-                // This runs even after a validation failure or an error, so the details panel is
-                // always redrawn from whichever instance of the class is in the list now.
+                // The details panel is redrawn from a new instance of the class in the list. After
+                // a validation failure or an error the same instance is found and keeps its edits.
                 var cls = GetClsById(schoolClass.Id);
-                if (cls != null)
+                if (cls != null && !ReferenceEquals(cls, schoolClass))
                 {
                     // Details are refreshed from the instance found by id, because after
                     // InitializeAsync the passed-in schoolClass may no longer be the object shown

@@ -92,10 +92,10 @@ namespace SchoolUI.PageModels
                 tm.IsBusy = false;
                 tm.IsVisible = true;
                 _isInitialized = true;
-                // This runs on every exit path, including validation failures and errors. It looks
-                // the slot up again by Id after any refresh and reopens its details panel.
+                // This looks the slot up again by Id after a refresh and reopens its details panel.
+                // After validation failures and errors the same slot is found and keeps its edits.
                 var mytime = GetTimeClsById(tm.Id);
-                if (mytime is not null)
+                if (mytime is not null && !ReferenceEquals(mytime, tm))
                 { ToggleTimeDetails(mytime); }
             }
 

@@ -84,13 +84,13 @@ namespace SchoolUI.PageModels
             {
                 period.IsBusy = false;
                 // Runs on every exit path, including the early validation and credential returns,
-                // so the busy flag, visibility and _isInitialized are always restored and the
-                // details re-opened.
+                // so the busy flag, visibility and _isInitialized are always restored. The details
+                // re-open only on a reloaded period, so a failed save keeps the edits.
                 period.IsVisible = true; _isInitialized = true;
                 // The period is looked up again by Id rather than passed in, since InitializeAsync
                 // reloads the page data.
                 var periodCls = GetPeriodClsById(period.Id);
-                if (periodCls != null)
+                if (periodCls != null && !ReferenceEquals(periodCls, period))
                 {
                     TogglePeriodDetails(periodCls);
                 }

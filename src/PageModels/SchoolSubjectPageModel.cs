@@ -384,7 +384,7 @@ namespace SchoolUI.PageModels
                 // Reopens the details for the row found by Id in the current Subjects collection.
                 // If none is found, the previous selection stays.
                 var updatedClsModel = GetClsById(subject.Id);
-                if (updatedClsModel is not null)
+                if (updatedClsModel is not null && !ReferenceEquals(updatedClsModel, subject))
                 {
                     ToggleDetails(updatedClsModel);
                 }

@@ -438,7 +438,7 @@ namespace SchoolUI.PageModels
                 // list, the previous SelectedDetail stays and the panel is still shown.
                 var clsUpdate = GetClsById(yr.Id);
 
-                if (clsUpdate != null)
+                if (clsUpdate != null && !ReferenceEquals(clsUpdate, yr))
                 {
                     ToggleDetails(clsUpdate);
                 }

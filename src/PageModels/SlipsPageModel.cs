@@ -613,10 +613,10 @@ namespace SchoolUI.PageModels
 
                 _isInitialized = true;
                 // The slip is looked up again in the current list, so the details panel binds to
-                // the listed instance; this is skipped when the slip is not listed. It also runs
-                // after a rejected or failed update.
+                // the listed instance; this is skipped when the slip is not listed, and after a
+                // rejected or failed update, where the same instance keeps the user's edits.
                 ExitSlipModel selectedDetail = GetClsById(slip.Id);
-                if(selectedDetail != null)
+                if(selectedDetail != null && !ReferenceEquals(selectedDetail, slip))
                 {
                     // Not awaited, so finally completes before the panel is filled.
                     _ = ToggleDetails(selectedDetail);

@@ -1287,11 +1287,11 @@ public partial class SportDetailPageModel : ObservableObject
             OnPropertyChanged("SelectedDetailTwo");
             // After a successful save, InitializeAsync has replaced Practices with new model
             // instances, so data is no longer in the list. The fresh row is found again by Id, and
-            // its edit fields are seeded from the saved values. This block runs on every exit,
-            // including a validation failure, so the edit fields end up holding the stored values
-            // each time.
+            // its edit fields are seeded from the saved values. After a validation failure the
+            // same instance is found and its edit fields keep what the user typed.
             SelectedDetailTwo = GetClsTwoById(data.Id);
-            ToggleEdit(SelectedDetailTwo);
+            if (!ReferenceEquals(SelectedDetailTwo, data))
+                ToggleEdit(SelectedDetailTwo);
             IsDetailsTwoVisible = true;
             _isInitialized = true;
         }
@@ -1726,7 +1726,8 @@ public partial class SportDetailPageModel : ObservableObject
             // This is the same rebinding as after UpdateDataTwo. Games holds new instances after a
             // reload, so the detail is looked up again by Id.
             SelectedDetailThree = GetClsThreeById(data.Id);
-            ToggleEditTwo(SelectedDetailThree);
+            if (!ReferenceEquals(SelectedDetailThree, data))
+                ToggleEditTwo(SelectedDetailThree);
             IsDetailsThreeVisible = true;
             _isInitialized = true;
         }
@@ -2101,7 +2102,8 @@ public partial class SportDetailPageModel : ObservableObject
             // Performances holds new instances after a reload, so the detail is looked up again by
             // Id and its Edit fields are re-seeded.
             SelectedDetailFour = GetClsFourById(data.Id);
-            ToggleEditFour(SelectedDetailFour);
+            if (!ReferenceEquals(SelectedDetailFour, data))
+                ToggleEditFour(SelectedDetailFour);
             IsDetailsFourVisible = true;
             _isInitialized = true;
         }

@@ -337,7 +337,7 @@ public partial class SportsPageModel : ObservableObject
             // the sport is no longer in the filtered list, the previous SelectedDetail stays in
             // place.
             var sport = GetClsById(data.Id);
-            if (sport != null)
+            if (sport != null && !ReferenceEquals(sport, data))
             {
                 ToggleDetails(sport);
             }

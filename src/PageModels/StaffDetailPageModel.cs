@@ -523,10 +523,10 @@ public partial class StaffDetailPageModel : ObservableObject
             _isInitialized = true;
             
             // InitializeAsync replaced EmployeeStations with new model instances, so es is no
-            // longer in the list. Looking it up by Id reopens the details on the fresh row. This
-            // also runs after a validation failure or an error.
+            // longer in the list. Looking it up by Id reopens the details on the fresh row. After
+            // a validation failure or an error, es itself is found and keeps its edits.
             var cls = GetClsById(es.Id);
-            if (cls != null)
+            if (cls != null && !ReferenceEquals(cls, es))
             {
                 ToggleDetails(cls);
             }

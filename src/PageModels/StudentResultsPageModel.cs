@@ -855,12 +855,12 @@ namespace SchoolUI.PageModels
                 studentResult.IsVisible = true;
                 _isInitialized = true;
 
-                // This runs on every exit, including validation failures. InitializeAsync may have
-                // replaced the model, so the current instance is looked up by Id. ToggleDetails
-                // copies the saved values back into the Edit fields. It is not awaited.
+                // InitializeAsync may have replaced the model, so the current instance is looked up
+                // by Id. ToggleDetails copies the saved values back into the Edit fields of a new
+                // instance only, so validation failures keep the edits. It is not awaited.
                 var newEx = GetClsById(studentResult.Id);
 
-                if(newEx != null) ToggleDetails(newEx);
+                if(newEx != null && !ReferenceEquals(newEx, studentResult)) ToggleDetails(newEx);
             }
         }
 

@@ -524,11 +524,11 @@ namespace SchoolUI.PageModels
                 _isInitialized = true;
                 // After a successful update, InitializeAsync has replaced Transports with new
                 // instances, so the panel reopens on the matching new instance rather than the
-                // parameter. Reopening re-copies the saved values into the edit fields, which also
-                // discards unsaved edits after a failed update. If the id is no longer listed,
-                // SelectedTrpDetail keeps the old instance.
+                // parameter. Reopening re-copies the saved values into the edit fields; after a
+                // failed update the same instance is found and keeps its edits. If the id is no
+                // longer listed, SelectedTrpDetail keeps the old instance.
                 var update = GetTpClsById(transport.Id);
-                if (update != null) this.ToggleTrpDetails(update);
+                if (update != null && !ReferenceEquals(update, transport)) this.ToggleTrpDetails(update);
             }
         }
 
@@ -920,7 +920,7 @@ namespace SchoolUI.PageModels
                 studentTransport.IsVisible = true;
                 _isInitialized = true;
                 var update = GetClsById(studentTransport.Id);
-                if (update != null) ToggleDetails(update);
+                if (update != null && !ReferenceEquals(update, studentTransport)) ToggleDetails(update);
             }
         }
 

@@ -410,7 +410,7 @@ namespace SchoolUI.PageModels
                 // in the list. The panel is reopened on the fresh instance with the same Id, which
                 // re-copies its saved values into the edit fields.
                 var cls = GetClsById(tr.Id);
-                if (cls != null)
+                if (cls != null && !ReferenceEquals(cls, tr))
                 {
                     ToggleDetails(cls);
                 }

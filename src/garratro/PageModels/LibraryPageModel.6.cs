@@ -100,7 +100,7 @@ namespace garratro.PageModels
                 // Looks the book up again after the reload, because the page may now hold a new
                 // instance with the same id.
                 var Book = GetClsById(Booknewobj.Id);
-                if (Book != null)
+                if (Book != null && !ReferenceEquals(Book, Booknewobj))
                 {
                     ToggleDetails(Book);
                 }

@@ -147,7 +147,7 @@ namespace garratro.PageModels
                 // The row is looked up again by Id because the page reload may have replaced the
                 // original object.
                 BorrowModel? bro = GetClsByIdTwo(br.Id);
-                if (bro is not null)
+                if (bro is not null && !ReferenceEquals(bro, br))
                     ToggleDetailsTwo(bro);
             }
         }
