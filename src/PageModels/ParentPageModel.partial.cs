@@ -453,6 +453,7 @@ namespace SchoolUI.PageModels
                 parent.EditEmailAddress = parent.Email;
                 parent.EditHomeAddress = parent.Home;
                 parent.EditPreviewSource = parent.Photo;
+                parent.EditParentImage = null;
 
             }
             else

@@ -51,6 +51,7 @@ namespace SchoolUI.PageModels
             // Every Edit field is copied from the saved values, so editing never changes the
             // displayed data until it is saved.
             student.EditPreviewSource = student.Photo;
+            student.EditStudentImage = null;
         }
 
         /// <summary>
