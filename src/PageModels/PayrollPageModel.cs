@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using SchoolUI.Data;
 using SchoolUI.Data.Entities;
 using SchoolUI.Models;
-using SchoolUI.Modelss;
 using SchoolUI.Pages;
 using SchoolUI.Utilities;
 using System.Collections.ObjectModel;

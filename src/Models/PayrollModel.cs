@@ -9,7 +9,7 @@ using System.Text.Json.Serialization;
 using System.Threading.Tasks;
 using System.Windows;
 
-namespace SchoolUI.Modelss
+namespace SchoolUI.Models
 {
     public partial class PayrollModel : CommunityToolkit.Mvvm.ComponentModel.ObservableObject
     {
