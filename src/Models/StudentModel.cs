@@ -458,6 +458,6 @@ namespace SchoolUI.Models
         /// </summary>
         public string ShowBox => IsArchived?.ToLower() == "no" ? "Visible" : "Collapsed";
         public string ShowRecover => IsArchived?.ToLower() == "yes" ? "Visible" : "Collapsed";
-        public bool IsActive => IsArchived?.ToLower() == "yes";
+        public bool Archived => IsArchived?.ToLower() == "yes";
     }
 }

@@ -353,7 +353,7 @@ namespace SchoolUI.PageModels
             {
                 list = AppCache.Students
                     .Select(s => new StudentModel(s))
-                    .Where(b => !b.IsActive && (listYearLevelName is null || b.CurrentGrade == listYearLevelName))
+                    .Where(b => !b.Archived && (listYearLevelName is null || b.CurrentGrade == listYearLevelName))
                     .ToList();
             }
 

@@ -190,12 +190,12 @@ namespace garratro.PageModels
             var allStudents = AppCache.Students.Select(s => new StudentModel(s)).ToList();
             string? filter = FilterBorrowStudent?.Trim().ToLower();
 
-            // An empty filter gives no students. Matches are limited to students whose IsActive is
-            // false and whose Names contain the filter, ignoring case.
+            // An empty filter gives no students. Matches are limited to students who are not
+            // archived and whose Names contain the filter, ignoring case.
             var filteredStudents = string.IsNullOrEmpty(filter)
                 ? new List<StudentModel>()
                 : allStudents
-                    .Where(s => !s.IsActive &&
+                    .Where(s => !s.Archived &&
                                 !string.IsNullOrEmpty(s.Names) &&
                                 s.Names.ToLower().Contains(filter))
                     .ToList();
