@@ -67,15 +67,15 @@ namespace SchoolUI.Models
 
 
         /// <summary>
-        /// Bindings must use Positionn; it reads and writes Entity.Position.
+        /// Reads and writes Entity.Position.
         /// </summary>
-        public string Positionn
+        public string Position
         {
             get => Entity.Position;
             set
             {
                 Entity.Position = value;
-                OnPropertyChanged(nameof(Positionn));
+                OnPropertyChanged(nameof(Position));
             }
         }
 

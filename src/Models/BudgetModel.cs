@@ -314,17 +314,13 @@ namespace SchoolUI.Models
             }
         }
 
-        /// <summary>
-        /// The property name is spelled differently from the entity's FinancialHealthScore.
-        /// Bindings must use this property's spelling.
-        /// </summary>
-        public int? FinancialHealhScore
+        public int? FinancialHealthScore
         {
             get => Entity.FinancialHealthScore;
             set
             {
                 Entity.FinancialHealthScore = value;
-                OnPropertyChanged(nameof(FinancialHealhScore));
+                OnPropertyChanged(nameof(FinancialHealthScore));
             }
         }
 

@@ -81,23 +81,23 @@ public partial class ExitSlipModel : ObservableObject
         }
     }
 
-    public int? IssuinngEmployeeId
+    public int? IssuingEmployeeId
     {
         get => Entity.IssuingEmployeeId;
         set
         {
             Entity.IssuingEmployeeId = value;
-            OnPropertyChanged(nameof(IssuinngEmployeeId));
+            OnPropertyChanged(nameof(IssuingEmployeeId));
         }
     }
 
-    public string? IssuinngEmployeeNames
+    public string? IssuingEmployeeNames
     {
         get => Entity.IssuingEmployeeNames;
         set
         {
             Entity.IssuingEmployeeNames = value;
-            OnPropertyChanged(nameof(IssuinngEmployeeNames));
+            OnPropertyChanged(nameof(IssuingEmployeeNames));
         }
     }
 

@@ -126,23 +126,23 @@ namespace SchoolUI.Models
             }
         }
 
-        public int? EmployeePostPosittionId
+        public int? EmployeePostPositionId
         {
             get => Entity.EmployeePostPositionId;
             set
             {
                 Entity.EmployeePostPositionId = value;
-                OnPropertyChanged(nameof(EmployeePostPosittionId));
+                OnPropertyChanged(nameof(EmployeePostPositionId));
             }
         }
 
-        public int? EmployeePostDeparttmentId
+        public int? EmployeePostDepartmentId
         {
             get => Entity.EmployeePostDepartmentId;
             set
             {
                 Entity.EmployeePostDepartmentId = value;
-                OnPropertyChanged(nameof(EmployeePostDeparttmentId));
+                OnPropertyChanged(nameof(EmployeePostDepartmentId));
             }
         }
 

@@ -18,7 +18,7 @@ namespace SchoolUI.Models
         /// Maps to the entity's SportId. Each setter raises change for its own name (IsArchived also
         /// for ShowBox and ShowRecover), with no validation and no old-value check.
         /// </summary>
-        public int? SpportId
+        public int? SportId
         {
             get => Entity.SportId;
             set

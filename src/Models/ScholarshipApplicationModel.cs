@@ -26,10 +26,9 @@ namespace SchoolUI.Models
 
         // --- Bindable Properties Mapping ---
 
-        public string ApplicattionId
+        public string ApplicationId
         {
-            // Reads and writes RecordIdNumber, not Id. Bindings must use this property name
-            // exactly as spelled.
+            // Reads and writes RecordIdNumber, not Id.
             get => Entity.RecordIdNumber;
             set { Entity.RecordIdNumber = value; OnPropertyChanged(); }
         }

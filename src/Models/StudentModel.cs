@@ -409,13 +409,13 @@ namespace SchoolUI.Models
             set { Entity.CurrentTermExamAverage = value; OnPropertyChanged(); }
         }
 
-        public string AttendanceAgrowthYear
+        public string AttendanceGrowthYear
         {
             get => Entity.AttendanceGrowthYear;
             set { Entity.AttendanceGrowthYear = value; OnPropertyChanged(); }
         }
 
-        public string AttendanceAgrowthTerm
+        public string AttendanceGrowthTerm
         {
             get => Entity.AttendanceGrowthTerm;
             set { Entity.AttendanceGrowthTerm = value; OnPropertyChanged(); }

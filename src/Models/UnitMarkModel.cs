@@ -91,7 +91,7 @@ namespace SchoolUI.Models
             }
         }
 
-        public string CourseUnitNaame
+        public string CourseUnitName
         {
             get => Entity.CourseUnitName;
             set

@@ -388,7 +388,7 @@ namespace SchoolUI.PageModels
 
             await LoadFeesAsync();
 
-            await LoaBudgetAsync();
+            await LoadBudgetAsync();
 
             await SetPricesAsync();
 
@@ -545,7 +545,7 @@ namespace SchoolUI.PageModels
             }
 
             _ = LoadFeesAsync();
-            _ = LoaBudgetAsync();
+            _ = LoadBudgetAsync();
             _ = SetTerms();
             _ = SetTuitionsYear();
         }
@@ -558,7 +558,7 @@ namespace SchoolUI.PageModels
             }
 
             _ = LoadFeesAsync();
-            _ = LoaBudgetAsync();
+            _ = LoadBudgetAsync();
             _ = SetTuitionsTerm();
         }
 
@@ -570,7 +570,7 @@ namespace SchoolUI.PageModels
             }
 
             _ = LoadFeesAsync();
-            _ = LoaBudgetAsync();
+            _ = LoadBudgetAsync();
             _ = SetTuitionsGrade();
         }
 
@@ -594,7 +594,7 @@ namespace SchoolUI.PageModels
             }
 
             _ = LoadFeesAsync();
-            _ = LoaBudgetAsync();
+            _ = LoadBudgetAsync();
         }
 
         [RelayCommand]
@@ -707,7 +707,7 @@ namespace SchoolUI.PageModels
 
                 token.ThrowIfCancellationRequested();
 
-                var attencs = await AppDataHelper.GetAllStudenttAttendanceAsync();
+                var attencs = await AppDataHelper.GetAllStudentAttendanceAsync();
 
                 token.ThrowIfCancellationRequested();
 
@@ -1194,7 +1194,7 @@ namespace SchoolUI.PageModels
             return true;
         }
 
-        private async Task LoaBudgetAsync()
+        private async Task LoadBudgetAsync()
         {
             _bgtFilterCts?.Cancel();
             _bgtFilterCts = new CancellationTokenSource();

@@ -42,14 +42,14 @@ public partial class ScholarshipPageModel : ObservableObject
     /// </summary>
     public string _module = "Scholarship Applications Module";
     [ObservableProperty]
-    public partial string? SelectedSholarshipStatus { get; set; } = "Select";
+    public partial string? SelectedScholarshipStatus { get; set; } = "Select";
     /// <summary>
     /// The first entry is a placeholder meaning no status filter, and it is also the default
     /// selection.
     /// </summary>
     public ObservableCollection<string> ScholarshipStatus { get; } = new ObservableCollection<string> { "Select", "Pending", "Approved", "Rejected" };
 
-    partial void OnSelectedSholarshipStatusChanged(string? value)
+    partial void OnSelectedScholarshipStatusChanged(string? value)
     {
         // This is ignored until initialized and while a save is running, so no filtering starts
         // before the cache is built or in the middle of a save.
@@ -656,7 +656,7 @@ public partial class ScholarshipPageModel : ObservableObject
             IsScreenBusy = false;
             IsFilterBusy = true;
 
-            var selectedStatus = SelectedSholarshipStatus?.Trim().ToLower();
+            var selectedStatus = SelectedScholarshipStatus?.Trim().ToLower();
             var query = SearchText?.Trim().ToLower();
 
             var all = AppCache.ScholarshipApplications;

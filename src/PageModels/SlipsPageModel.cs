@@ -322,7 +322,7 @@ namespace SchoolUI.PageModels
             // Looked up in SchoolTerms, which is filtered by the selected year, so EditTerm is
             // null when the slip's term lies outside that filter.
             slip.EditTerm = SchoolTerms?.FirstOrDefault(t => t.Id == slip.TermId);
-            slip.EditEmployee = Employees?.FirstOrDefault(e => e.Id == slip.IssuinngEmployeeId);
+            slip.EditEmployee = Employees?.FirstOrDefault(e => e.Id == slip.IssuingEmployeeId);
             slip.EditStudent = slip.FilStudents?.FirstOrDefault(s => s.Id == slip.StudentId);
             slip.EditReason = slip.SlipReason;
             slip.EditStatus = slip.Status;

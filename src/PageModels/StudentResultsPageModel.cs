@@ -396,7 +396,7 @@ namespace SchoolUI.PageModels
 
                 IsExamVisible = AllExams.Any();
 
-                var all = await AppDataHelper.GetAllSttudentClassesAsync();
+                var all = await AppDataHelper.GetAllStudentClassesAsync();
 
                 // Classes that are dropped or archived ("yes" in any case) are left out. A null
                 // IsDropped or IsArchived counts as active.

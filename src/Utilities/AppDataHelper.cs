@@ -86,7 +86,7 @@ namespace SchoolUI.Utilities
         {
             return await GetAllAsync<AthleteSport>();
         }
-        public static async Task<List<Attendance>> GetAllStudenttAttendanceAsync()
+        public static async Task<List<Attendance>> GetAllStudentAttendanceAsync()
         {
             return await GetAllAsync<Attendance>();
         }
@@ -110,7 +110,7 @@ namespace SchoolUI.Utilities
         {
             return await GetAllAsync<Classroom>();
         }
-        public static async Task<List<ClassroomType>> GetAllClasssroomTypesAsync()
+        public static async Task<List<ClassroomType>> GetAllClassroomTypesAsync()
         {
             return await GetAllAsync<ClassroomType>();
         }
@@ -278,7 +278,7 @@ namespace SchoolUI.Utilities
         {
             return await GetAllAsync<Student>();
         }
-        public static async Task<List<StudentClass>> GetAllSttudentClassesAsync()
+        public static async Task<List<StudentClass>> GetAllStudentClassesAsync()
         {
             return await GetAllAsync<StudentClass>();
         }
@@ -290,7 +290,7 @@ namespace SchoolUI.Utilities
         {
             return await GetAllAsync<UnitMark>();
         }
-        public static async Task<List<StudentTransportation>> GetAllStudentTransporttAsync()
+        public static async Task<List<StudentTransportation>> GetAllStudentTransportAsync()
         {
             return await GetAllAsync<StudentTransportation>();
         }

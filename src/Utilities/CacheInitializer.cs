@@ -31,13 +31,13 @@ namespace SchoolUI.Utilities
 
             AppCache.Athletes = await AppDataHelper.GetAllAthletesAsync();
             AppCache.AthleteSports = await AppDataHelper.GetAllAthleteSportsAsync();
-            AppCache.StudentAttendance = await AppDataHelper.GetAllStudenttAttendanceAsync();
+            AppCache.StudentAttendance = await AppDataHelper.GetAllStudentAttendanceAsync();
             AppCache.Books = await AppDataHelper.GetAllBooksAsync();
             AppCache.BorrowedBooks = await AppDataHelper.GetAllBorrowedBooksAsync();
             AppCache.Classes = await AppDataHelper.GetAllSchoolClassesAsync();
             AppCache.Streams = await AppDataHelper.GetAllStreamsAsync();
             AppCache.Classrooms = await AppDataHelper.GetAllClassroomsAsync();
-            AppCache.ClassroomTypes = await AppDataHelper.GetAllClasssroomTypesAsync();
+            AppCache.ClassroomTypes = await AppDataHelper.GetAllClassroomTypesAsync();
             AppCache.ClassSchedules = await AppDataHelper.GetAllTimeTablesAsync();
             AppCache.Clubs = await AppDataHelper.GetAllClubsAsync();
             AppCache.ClubMemberships = await AppDataHelper.GetAllClubMembershipsAsync();
@@ -79,10 +79,10 @@ namespace SchoolUI.Utilities
             AppCache.Terms = await AppDataHelper.GetAllTermsAsync();
             AppCache.Sports = await AppDataHelper.GetAllSportsAsync();
             AppCache.Students = await AppDataHelper.GetAllStudentsAsync();
-            AppCache.StudentClasses = await AppDataHelper.GetAllSttudentClassesAsync();
+            AppCache.StudentClasses = await AppDataHelper.GetAllStudentClassesAsync();
             AppCache.StudentResults = await AppDataHelper.GetAllStudentResultsAsync();
             AppCache.UnitMarks = await AppDataHelper.GetAllUnitMarksAsync();
-            AppCache.StudentTransports = await AppDataHelper.GetAllStudentTransporttAsync();
+            AppCache.StudentTransports = await AppDataHelper.GetAllStudentTransportAsync();
             AppCache.StudentTuitions = await AppDataHelper.GetAllStudentTuitionAsync();
             AppCache.StudentGrades = await AppDataHelper.GetAllStudentGradesAsync();
             AppCache.Subjects = await AppDataHelper.GetAllSubjectsAsync();

@@ -94,7 +94,7 @@ namespace garratro.PageModels
         }
 
         [RelayCommand]
-        void ToggleBorrrowFormVisibility()
+        void ToggleBorrowFormVisibility()
         {
             DisplayBooksList = false;
             DisplayBorrowList = false;

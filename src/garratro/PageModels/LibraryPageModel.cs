@@ -249,7 +249,7 @@ namespace garratro.PageModels
             IsBookFormVisible = !IsBookFormVisible;
         }
         [RelayCommand]
-        private void ToggleBorrrowFormVisibility()
+        private void ToggleBorrowFormVisibility()
         {
             IsBorrowFormVisible = !IsBorrowFormVisible;
         }
