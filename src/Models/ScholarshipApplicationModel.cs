@@ -115,7 +115,7 @@ namespace SchoolUI.Models
             set { Entity.BirthCertificateUrl = value; OnPropertyChanged(); }
         }
 
-        public string? ParentId
+        public string? ParentNationalId
         {
             get => Entity.ParentNationalIdUrl;
             set { Entity.ParentNationalIdUrl = value; OnPropertyChanged(); }

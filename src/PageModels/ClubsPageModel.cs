@@ -344,7 +344,7 @@ public partial class ClubsPageModel : ObservableObject
     }
 
     [RelayCommand]
-    private async void Rodo(ClubMembershipModel data)
+    private async void ToggleDetailsTwo(ClubMembershipModel data)
     {
         if (ClubMemberships == null) return;
 
@@ -1123,12 +1123,12 @@ public partial class ClubsPageModel : ObservableObject
             data.IsVisible = true;
             _isInitialized = true;
 
-            // As for clubs: the panel reopens on the rebuilt instance, and Rodo looks up EditClub
-            // again and reloads the student choices.
+            // As for clubs: the panel reopens on the rebuilt instance, and ToggleDetailsTwo looks up
+            // EditClub again and reloads the student choices.
             var selectedDetail = GetClsmById(data.Id);
             if (selectedDetail != null)
             {
-                Rodo(selectedDetail);
+                ToggleDetailsTwo(selectedDetail);
             }
             IsDetailsTwoVisible = true;
         }

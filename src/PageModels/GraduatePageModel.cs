@@ -126,8 +126,8 @@ namespace SchoolUI.PageModels
         /// Separate tokens keep the bulk-form student load and the graduate list filter from
         /// cancelling each other.
         /// </summary>
-        private CancellationTokenSource? _exsFilterCts;
-        private CancellationTokenSource? _attendanceFilterCts;
+        private CancellationTokenSource? _candidatesFilterCts;
+        private CancellationTokenSource? _graduatesFilterCts;
 
         [RelayCommand]
         public async Task Refresh()
@@ -206,23 +206,23 @@ namespace SchoolUI.PageModels
             AllStudents = new ObservableCollection<StudentModel>(studentsAll.Select(s => new StudentModel(s)));
 
             // Set before the filter call so that later selection changes trigger filtering again.
-            // LoadStudentResultsAsync itself does not read this flag.
+            // LoadGraduatesAsync itself does not read this flag.
             _isInitialized = true;
 
             // Initial filter call
-            await LoadStudentResultsAsync();
+            await LoadGraduatesAsync();
         }
 
 
-        private async Task LoadGraduatesAsync()
+        private async Task LoadGraduationCandidatesAsync()
         {
             // Cancel previous filter task
-            _exsFilterCts?.Cancel();
+            _candidatesFilterCts?.Cancel();
             // Each call cancels the previous token, so rapid changes to AddYear or AddYearLevel
             // leave only the last call to finish after the 300 ms wait. The token is observed only
             // during that wait; once past it, the run completes.
-            _exsFilterCts = new CancellationTokenSource();
-            var token = _exsFilterCts.Token;
+            _candidatesFilterCts = new CancellationTokenSource();
+            var token = _candidatesFilterCts.Token;
 
             try
             {
@@ -282,14 +282,14 @@ namespace SchoolUI.PageModels
 
 
         // 2. PRIVATE LOAD METHOD (On-demand)
-        private async Task LoadStudentResultsAsync()
+        private async Task LoadGraduatesAsync()
         {
             // Cancel previous filter task
-            _attendanceFilterCts?.Cancel();
+            _graduatesFilterCts?.Cancel();
             // Same debounce pattern with a 100 ms wait. The token is checked again before
             // Graduates is replaced.
-            _attendanceFilterCts = new CancellationTokenSource();
-            var token = _attendanceFilterCts.Token;
+            _graduatesFilterCts = new CancellationTokenSource();
+            var token = _graduatesFilterCts.Token;
 
             try
             {
@@ -897,14 +897,14 @@ namespace SchoolUI.PageModels
             // The Selected* year and level, the search text and the archive toggle drive the
             // graduate list. The Add* handlers drive the bulk-form student list.
             if (_isInitialized)
-                _ = LoadStudentResultsAsync();
+                _ = LoadGraduatesAsync();
         }
 
         partial void OnAddYearLevelChanged(YearLevelModel value)
         {
             // Ignored while _isInitialized is false or _isInternalUpdate is set.
             if (_isInitialized && !_isInternalUpdate)
-                _ = LoadGraduatesAsync();
+                _ = LoadGraduationCandidatesAsync();
         }
 
         partial void OnAddYearChanged(SchoolYearModel value)
@@ -912,7 +912,7 @@ namespace SchoolUI.PageModels
             if (_isInitialized && !_isInternalUpdate)
             {
 
-                _ = LoadGraduatesAsync();
+                _ = LoadGraduationCandidatesAsync();
             }
         }
 
@@ -921,7 +921,7 @@ namespace SchoolUI.PageModels
         {
             if (_isInitialized)
             {
-                _ = LoadStudentResultsAsync();
+                _ = LoadGraduatesAsync();
             }
         }
 
@@ -929,7 +929,7 @@ namespace SchoolUI.PageModels
         {
             if (_isInitialized)
             {
-                _ = LoadStudentResultsAsync();
+                _ = LoadGraduatesAsync();
             }
         }
 
@@ -937,7 +937,7 @@ namespace SchoolUI.PageModels
         {
             if (_isInitialized)
             {
-                _ = LoadStudentResultsAsync();
+                _ = LoadGraduatesAsync();
             }
         }
 

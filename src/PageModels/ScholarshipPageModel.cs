@@ -879,7 +879,7 @@ public partial class ScholarshipPageModel : ObservableObject
             "photo" => item.Photo,
             "nationalid" => item.NationalId,
             "bcert" => item.Bcert,
-            "pid" => item.ParentId,
+            "pid" => item.ParentNationalId,
             "tscript" => item.Transcript,
             "rpcard" => item.ReportCard,
             "adminletter" => item.AdmissionLetter,
