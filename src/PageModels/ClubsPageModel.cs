@@ -1124,9 +1124,10 @@ public partial class ClubsPageModel : ObservableObject
             _isInitialized = true;
 
             // As for clubs: the panel reopens on the rebuilt instance, and ToggleDetailsTwo looks up
-            // EditClub again and reloads the student choices.
+            // EditClub again and reloads the student choices. A failed update finds the same
+            // instance, which keeps the user's edits.
             var selectedDetail = GetClsmById(data.Id);
-            if (selectedDetail != null)
+            if (selectedDetail != null && !ReferenceEquals(selectedDetail, data))
             {
                 ToggleDetailsTwo(selectedDetail);
             }
