@@ -165,7 +165,7 @@ namespace SchoolUI.Models
         /// values are copied over.
         /// </summary>
         [ObservableProperty]
-        private AthletSportModel? editAthlete;
+        private AthleteSportModel? editAthlete;
 
         [ObservableProperty]
         private ScheduleGameModel? editScheduledGame;

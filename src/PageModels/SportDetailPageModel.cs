@@ -62,10 +62,10 @@ public partial class SportDetailPageModel : ObservableObject
     /// picker for performances.
     /// </summary>
     [ObservableProperty]
-    private ObservableCollection<AthletSportModel> sportAthletes = new();
+    private ObservableCollection<AthleteSportModel> sportAthletes = new();
 
     [ObservableProperty]
-    private ObservableCollection<AthletSportModel> sportAthletesTwo = new();
+    private ObservableCollection<AthleteSportModel> sportAthletesTwo = new();
 
     [ObservableProperty]
     private ScheduleGameModel addGame;
@@ -74,7 +74,7 @@ public partial class SportDetailPageModel : ObservableObject
     private ScheduleGameModel addGameTwo;
 
     [ObservableProperty]
-    private AthletSportModel addSportAthlete;
+    private AthleteSportModel addSportAthlete;
 
     /// <summary>
     /// The module name is passed to every save, update, archive, restore and delete helper call.
@@ -501,19 +501,19 @@ public partial class SportDetailPageModel : ObservableObject
             // With no sport, the list is empty and the selection is null. AddDataFour rejects that
             // the same way as the placeholder.
             if (SelectedSport == null)
-                return (new ObservableCollection<AthletSportModel>(), null as AthletSportModel);
+                return (new ObservableCollection<AthleteSportModel>(), null as AthleteSportModel);
 
             // Unlike SportAthletes, this picker list ignores IncludeArchived and the search text,
             // so archived positions stay selectable.
             var sportAths = AppCache.AthleteSports
                 .Where(x => x.SportId == SelectedSport.Id)
-                .Select(x => new AthletSportModel(x))
+                .Select(x => new AthleteSportModel(x))
                 .ToList(); // Copy before iterating
 
-            var select = new AthletSportModel(new Data.Entities.AthleteSport { Id = -1, AthleteNames = "Select" });
+            var select = new AthleteSportModel(new Data.Entities.AthleteSport { Id = -1, AthleteNames = "Select" });
             sportAths.Insert(0, select);
 
-            return (new ObservableCollection<AthletSportModel>(sportAths), select);
+            return (new ObservableCollection<AthleteSportModel>(sportAths), select);
         });
 
         var sportGamesTask = Task.Run(async () =>
@@ -590,14 +590,14 @@ public partial class SportDetailPageModel : ObservableObject
                         || (x.AthleteNames?.ToLower().Contains(searchTextChar) ?? false)
                         || (x.Position?.ToLower().Contains(searchTextChar) ?? false)
                 ))
-                .Select(a => new AthletSportModel(a))
+                .Select(a => new AthleteSportModel(a))
                 .ToList();
 
             token.ThrowIfCancellationRequested();
 
             // The list is replaced with a new collection rather than edited in place, so the view
             // rebinds to the whole list.
-            SportAthletes = new ObservableCollection<AthletSportModel>(athSprt);
+            SportAthletes = new ObservableCollection<AthleteSportModel>(athSprt);
 
             IsScreenBusy = true;
             IsFilterBusy = false;
@@ -897,7 +897,7 @@ public partial class SportDetailPageModel : ObservableObject
     /// progress. Afterwards the refilter hides the row unless IncludeArchived is on.
     /// </summary>
     [RelayCommand]
-    public async Task ArchiveData(AthletSportModel data)
+    public async Task ArchiveData(AthleteSportModel data)
     {
         try
         {
@@ -957,7 +957,7 @@ public partial class SportDetailPageModel : ObservableObject
     /// as ArchiveData.
     /// </summary>
     [RelayCommand]
-    public async Task UnarchiveData(AthletSportModel data)
+    public async Task UnarchiveData(AthleteSportModel data)
     {
         try
         {
@@ -1014,7 +1014,7 @@ public partial class SportDetailPageModel : ObservableObject
     /// Permanently deletes one athlete-sport row by id after a Yes/No confirmation.
     /// </summary>
     [RelayCommand]
-    public async Task DeleteData(AthletSportModel data)
+    public async Task DeleteData(AthleteSportModel data)
     {
         try
         {

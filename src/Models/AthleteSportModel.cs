@@ -5,13 +5,13 @@ using System.Text.Json.Serialization;
 
 namespace SchoolUI.Models
 {
-    public partial class AthletSportModel : ObservableObject
+    public partial class AthleteSportModel : ObservableObject
     {
         /// <summary>
         /// Wraps an AthleteSport entity. Setters write through to Entity and raise their own change
         /// notification.
         /// </summary>
-        public AthletSportModel(AthleteSport entity)
+        public AthleteSportModel(AthleteSport entity)
         {
 
             Entity = entity;
