@@ -424,8 +424,8 @@ public partial class BudgetPageModel : ObservableObject
             var budgetData = new
             {
                 school_id = (int)schoolId,
-                school_year = (int)AddYear.Id,
-                school_term = (int)AddTerm.Id,
+                school_year = AddYear.Id,
+                school_term = AddTerm.Id,
                 budget_total = totalBudget,
                 budget_details = BudgetDetails
             };

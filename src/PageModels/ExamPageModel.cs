@@ -593,7 +593,7 @@ namespace SchoolUI.PageModels
                     "exams",
                     apiKey,
                     (int)schoolId,
-                    (int)Id,
+                    Id,
                     _module
                 );
                 if (result.Success && result.DataJson != null)
@@ -682,7 +682,7 @@ namespace SchoolUI.PageModels
                 "exams",
                 apiKey,
                 (int)schoolId,
-                (int)Id,
+                Id,
                 _module
                 );
                 if (result.Success && result.DataJson != null)
@@ -750,7 +750,7 @@ namespace SchoolUI.PageModels
                 "exams",
                 apiKey,
                 (int)schoolId,
-                (int)Id,
+                Id,
                 _module
                 );
                 if (result.Success && result.DataJson != null)
@@ -823,7 +823,7 @@ namespace SchoolUI.PageModels
                     "exams",
                     apiKey,
                     (int)schoolId,
-                    (int)Id,
+                    Id,
                     _module
                     );
                     if (result.Success && result.DataJson != null)

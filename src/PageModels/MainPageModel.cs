@@ -1424,7 +1424,7 @@ namespace SchoolUI.PageModels
 
                 if (result.Success && result.DataJson != null)
                 {
-                    string category = result.DataJson.ToString();
+                    string category = result.DataJson;
 
                     // The returned data is wrapped in brackets when it is a single object, so the
                     // local sync always receives a JSON array.

@@ -680,11 +680,11 @@ namespace SchoolUI.PageModels
                 var payrollData = new
                 {
                     created_by = (int)schoolId,
-                    employee_id = (int)AddEmployee.Id,
-                    school_year = (int)AddYear.Id,
-                    school_term = (int)AddTerm.Id,
-                    school_budget = (int)AddBudget.Id,
-                    employee_station = (int)AddEmployeeStation.Id,
+                    employee_id = AddEmployee.Id,
+                    school_year = AddYear.Id,
+                    school_term = AddTerm.Id,
+                    school_budget = AddBudget.Id,
+                    employee_station = AddEmployeeStation.Id,
                     amount_paid = totalPay,
                     month = PayrollMonth
                 };
@@ -790,11 +790,11 @@ namespace SchoolUI.PageModels
                 var payrollUpdateData = new
                 {
                     created_by = (int)schoolId,
-                    employee_id = (int)payroll.EditEmployee.Id,
-                    school_year = (int)payroll.EditYear.Id,
-                    school_term = (int)payroll.EditTerm.Id,
-                    school_budget = (int)payroll.EditBudget.Id,
-                    employee_station = (int)payroll.EditPosition.Id,
+                    employee_id = payroll.EditEmployee.Id,
+                    school_year = payroll.EditYear.Id,
+                    school_term = payroll.EditTerm.Id,
+                    school_budget = payroll.EditBudget.Id,
+                    employee_station = payroll.EditPosition.Id,
                     amount_paid = totalPay,
                     month = payroll.EditMonth
                 };

@@ -410,7 +410,7 @@ namespace SchoolUI.PageModels
                         // The bar is scaled to a 120-unit full width, so 75% gives 90. Scores
                         // above the max give a bar wider than 120.
                         result.BarWidth =
-                            (double)(result.Percentage / 100 * 120);
+                            result.Percentage / 100 * 120;
 
                         // Arms are tested top-down and the first match wins. For example, 79.9
                         // gives "Very Good".
