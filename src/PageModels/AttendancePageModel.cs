@@ -173,8 +173,7 @@ namespace SchoolUI.PageModels
             var listYearLevels = AppCache.YearLevels
                 .Select(e =>
                 {
-                    var model = new YearLevelModel(e);
-                    return model;
+                    return new YearLevelModel(e);
                 }).ToList();
 
             // Each combo gets a "Select" entry with Id -1 at index 0. The filters treat Id -1 or
@@ -199,8 +198,7 @@ namespace SchoolUI.PageModels
             var listSchoolYears = AppCache.Years
                 .Select(e =>
                 {
-                    var model = new SchoolYearModel(e);
-                    return model;
+                    return new SchoolYearModel(e);
                 }).ToList();
 
             var selectDefault1 = new SchoolYearModel(new SchoolYear
@@ -223,8 +221,7 @@ namespace SchoolUI.PageModels
             var listSchoolTerms = AppCache.Terms
                 .Select(e =>
                 {
-                    var model = new SchoolTermModel(e);
-                    return model;
+                    return new SchoolTermModel(e);
                 }).ToList();
 
             var selectDefault2 = new SchoolTermModel(new SchoolTerm
@@ -250,8 +247,7 @@ namespace SchoolUI.PageModels
             var listStudents = AppCache.Students
                 .Select(e =>
                 {
-                    var model = new StudentModel(e);
-                    return model;
+                    return new StudentModel(e);
                 }).ToList();
 
             AllStudents = new ObservableCollection<StudentModel>(listStudents);

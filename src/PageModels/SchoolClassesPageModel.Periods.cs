@@ -84,8 +84,7 @@ namespace SchoolUI.PageModels
                     {
                         // Archived timetable rows are never shown, whatever IncludeArchived says;
                         // the class filter's toggle does not apply here.
-                        bool statusMatch = t.IsArchived?.ToLower() != "yes";
-                        return statusMatch;
+                        return t.IsArchived?.ToLower() != "yes";
                     })
                     .Select(x => new TimeTableModel(x))
                     .ToList();
