@@ -48,7 +48,7 @@ namespace SchoolUI.Models
         [ObservableProperty]
         private bool isBusy;
 
-        // ================= Phase 2: Dialog Selection State =================
+        // ================= Dialog Selection State =================
         [ObservableProperty]
         private ObservableCollection<SchoolYearModel>? editYears; // Dropdown source for Years
 
@@ -404,7 +404,7 @@ namespace SchoolUI.Models
         [JsonIgnore]
         public string ShowRecover => IsArchived?.ToLower() == "yes" ? "Visible" : "Collapsed";
 
-        // ================= Phase 2: Match Logic =================
+        // ================= Match Logic =================
         /// <summary>
         /// Loads all terms and filters them based on the currently selected year
         /// </summary>
