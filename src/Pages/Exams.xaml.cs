@@ -4,22 +4,22 @@ using SchoolUI.PageModels;
 
 namespace SchoolUI.Pages
 {
-    public partial class Mailz : UserControl
+    public partial class Exams : UserControl
     {
-        private readonly CommunicationPageModel _pageModel;
+        private readonly ExamPageModel _pageModel;
 
-        public Mailz()
+        public Exams()
         {
             InitializeComponent();
-            _pageModel = new CommunicationPageModel();
+            _pageModel = new ExamPageModel();
             DataContext = _pageModel;
 
             this.Loaded += Ac_Loaded;
         }
 
         /// <summary>
-        /// Async void is required by the event signature; an exception thrown during loading is not
-        /// observed by any caller.
+        /// Loaded may fire again when the control is re-added, so InitializeAsync can run more than
+        /// once per page.
         /// </summary>
         private async void Ac_Loaded(object sender, RoutedEventArgs e)
         {

@@ -1,25 +1,25 @@
 using System.Windows;
 using System.Windows.Controls;
-using garratro.PageModels;
+using SchoolUI.PageModels;
 
 namespace SchoolUI.Pages
 {
-    public partial class Libras : UserControl
+    public partial class Communication : UserControl
     {
-        private readonly LibraryPageModel _pageModel;
+        private readonly CommunicationPageModel _pageModel;
 
-        public Libras()
+        public Communication()
         {
             InitializeComponent();
-            _pageModel = new LibraryPageModel();
+            _pageModel = new CommunicationPageModel();
             DataContext = _pageModel;
 
             this.Loaded += Ac_Loaded;
         }
 
         /// <summary>
-        /// Loaded may fire each time the control is re-added, so loading can repeat for the same
-        /// page instance.
+        /// Async void is required by the event signature; an exception thrown during loading is not
+        /// observed by any caller.
         /// </summary>
         private async void Ac_Loaded(object sender, RoutedEventArgs e)
         {

@@ -4,22 +4,22 @@ using SchoolUI.PageModels;
 
 namespace SchoolUI.Pages
 {
-    public partial class Exas : UserControl
+    public partial class Healthcare : UserControl
     {
-        private readonly ExamPageModel _pageModel;
+        private readonly HealthcarePageModel _pageModel;
 
-        public Exas()
+        public Healthcare()
         {
             InitializeComponent();
-            _pageModel = new ExamPageModel();
+            _pageModel = new HealthcarePageModel();
             DataContext = _pageModel;
 
             this.Loaded += Ac_Loaded;
         }
 
         /// <summary>
-        /// Loaded may fire again when the control is re-added, so InitializeAsync can run more than
-        /// once per page.
+        /// Async void is required by the event signature; an exception thrown during loading is not
+        /// observed by any caller.
         /// </summary>
         private async void Ac_Loaded(object sender, RoutedEventArgs e)
         {

@@ -5,11 +5,11 @@ using SchoolUI.PageModels;
 
 namespace SchoolUI.Pages
 {
-    public partial class Comps : UserControl
+    public partial class Complaints : UserControl
     {
         private readonly ComplaintsPageModel _pageModel;
 
-        public Comps()
+        public Complaints()
         {
             InitializeComponent();
             // The complaints screen uses a shared model instance, so its state persists across

@@ -1,25 +1,25 @@
 using System.Windows;
 using System.Windows.Controls;
-using SchoolUI.PageModels;
+using garratro.PageModels;
 
 namespace SchoolUI.Pages
 {
-    public partial class Exts : UserControl
+    public partial class Library : UserControl
     {
-        private readonly SlipsPageModel _pageModel;
+        private readonly LibraryPageModel _pageModel;
 
-        public Exts()
+        public Library()
         {
             InitializeComponent();
-            _pageModel = new SlipsPageModel();
+            _pageModel = new LibraryPageModel();
             DataContext = _pageModel;
 
             this.Loaded += Ac_Loaded;
         }
 
         /// <summary>
-        /// Data loads when the page is shown rather than in the constructor, so building the page
-        /// stays cheap.
+        /// Loaded may fire each time the control is re-added, so loading can repeat for the same
+        /// page instance.
         /// </summary>
         private async void Ac_Loaded(object sender, RoutedEventArgs e)
         {

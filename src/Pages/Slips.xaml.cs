@@ -4,23 +4,22 @@ using SchoolUI.PageModels;
 
 namespace SchoolUI.Pages
 {
-    public partial class Eves : UserControl
+    public partial class Slips : UserControl
     {
-        private readonly EventsPageModel _pageModel;
+        private readonly SlipsPageModel _pageModel;
 
-        public Eves()
+        public Slips()
         {
             InitializeComponent();
-            // Each page instance owns its own model, so a new page starts with no prior state.
-            _pageModel = new EventsPageModel();
+            _pageModel = new SlipsPageModel();
             DataContext = _pageModel;
 
             this.Loaded += Ac_Loaded;
         }
 
         /// <summary>
-        /// Async void is required by the event signature; an exception thrown here is not observed
-        /// by any caller.
+        /// Data loads when the page is shown rather than in the constructor, so building the page
+        /// stays cheap.
         /// </summary>
         private async void Ac_Loaded(object sender, RoutedEventArgs e)
         {

@@ -4,10 +4,10 @@ using SchoolUI.PageModels;
 
 namespace SchoolUI.Pages
 {
-    public partial class Clazzes : UserControl
+    public partial class SchoolClasses : UserControl
     {
         private readonly SchoolClassesPageModel _pageModel;
-        public Clazzes()
+        public SchoolClasses()
         {
             InitializeComponent();
             _pageModel = new SchoolClassesPageModel();
