@@ -189,9 +189,9 @@ namespace SchoolUI.PageModels
 
 
 
-            // Not awaited, so InitializeAsync returns before the list is filled. The first load
+            // Awaited, so InitializeAsync returns after the list is filled. The first load
             // also waits the 300 ms debounce.
-            _ = StreamsLoad();
+            await StreamsLoad();
         }
 
         partial void OnSelectedEmployeeChanged(EmployeeModel? value)
@@ -494,7 +494,6 @@ namespace SchoolUI.PageModels
                     await RefetchData.ReloadTableAsync<Data.Entities.Streamm>("streams");
 
                     await InitializeAsync(); // Reload the stream list after saving
-                    await StreamsLoad(); // Wait until the rebuilt list is in place
                     isUpdated = true;
 
                     MessageBox.Show(
