@@ -1290,7 +1290,7 @@ public partial class SportDetailPageModel : ObservableObject
             // its edit fields are seeded from the saved values. After a validation failure the
             // same instance is found and its edit fields keep what the user typed.
             SelectedDetailTwo = GetClsTwoById(data.Id);
-            if (!ReferenceEquals(SelectedDetailTwo, data))
+            if (SelectedDetailTwo != null && !ReferenceEquals(SelectedDetailTwo, data))
                 ToggleEdit(SelectedDetailTwo);
             IsDetailsTwoVisible = true;
             _isInitialized = true;
@@ -1680,20 +1680,18 @@ public partial class SportDetailPageModel : ObservableObject
                 return;
             }
 
-            // Projection initializers take the member name, so this payload's properties are
-            // EditDate, EditStart, EditEnd, EditLocation, EditOpponent, EditOutcome and
-            // EditGameStatus. AddDataThree sends Date, StartTime and so on instead.
+            // The same field names as AddDataThree sends.
             var payload = new
             {
                 SchoolId = schoolId.Value,
                 SportId = SelectedSport?.Id,
-                data.EditDate,
-                data.EditStart,
-                data.EditEnd,
-                data.EditLocation,
-                data.EditOpponent,
-                data.EditOutcome,
-                data.EditGameStatus
+                Date = data.EditDate,
+                StartTime = data.EditStart,
+                EndTime = data.EditEnd,
+                Location = data.EditLocation,
+                Opponent = data.EditOpponent,
+                OutcomeNotes = data.EditOutcome,
+                GameStatus = data.EditGameStatus
             };
 
             var result = await Utilities.ApiDataUpdateHelper.UpdateAndSyncAsync(payload,
@@ -1726,7 +1724,7 @@ public partial class SportDetailPageModel : ObservableObject
             // This is the same rebinding as after UpdateDataTwo. Games holds new instances after a
             // reload, so the detail is looked up again by Id.
             SelectedDetailThree = GetClsThreeById(data.Id);
-            if (!ReferenceEquals(SelectedDetailThree, data))
+            if (SelectedDetailThree != null && !ReferenceEquals(SelectedDetailThree, data))
                 ToggleEditTwo(SelectedDetailThree);
             IsDetailsThreeVisible = true;
             _isInitialized = true;
@@ -2068,8 +2066,8 @@ public partial class SportDetailPageModel : ObservableObject
                 AthleteSportId = data.EditAthlete?.Id,
                 GameId = data.EditScheduledGame?.Id,
                 ScheduledGameId = data.EditScheduledGame?.Id,
-                data.EditScore,
-                data.EditNote
+                Score = data.EditScore,
+                Note = data.EditNote
             };
 
             var result = await Utilities.ApiDataUpdateHelper.UpdateAndSyncAsync(payload,
@@ -2102,7 +2100,7 @@ public partial class SportDetailPageModel : ObservableObject
             // Performances holds new instances after a reload, so the detail is looked up again by
             // Id and its Edit fields are re-seeded.
             SelectedDetailFour = GetClsFourById(data.Id);
-            if (!ReferenceEquals(SelectedDetailFour, data))
+            if (SelectedDetailFour != null && !ReferenceEquals(SelectedDetailFour, data))
                 ToggleEditFour(SelectedDetailFour);
             IsDetailsFourVisible = true;
             _isInitialized = true;
