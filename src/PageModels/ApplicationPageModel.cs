@@ -337,7 +337,7 @@ namespace SchoolUI.PageModels
 				}
 
 				// The id is not in the payload. It goes to the helper separately as appId.
-				var payload = new { SchoolId = schoolId.Value, ap.EditStatus, ap.EditNotes, ap.EditInterviewDate };
+				var payload = new { SchoolId = schoolId.Value, Status = ap.EditStatus, ReviewNotes = ap.EditNotes, InterviewDate = ap.EditInterviewDate };
 
 				var result = await ApiDataUpdateHelper.UpdateAndSyncAsync(payload, "applications", apiKey, schoolId.Value, appId, _module);
 
