@@ -63,7 +63,7 @@ namespace SchoolUI.PageModels
                 var payloadData = new
                 {
                     SchoolId = schoolId.Value,
-                    schoolClass.EditYearLevel.Id,
+                    gradeId = schoolClass.EditYearLevel.Id,
                     className = schoolClass.EditClassName,
                     subjectId = schoolClass.EditSubject.Id,
                     teacherId = schoolClass.EditEmployee.Id,
