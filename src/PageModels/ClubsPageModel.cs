@@ -570,7 +570,7 @@ public partial class ClubsPageModel : ObservableObject
             // _isInitialized. Typed values are kept on failure; they are cleared only after a
             // successful save.
             if (string.IsNullOrWhiteSpace(Name) ||
-                string.IsNullOrWhiteSpace(ClubType) ||
+                string.IsNullOrWhiteSpace(ClubType) || ClubType == "Select" ||
                 string.IsNullOrWhiteSpace(Slogan) ||
                 string.IsNullOrWhiteSpace(MDay) ||
                 string.IsNullOrWhiteSpace(MTime) ||
@@ -662,7 +662,7 @@ public partial class ClubsPageModel : ObservableObject
 
             if (string.IsNullOrWhiteSpace(data.EditName) ||
                 string.IsNullOrWhiteSpace(data.EditSlogan) ||
-                string.IsNullOrWhiteSpace(data.EditType) ||
+                string.IsNullOrWhiteSpace(data.EditType) || data.EditType == "Select" ||
                 string.IsNullOrWhiteSpace(data.EditMday) ||
                 string.IsNullOrWhiteSpace(data.EditMtime) ||
                 string.IsNullOrWhiteSpace(data.EditMlocation) ||
@@ -993,7 +993,7 @@ public partial class ClubsPageModel : ObservableObject
 
             // The placeholder club and student both have Id -1 and fail these checks.
             if (
-                string.IsNullOrWhiteSpace(Role) ||
+                string.IsNullOrWhiteSpace(Role) || Role == "Select" ||
                 !(AddClub?.Id > 0) ||
                 !(AddStudent?.Id > 0))
             {
@@ -1067,7 +1067,7 @@ public partial class ClubsPageModel : ObservableObject
             _isInitialized = false;
 
             if (
-                string.IsNullOrWhiteSpace(data.EditRole) ||
+                string.IsNullOrWhiteSpace(data.EditRole) || data.EditRole == "Select" ||
                 !(data.EditClub?.Id > 0) ||
                 !(data.EditStudent?.Id > 0))
             {
