@@ -388,7 +388,7 @@ namespace SchoolUI.PageModels
                 _isInitialized = false;
 
                 //Client-side validation
-                if (!(AddEmployee?.Id > 0) || VehicleCapacity <= 0 || string.IsNullOrWhiteSpace(VehicleNumber))
+                if (!(AddEmployee?.Id > 0) || !(VehicleCapacity > 0) || string.IsNullOrWhiteSpace(VehicleNumber))
                 {
                     MessageBox.Show("All fields are required and must be valid.", "Validation Error", MessageBoxButton.OK, MessageBoxImage.Warning);
                     return;
@@ -462,7 +462,7 @@ namespace SchoolUI.PageModels
                 _isInitialized = false;
 
                 //Client-side validation
-                if (!(transport.EditDriver?.Id > 0) || transport.EditCapacity <= 0 || string.IsNullOrWhiteSpace(transport.EditVNumber))
+                if (!(transport.EditDriver?.Id > 0) || !(transport.EditCapacity > 0) || string.IsNullOrWhiteSpace(transport.EditVNumber))
                 {
                     MessageBox.Show("All fields are required and must be valid.", "Validation Error", MessageBoxButton.OK, MessageBoxImage.Warning);
                     return;
