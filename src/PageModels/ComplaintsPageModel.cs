@@ -618,8 +618,9 @@ namespace SchoolUI.PageModels
                 payloadData.is_resolved = cmp.EditIsResolved ? "Yes" : "No";
                 if (cmp.EditIsResolved == true)
                 {
-                    // Always the date of saving; EditResolvedDate is not read here.
-                    payloadData.date_resolved = DateTime.Now.ToString("M/d/yyyy", CultureInfo.InvariantCulture);
+                    // A record that was resolved before keeps its stored date; EditResolvedDate
+                    // otherwise holds the time this model was built.
+                    payloadData.date_resolved = cmp.EditResolvedDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture);
                     payloadData.resolution = cmp.EditResolutionDetails != null ? cmp.EditResolutionDetails : null;
                 }
 

@@ -71,9 +71,9 @@ namespace garratro.PageModels
                 payloadData.is_returned = br.EditReturn ? "Yes" : "No"; // store "Yes"/"No" as a string
                 // r_date is only added when the book is marked returned, so an unreturned loan
                 // sends no r_date field at all.
-                if (br.EditReturn) // If the book is returned, set r_date to today
+                if (br.EditReturn) // A loan returned before keeps its stored date; else r_date is today
                 {
-                    payloadData.r_date = DateTime.Now.ToString("M/d/yyyy", CultureInfo.InvariantCulture);
+                    payloadData.r_date = (br.IsReturned == "Yes" ? br.DateReturned : null) ?? DateTime.Now.ToString("M/d/yyyy", CultureInfo.InvariantCulture);
                 }
 
                 // **Update and Sync Data**
