@@ -170,9 +170,9 @@ namespace SchoolUI.PageModels
                 if (response.IsSuccessStatusCode)
                 {
                     var responseJson = await response.Content.ReadAsStringAsync();
-                    // The full list for this uid is fetched again rather than merging the POST
-                    // response into the current one.
-                    var refreshUrl = $"{baseUrl}/schoolapp/api/classperiods?uid={_uid}";
+                    // The class list for this uid, which holds each class's periods, is fetched
+                    // again rather than merging the POST response into the current one.
+                    var refreshUrl = $"{baseUrl}/schoolapp/api/schoolclasses?uid={_uid}";
                     var refreshed = await httpClient.GetStringAsync(refreshUrl);
                     // Case-insensitive matching lets JSON keys differ in case from the model's
                     // property names.
